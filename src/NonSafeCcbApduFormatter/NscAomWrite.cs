@@ -1,0 +1,295 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using Link.Cob.LinkInterfaces;
+using Link.Cob.NonSafe.Utility;
+using System.MessagingCE;
+namespace Link.Cob.NonSafe.NonSafeApduFormatter
+{
+    public class NscAomWrite : NscChannelParameterWrite
+    {
+        #region Variables
+
+        private List<ParameterIdValue> paramValues;
+        private WriteRequestType writeReqType;
+        private List<int> paramIdList;
+        #endregion
+
+        #region Constructor
+        public NscAomWrite(IDataProvider cmdParameters)
+            : base(cmdParameters) {
+            DataProvider cmdDataProvider = (DataProvider)cmdParameters;
+            writeReqType = (WriteRequestType)cmdDataProvider[CcbCommandParameters.WRITEREQTYPE];
+
+            if (writeReqType == WriteRequestType.NormalWrite) {
+                paramValues = new List<ParameterIdValue>();
+                paramValues = (List<ParameterIdValue>)cmdDataProvider[CcbCommandParameters.PARAMETER_ID_INFO];
+            } else {
+                paramIdList = new List<Int32>();
+                paramIdList =
+                     (List<Int32>)cmdDataProvider[CcbCommandParameters.PARAMETER_IDs];
+
+            }
+        }
+        #endregion
+
+        #region Public Methods
+        public override List<byte> CreateApdu() {
+            int count;
+            try {
+
+                ccbMessage = new List<byte>();
+                if (writeReqType == WriteRequestType.NormalWrite) {
+                for (count = 0; count < paramValues.Count; count++) {
+                    ParameterID = paramValues[count].ParameterId;
+
+
+                    switch (ParameterID) {
+                        case 12:
+                            ccbMessage.Add(Convert.ToByte(ParameterID));
+                            ccbMessage.Add(Convert.ToByte(paramValues[count].Value));
+                            break;
+
+                        case 13:
+                            ccbMessage.Add(Convert.ToByte(ParameterID));
+                            ccbMessage.Add(Convert.ToByte(paramValues[count].Value));
+                            break;
+
+                        case 14:
+                            ccbMessage.Add(Convert.ToByte(ParameterID));
+                            ccbMessage.AddRange(BitConverter.GetBytes((float)paramValues[count].Value));
+                            break;
+
+                        case 16:
+                            ccbMessage.Add(Convert.ToByte(ParameterID));
+                            ccbMessage.AddRange(BitConverter.GetBytes((float)paramValues[count].Value));
+                            break;
+
+                        case 15:
+                            ccbMessage.Add(Convert.ToByte(ParameterID));
+                            ccbMessage.Add(Convert.ToByte(paramValues[count].Value));
+                            break;
+
+                        case 10:
+                            ccbMessage.Add(Convert.ToByte(ParameterID));
+                            ccbMessage.Add(Convert.ToByte(paramValues[count].Value));
+                            break;
+
+                        case 18:
+                            ccbMessage.Add(Convert.ToByte(ParameterID));
+                            ccbMessage.AddRange(BitConverter.GetBytes((float)paramValues[count].Value));
+                            break;
+
+                        case 17:
+                            ccbMessage.Add(Convert.ToByte(ParameterID));
+                            ccbMessage.AddRange(BitConverter.GetBytes((float)paramValues[count].Value));
+                            break;
+
+                        case 11:
+                            ccbMessage.Add(Convert.ToByte(ParameterID));
+                            ccbMessage.Add(Convert.ToByte(paramValues[count].Value));
+                            break;
+
+
+                        default:
+                            base.CreateApdu();
+                            break;
+                    }
+
+
+                    }
+                }else if(writeReqType == WriteRequestType.MassiveDownLoad) {
+                    for(int i = 0; i < paramIdList.Count; i++) {
+                        ccbMessage.Add(Convert.ToByte(paramIdList[i]));
+                    }
+                } 
+            } catch (Exception e) {
+                LinkTraceLog.WriteLine(e.Message + e.StackTrace);
+            }
+
+            return ccbMessage;
+
+        }
+
+        public override bool ParseResponseApdu(List<byte> spiResponse, ref IDataProvider responseData) {
+            Byte[] BytesBuffer;
+            int byteIndex;
+            int paramcount, responseDataLength, resDataIndex;
+            bool retValue = false;
+
+            try {
+                ParameterValueList = new List<ParameterIdValue>();
+                BooleanResponseCodes bcode = BooleanResponseCodes.None;
+
+                responseData[CommandResponseDesc.CMD_NAME] = LinkCommandType.AomWrite;
+                if (CRC.VerifyCRC32(spiResponse)) {
+                     // Verifies response code associated with Command No SPI Error
+                    byteIndex = 4;
+                    ResponseCode = Convert.ToInt32(spiResponse[byteIndex]);
+                    if (ResponseCode == 0x01) {
+                        retValue = true;
+                        responseData[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.CommandOk;
+                        responseData[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.OK;
+
+                        var delayVal = CcbCommandParameters.WAIT_CYCLE * Convert.ToInt32(spiResponse[++byteIndex]);
+                        responseData[CommandResponseDesc.CMD_WAITDELAY_TIME] = delayVal;
+                        
+                    } else if (ResponseCode == 0x00) {
+                        retValue = true;
+                        responseData[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.CommandOk;
+                        responseData[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.OK;
+
+                        // Verifies number of valid parameterID and data length(2bytes)
+                        paramcount = Convert.ToInt32(spiResponse[++byteIndex]);
+
+                        // Verfies response data length
+                        responseDataLength = Convert.ToInt32(spiResponse[++byteIndex]);
+
+                        resDataIndex = Convert.ToInt32(spiResponse[++byteIndex]);
+                        for (int i = 0; i < paramcount; i++) {
+                            ParameterIdValue singleParamValue = new ParameterIdValue();
+
+                            if (i == 0) {
+                                CurrentParameterOffset = byteIndex = byteIndex + 1;
+                            }
+                            singleParamValue.ParameterId = Convert.ToInt32(spiResponse[CurrentParameterOffset++]);
+                            ParameterID = singleParamValue.ParameterId;
+
+
+                            switch (ParameterID) {
+
+                                case 11:
+                                    BytesBuffer = spiResponse.GetRange(CurrentParameterOffset, 1).ToArray();
+                                    int boolValue = ResponseParser.ExtractBoolEnum(BytesBuffer);
+                                    if (boolValue == 0) {
+                                        bcode = BooleanResponseCodes.High;
+                                    } else if (boolValue == 1) {
+                                        bcode=BooleanResponseCodes.Low;
+                                    }
+                                    singleParamValue.Value = bcode;
+                                    ParameterValueList.Add(singleParamValue);
+
+                                    CurrentParameterOffset += 1;
+                                    break;
+
+                                    case 12:
+                                    BytesBuffer = spiResponse.GetRange(CurrentParameterOffset, 1).ToArray();
+                                    boolValue = ResponseParser.ExtractBoolEnum(BytesBuffer);
+                                    if (boolValue == 0) {
+                                        bcode = BooleanResponseCodes.True;
+                                    } else if (boolValue == 1) {
+                                        bcode=BooleanResponseCodes.False;
+                                    }
+                                    singleParamValue.Value = bcode;
+                                    ParameterValueList.Add(singleParamValue);
+
+                                    CurrentParameterOffset += 1;
+                                    break;
+
+                                    case 15:
+                                    BytesBuffer = spiResponse.GetRange(CurrentParameterOffset, 1).ToArray();
+                                    boolValue = ResponseParser.ExtractBoolEnum(BytesBuffer);
+                                    if (boolValue == 0) {
+                                        bcode = BooleanResponseCodes.True;
+                                    } else if (boolValue == 1) {
+                                        bcode=BooleanResponseCodes.False;
+                                    }
+                                    singleParamValue.Value = bcode;
+                                    ParameterValueList.Add(singleParamValue);
+
+                                    CurrentParameterOffset += 1;
+                                    break;
+
+                                    case 13:
+                                    BytesBuffer = spiResponse.GetRange(CurrentParameterOffset, 1).ToArray();
+                                    boolValue = ResponseParser.ExtractBoolEnum(BytesBuffer);
+                                    if (boolValue == 0) {
+                                        bcode=BooleanResponseCodes.True;
+                                    } else if (boolValue == 1) {
+                                        bcode=BooleanResponseCodes.False;
+                                    }
+                                    singleParamValue.Value = bcode;
+                                    ParameterValueList.Add(singleParamValue);
+
+                                    CurrentParameterOffset += 1;
+                                    break;
+
+                                    case 14:
+                                    BytesBuffer = spiResponse.GetRange(CurrentParameterOffset, 4).ToArray();
+                                    float value = ResponseParser.ExtractFloat(BytesBuffer);
+                                    singleParamValue.Value = value;
+                                    ParameterValueList.Add(singleParamValue);
+
+                                   CurrentParameterOffset += 4;
+                                    break;
+
+                                    case 16:
+                                    BytesBuffer = spiResponse.GetRange(CurrentParameterOffset, 4).ToArray();
+                                    value = ResponseParser.ExtractFloat(BytesBuffer);
+                                    singleParamValue.Value = value;
+                                    ParameterValueList.Add(singleParamValue);
+
+                                    CurrentParameterOffset += 4;
+                                    break;
+
+                                    case 18:
+                                   BytesBuffer = spiResponse.GetRange(CurrentParameterOffset, 4).ToArray();
+                                    value = ResponseParser.ExtractFloat(BytesBuffer);
+                                    singleParamValue.Value = value;
+                                    ParameterValueList.Add(singleParamValue);
+
+                                    CurrentParameterOffset += 4;
+                                    break;
+
+                                    case 17:
+                                    BytesBuffer = spiResponse.GetRange(CurrentParameterOffset, 4).ToArray();
+                                    value = ResponseParser.ExtractFloat(BytesBuffer);
+                                    singleParamValue.Value = value;
+                                    ParameterValueList.Add(singleParamValue);
+
+                                    CurrentParameterOffset += 4;
+                                    break;
+
+                                    case 10:
+                                    BytesBuffer = spiResponse.GetRange(CurrentParameterOffset, 1).ToArray();
+                                    int value1 = ResponseParser.ExtractInt32(BytesBuffer);
+                                    singleParamValue.Value = value1;
+                                    ParameterValueList.Add(singleParamValue);
+
+                                    CurrentParameterOffset += 1;
+                                    break;
+
+                                default:
+                                    base.ParseResponseApdu(spiResponse, ref responseData);
+                                    break;
+
+
+
+
+                            }
+                        }
+                        responseData[CommandResponseDesc.PARSED_DATA] = ParameterValueList;
+                    } else {
+						retValue = false;
+                        responseData[CommandResponseDesc.CMD_RESPONSE_CODE]= ResponseCode;
+                        responseData[CommandResponseDesc.PARSED_DATA] = CommandResponseResult.CommandFailure;
+                    }
+                } else {
+                    retValue = false;
+                    ResponseCode = 0x6A;
+                    responseData[CommandResponseDesc.CMD_RESPONSE_CODE]= ResponseCode;
+                    responseData[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.CrcMismatch;
+                    responseData[CommandResponseDesc.PARSED_DATA] = CommandResponseResult.CrcMismatch;
+                }
+
+
+
+
+            } catch (Exception e) {
+                LinkTraceLog.WriteLine(e.Message + e.StackTrace);
+            }
+            return retValue;
+        }
+        #endregion
+    }
+}
