@@ -9,6 +9,10 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
     public class NonSafeConfigApduBase : INonSafeConfigApdu
     {
         protected const int COUNT_FIXEDFIELDS_RESPONSEFRAME = 18;
+        /// <summary>Offset of the result code in a response frame.</summary>
+        protected const int COMMAND_CODE_RESP_OFFSET = 4;
+        /// <summary>Offset of the result code, which the command data follows.</summary>
+        protected const int CommandDataOffset = 4;
 
         protected List<byte> ccbMessage;
         

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Link.Cob.LinkInterfaces;
 using Link.Cob.NonSafe.Utility;
-using Link.Cob.ArraysCE;
 using System.MessagingCE;
 
 namespace Link.Cob.NonSafe.NonSafeApduFormatter

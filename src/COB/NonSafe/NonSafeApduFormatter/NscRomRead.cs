@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Link.Cob.ArraysCE;
 using System.MessagingCE;
 using Link.Cob.NonSafe.Utility;
 using Link.Cob.LinkInterfaces;
-using Link.Cob.NonSafe.Instruments;
 
 namespace Link.Cob.NonSafe.NonSafeApduFormatter
 {

@@ -1,9 +1,7 @@
-using Link.Cob.ArraysCE;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Link.Cob.NonSafe.Instruments;
 using Link.Cob.LinkInterfaces;
 using Link.Cob.NonSafe.Utility;
 using System.MessagingCE;

@@ -8,6 +8,23 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 {
     public class NscCommandApduBase:INonSafeApduFormatter
     {
+        #region CONSTANTS
+        /// <summary>Offset of the command code in a response frame.</summary>
+        protected const int COMMAND_CODE_OFFSET = 2;
+        /// <summary>Bytes of the command code.</summary>
+        protected const int COMMAND_CODE_SIZE = 2;
+        /// <summary>Offset of the result code in a response frame.</summary>
+        protected const int COMMAND_CODE_RESP_OFFSET = 4;
+        /// <summary>Offset of the result code, which the command data follows.</summary>
+        protected const int CommandDataOffset = 4;
+        /// <summary>Bytes before the result code: session, transaction and command code.</summary>
+        protected const int ResultInfoSize = 4;
+        /// <summary>Result code: request accepted, fetch the result after the reported wait.</summary>
+        protected const int CMD_RESP_INPROGRESS_WAIT = 1;
+        /// <summary>Response code reported when parsing fails internally.</summary>
+        protected const CommandResponseResult CmdRespIntError = CommandResponseResult.INTERNAL_ERR;
+        #endregion
+
         #region PROPERTIES
         protected Int32 iResponseCode;
         protected Int32 ResponseCode

@@ -5,7 +5,6 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
     using System.Collections.Generic;
     using Link.Cob.LinkInterfaces;
     using Link.Cob.NonSafe.Utility;
-    using Link.Utility.Resources;
 
     /// <summary>
     /// This class is to prepare APDU for local PSU parameter read.

@@ -5,7 +5,6 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
     using System.Linq;
     using Link.Cob.LinkInterfaces;
     using Link.Cob.NonSafe.Utility;
-    using Link.Utility.Resources;
 
     /// <summary>
     /// Apply Configuration Apdu class.

@@ -6,7 +6,6 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
     using Link.Cob.NonSafe.Utility;
     using Link.Cob.LinkInterfaces;
     using System.Diagnostics.CodeAnalysis;
-    using Link.Utility.Resources;
 
     /// <summary>
     /// This class is to make operation about get free channel

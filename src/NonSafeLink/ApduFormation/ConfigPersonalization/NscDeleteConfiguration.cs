@@ -6,7 +6,6 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
     using Link.Cob.NonSafe.Utility;
     using Link.Cob.LinkInterfaces;
     using System.Diagnostics.CodeAnalysis;
-    using Link.Utility.Resources;
 
     /// <summary>
     /// This class handls all operation for deleting all Configuration

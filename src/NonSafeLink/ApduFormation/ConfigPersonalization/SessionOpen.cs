@@ -6,7 +6,6 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
     using System.Text;
     using Link.Cob.LinkInterfaces;
     using Link.Cob.NonSafe.Utility;
-    using Link.Utility.Resources;
     using System.Security.Cryptography;
 
     /// <summary>

@@ -282,7 +282,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                                     case CcbParameters.Network_Initialization_State:
                                         {
-                                            ccbParameters.NetworkInitializationState = (RingNetworkStatus)responseApdu[++paramItr];
+                                            ccbParameters.NetworkInitializationState = (Link.Cob.LinkInterfaces.RingNetworkStatus)responseApdu[++paramItr];
                                             break;
                                         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Link.Cob.LinkInterfaces;
-using Link.Cob.NonSafe.Auxilary;
 using Link.Cob.NonSafe.Utility;
 
 namespace Link.Cob.NonSafe.NonSafeApduFormatter

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Link.Cob.NonSafe.Auxilary;
 using Link.Cob.NonSafe.Utility;
 using Link.Cob.LinkInterfaces;
 

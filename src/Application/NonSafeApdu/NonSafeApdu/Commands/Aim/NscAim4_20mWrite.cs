@@ -6,7 +6,6 @@ using Link.Cob.NonSafe.Utility;
 using Link.Cob.LinkInterfaces;
 using System.Linq;
 using System.Resources;
-using Link.Cob.Resources.NonSafeResources;
 using System.Globalization;
 #endregion DLL imports...
  

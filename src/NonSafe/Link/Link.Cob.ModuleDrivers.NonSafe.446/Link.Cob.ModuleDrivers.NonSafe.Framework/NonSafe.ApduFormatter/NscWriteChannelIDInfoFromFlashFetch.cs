@@ -1,5 +1,4 @@
 using Link.Cob.LinkInterfaces;
-using Link.Cob.NonSafeTranslationFramework.NonSafeTransAPIFormatter;
 using Link.Cob.NonSafe.Resources;
 using System;
 using System.Collections.Generic;

@@ -1,0 +1,11 @@
+namespace Link.Cob.LinkInterfaces
+{
+    /// <summary>
+    /// Role of a user account on the controller.
+    /// </summary>
+    public enum UserRoles
+    {
+        /// <summary>Supervisor.</summary>
+        USER_SPV
+    }
+}

@@ -1,0 +1,54 @@
+namespace Link.Cob.NonSafe.Utility
+{
+    /// <summary>
+    /// Parameter IDs of the analog input channel parameters that are written as a boolean
+    /// (their display values "Enabled"/"Disabled", "Latching"/"NonLatching", ... map to true/false).
+    /// </summary>
+    public enum AIChannelBooleanConfigParams
+    {
+        #region 4-20 MA
+
+        ENABLE_DEVICE = (int)CcbParameterId.ENABLE_DEVICE,
+        ALGORITHM_DELAY = (int)CcbParameterId.ALGORITHM_DELAY,
+        ENABLE_ALGORITHM = (int)CcbParameterId.ENABLE_ALGORITHM,
+        DELAYED_ALARM_MAX = (int)CcbParameterId.DELAYED_ALARM_MAX,
+        ENABLE_ALARM_MAX = (int)CcbParameterId.ENABLE_ALARM_MAX,
+        DELAYED_ALARM_MIN = (int)CcbParameterId.DELAYED_ALARM_MIN,
+        ENABLE_ALARM_MIN = (int)CcbParameterId.ENABLE_ALARM_MIN,
+        DELAYED_HIGH_TOLERANCE_1 = (int)CcbParameterId.DELAYED_HIGH_TOLERANCE_1,
+        ENABLE_HIGH_TOLERANCE_1 = (int)CcbParameterId.ENABLE_HIGH_TOLERANCE_1,
+        DELAYED_HIGH_TOLERANCE_2 = (int)CcbParameterId.DELAYED_HIGH_TOLERANCE_2,
+        ENABLE_HIGH_TOLERANCE_2 = (int)CcbParameterId.ENABLE_HIGH_TOLERANCE_2,
+
+        #endregion 4-20 MA
+
+        #region GAS DETECTOR
+
+        CALIBRATION_REMINDER = NscDefines.CALIBRATION_REMINDER,
+        FAULT_INHIBIT_ENABLE = NscDefines.FAULT_INHIBIT_ENABLE,
+        CCB_ALARM1TYPE = NscDefines.CCB_ALARM1TYPE,
+        CCB_ALARM1SETTING = NscDefines.CCB_ALARM1SETTING,
+        FAULT_OVER_RANGE_LATCH = NscDefines.FAULT_OVER_RANGE_LATCH,
+        RATE_ALARM_ENABLE = NscDefines.RATE_ALARM_ENABLE,
+        FULL_SCALE_EXCEEDED_STATUS = NscDefines.FULL_SCALE_EXCEEDED_STATUS,
+        RATE_ALARM_LATCH = NscDefines.RATE_ALARM_LATCH,
+        RATE_ALARM_TRIGGERED = NscDefines.RATE_ALARM_TRIGGERED,
+        SIGNAL_OVER_RANGE_LATCHED = NscDefines.SIGNAL_OVER_RANGE_LATCHED,
+        SIGNAL_UNDER_RANGE_LATCHED = NscDefines.SIGNAL_UNDER_RANGE_LATCHED,
+        STEL_ALARM_ENABLE = NscDefines.STEL_ALARM_ENABLE,
+        STEL_ALARM_LATCH = NscDefines.STEL_ALARM_LATCH,
+        THRESHOLD_1_ALARM_ENABLE = NscDefines.THRESHOLD_1_ALARM_ENABLE,
+        THRESHOLD_1_ALARM_LATCH = NscDefines.THRESHOLD_1_ALARM_LATCH,
+        THRESHOLD_1_ALARM_TRIGGERED = NscDefines.THRESHOLD_1_ALARM_TRIGGERED,
+        THRESHOLD_2_ALARM_ENABLE = NscDefines.THRESHOLD_2_ALARM_ENABLE,
+        THRESHOLD_2_ALARM_LATCH = NscDefines.THRESHOLD_2_ALARM_LATCH,
+        THRESHOLD_2_ALARM_TRIGGERED = NscDefines.THRESHOLD_2_ALARM_TRIGGERED,
+        THRESHOLD_3_ALARM_ENABLE = NscDefines.THRESHOLD_3_ALARM_ENABLE,
+        THRESHOLD_3_ALARM_LATCH = NscDefines.THRESHOLD_3_ALARM_LATCH,
+        THRESHOLD_3_ALARM_TRIGGERED = NscDefines.THRESHOLD_3_ALARM_TRIGGERED,
+        FAULT_UNDER_RANGE_LATCH = NscDefines.FAULT_UNDER_RANGE_LATCH,
+        POWER_ON_DELAY_ENABLE = NscDefines.POWER_ON_DELAY_ENABLE
+
+        #endregion GAS DETECTOR
+    }
+}
