@@ -125,5 +125,49 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             Assert.Equal(CommandResponseResult.CommandExecutionSuccess, parsed[CommandResponseDesc.CMD_RESULT_TYPE]);
             Assert.Equal(CommandResponseCode.Success, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
         }
+
+        private static void AssertRefused(LinkCommandType command, List<byte> response, CommandResponseResult resultType, object responseCode)
+        {
+            IDataProvider parsed = Frames.Parse(Frames.Formatter(command, FileParameters()), CommandFormationType.GENERAL, response, out bool ok);
+            Assert.False(ok);
+            Assert.Equal(resultType, parsed[CommandResponseDesc.CMD_RESULT_TYPE]);
+            Assert.Equal(responseCode, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
+        }
+
+        private static List<byte> Corrupted(List<byte> frame)
+        {
+            frame[frame.Count - 1] ^= 0xFF;
+            return frame;
+        }
+
+        [Fact]
+        public void ResponsesWithAWrongCrcAreRefused()
+        {
+            List<byte> info = Answer(0x8026, 0, FILE, BitConverter.GetBytes(4096), STAMP_BYTES, FILE_CRC);
+            AssertRefused(LinkCommandType.NscGetFileInformationFetch, Corrupted(new List<byte>(info)), CommandResponseResult.CMD_RESP_CRC_VERIFICATION_FAILED,
+                (int)CommandResponseResult.CMD_RESP_CRC_VERIFICATION_FAILED);
+            AssertRefused(LinkCommandType.NscSetFileInformationFetch, Corrupted(new List<byte>(info)), CommandResponseResult.RESPONSE_CRC_MISMATCH,
+                CommandResponseResult.RESPONSE_CRC_MISMATCH);
+            AssertRefused(LinkCommandType.NscReadFileDataBlock, Corrupted(Answer(0x8029, 0, FILE, (byte)2, (byte)1, DATA)),
+                CommandResponseResult.ERROR, CommandResponseResult.ERROR);
+            AssertRefused(LinkCommandType.NscWriteFileDataBlock, Corrupted(Answer(0x8027, 1, 2)), CommandResponseResult.CRC_CHECK_FAILED,
+                CommandResponseResult.CRC_CHECK_FAILED);
+            AssertRefused(LinkCommandType.NscWriteFileDataBlockFetch, Corrupted(Answer(0x8028, 0, FILE, (byte)2, (byte)1, FILE_CRC)),
+                CommandResponseResult.CRC_MISMATCH_AT_SERVER, CommandResponseResult.CRC_MISMATCH_AT_SERVER);
+        }
+
+        [Fact]
+        public void FailingResultCodesAndAForeignCommandCodeAreReported()
+        {
+            AssertRefused(LinkCommandType.NscGetFileInformation, Frames.Response(0x8025, 7), CommandResponseResult.STATUS_UNKNOWN, 7);
+            AssertRefused(LinkCommandType.NscGetFileInformationFetch, Answer(0x8026, 7), CommandResponseResult.CMD_RESP_NACK, 7);
+            AssertRefused(LinkCommandType.NscSetFileInformation, Frames.Response(0x8023, 7), CommandResponseResult.MessageRejected, 7);
+            AssertRefused(LinkCommandType.NscSetFileInformationFetch, Answer(0x8024, 7), CommandResponseResult.RESULT_TYPE_FAILURE, 7);
+            AssertRefused(LinkCommandType.NscReadFileDataBlock, Answer(0x8029, 7), CommandResponseResult.FAIL, 7);
+            AssertRefused(LinkCommandType.NscReadFileDataBlock, Answer(0x8027, 0, FILE, (byte)2, (byte)1, DATA), CommandResponseResult.FAIL, 0);
+            AssertRefused(LinkCommandType.NscWriteFileDataBlock, Answer(0x8027, 0), CommandResponseResult.FAILED, 0);
+            AssertRefused(LinkCommandType.NscWriteFileDataBlockFetch, Answer(0x8028, 7), CommandResponseResult.FAILURE_SPI_RESPONSE_CODE, 7);
+            AssertRefused(LinkCommandType.NscApplyFirmware, Frames.Response(0x802A, 7), CommandResponseResult.CommandExecutionFailure, 7);
+        }
     }
 }
