@@ -1,0 +1,229 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using Link.Cob.LinkInterfaces;
+using Link.Cob.NonSafe.Utility;
+using Xunit;
+
+namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
+{
+    public class UserAndSessionTests
+    {
+        private static readonly byte[] MASTER_UDID = { 1, 2, 3, 4, 5, 6 };
+        private static readonly byte[] TIME_STAMP = { 12, 31, 0xE9, 0x07, 23, 59, 58 };
+
+        private static byte[] Hash(string password)
+        {
+            return SHA256.HashData(Encoding.Unicode.GetBytes(password));
+        }
+
+        private static byte[] Header(ushort commandCode)
+        {
+            return Frames.Concat(Frames.SESSION, Frames.TRANSACTION, BitConverter.GetBytes(commandCode));
+        }
+
+        private static string Padded(string name)
+        {
+            return name.PadRight(ChannelStaticInfo.MAX_USER_NAME_SIZE_IN_CHAR, '\0');
+        }
+
+        private static IDataProvider Credentials(params object[] more)
+        {
+            return Frames.Parameters(new object[] { CcbCommandParameters.USERNAME, "admin", CcbCommandParameters.PASSWORD, "secret" }.Concat(more).ToArray());
+        }
+
+        private static List<byte> UserList(ushort commandCode, int total, params string[] names)
+        {
+            List<byte> data = new List<byte> { 0, (byte)total };
+            for (int index = 0; index < names.Length; index++)
+            {
+                data.AddRange(Frames.UserName(names[index]));
+                data.Add((byte)(index % 3));
+            }
+            return Frames.WithCrc32(Frames.Response(commandCode, data.ToArray()));
+        }
+
+        private static void AssertUsers(IDataProvider parsed, bool sendNext, params string[] names)
+        {
+            DataTable table = (DataTable)parsed[CommandResponseDesc.USER_DATA];
+            Assert.Equal(new[] { "UID", "User Name", "Role" }, table.Columns.Cast<DataColumn>().Select(column => column.ColumnName));
+            Assert.Equal(names.Select(Padded), table.Rows.Cast<DataRow>().Select(row => (string)row[1]));
+            Assert.Equal(names.Select((name, index) => (index % 3).ToString()), table.Rows.Cast<DataRow>().Select(row => (string)row[2]));
+            Assert.Equal(sendNext, parsed["SEND_NEXT"]);
+        }
+
+        [Fact]
+        public void SessionOpenWithRandomKeySendsTheHashEncryptedWithTheKey()
+        {
+            IDataProvider parameters = Credentials(CcbCommandParameters.RANDOM_KEY, CredentialsEncryptionUtility.Encrypt("k3y"));
+
+            List<byte> request = Frames.Formatter(LinkCommandType.SessionOpen, parameters).CreateApdu(CommandFormationType.GENERAL);
+
+            using Aes aes = Aes.Create();
+            aes.Key = Hash("k3y");
+            byte[] encryptedHash = aes.EncryptEcb(Hash("secret"), PaddingMode.None);
+            Assert.NotEqual(Hash("secret"), encryptedHash);
+            Assert.Equal(Frames.Concat(Header(0x0001), BitConverter.GetBytes(100), Frames.UserName("admin"), encryptedHash), request.ToArray());
+        }
+
+        [Fact]
+        public void SessionCloseSendsItsCodeAndParsesTheConfigVersion()
+        {
+            INonSafeApduFormatter formatter = Frames.Formatter(LinkCommandType.SessionClose, Frames.Parameters());
+
+            Assert.Equal(Header(0x0002), formatter.CreateApdu(CommandFormationType.GENERAL).ToArray());
+
+            List<byte> response = Frames.Response(0x8002, Frames.Concat((byte)0, Frames.UserName("config"), TIME_STAMP, (byte)5, (byte)0, (byte)3, (byte)9));
+            IDataProvider parsed = Frames.Parse(formatter, CommandFormationType.GENERAL, response, out bool ok);
+            Assert.True(ok);
+            ObjectDetailsForSessionManager session = (ObjectDetailsForSessionManager)parsed[CommandResponseDesc.PARSED_DATA];
+            Assert.Equal(Frames.SESSION, session.SessionId);
+            Assert.Equal("config", Frames.Text(session.ConfigVersionUserName));
+            Assert.Equal(TIME_STAMP, session.ConfigVersionTimeStamp);
+            Assert.Equal(new byte[] { 5, 0 }, session.ConfigVersionCounter);
+            Assert.Equal(3, session.ConfigVersionChannelType);
+            Assert.Equal(9, session.ConfigVersionChannelId);
+        }
+
+        [Fact]
+        public void SessionKillSendsTheCredentialsAndParsesTheSession()
+        {
+            INonSafeApduFormatter formatter = Frames.Formatter(LinkCommandType.SessionKill, Credentials());
+
+            Assert.Equal(Frames.Concat(Header(0x0003), BitConverter.GetBytes(100), Frames.UserName("admin"), Hash("secret")),
+                formatter.CreateApdu(CommandFormationType.GENERAL).ToArray());
+
+            List<byte> response = Frames.Response(0x8003, Frames.Concat((byte)0, BitConverter.GetBytes(100), MASTER_UDID, Frames.UserName("config"),
+                TIME_STAMP, (byte)5, (byte)0, (byte)3, (byte)9, (byte)2, Frames.UserName("other"), (byte)0x44));
+            IDataProvider parsed = Frames.Parse(formatter, CommandFormationType.GENERAL, response, out bool ok);
+            Assert.True(ok);
+            ObjectDetailsForSessionManager session = (ObjectDetailsForSessionManager)parsed[CommandResponseDesc.PARSED_DATA];
+            Assert.Equal(BitConverter.GetBytes(100), session.ApplicationId);
+            Assert.Equal(MASTER_UDID, session.ActiveMasterCcbUdId);
+            Assert.Equal("config", Frames.Text(session.ConfigVersionUserName));
+            Assert.Equal(2, session.UserAccessLevel);
+            Assert.Equal("other", Frames.Text(session.UserName));
+            Assert.Equal(0x44, session.SourceAddress);
+        }
+
+        [Fact]
+        public void RefreshSessionSendsItsCodeAndAcceptsTheAnswer()
+        {
+            INonSafeApduFormatter formatter = Frames.Formatter(LinkCommandType.RefreshSession, Frames.Parameters());
+
+            Assert.Equal(Header(0x005C), formatter.CreateApdu(CommandFormationType.GENERAL).ToArray());
+
+            IDataProvider parsed = Frames.Parse(formatter, CommandFormationType.GENERAL, Frames.Response(0x805C, 0), out bool ok);
+            Assert.True(ok);
+            Assert.Equal(CommandResponseCode.CMD_SUCCESS, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
+        }
+
+        [Fact]
+        public void TransactionOpenGivesTheNewIdAndTransactionCloseClosesIt()
+        {
+            INonSafeApduFormatter open = Frames.Formatter(LinkCommandType.TransactionOpen, Frames.Parameters());
+            Assert.Equal(Header(0x0004), open.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            List<byte> opened = Frames.Response(0x8004, 0);
+            opened[1] = 0x08;
+            IDataProvider parsed = Frames.Parse(open, CommandFormationType.GENERAL, opened, out bool ok);
+            Assert.True(ok);
+            Assert.Equal((byte)0x08, parsed[CommandResponseDesc.PARSED_DATA]);
+
+            INonSafeApduFormatter close = Frames.Formatter(LinkCommandType.TransactionClose, Frames.Parameters());
+            Assert.Equal(Header(0x0005), close.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            parsed = Frames.Parse(close, CommandFormationType.GENERAL, Frames.Response(0x8005, 0), out ok);
+            Assert.True(ok);
+            Assert.Equal(Frames.TRANSACTION, parsed[CommandResponseDesc.PARSED_DATA]);
+        }
+
+        [Fact]
+        public void NscLoginGivesTheAccessLevelAndNscLogoutLogsOut()
+        {
+            INonSafeApduFormatter login = Frames.Formatter(LinkCommandType.NscLogin, Credentials());
+            Assert.Equal(Frames.Concat(Header(0x0C01), Frames.UserName("admin"), Hash("secret")), login.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            IDataProvider parsed = Frames.Parse(login, CommandFormationType.GENERAL, Frames.Response(0x8C01, 0, 3), out bool ok);
+            Assert.True(ok);
+            Assert.Equal(3, parsed["Response"]);
+
+            INonSafeApduFormatter logout = Frames.Formatter(LinkCommandType.NscLogout, Frames.Parameters());
+            Assert.Equal(Header(0x0C02), logout.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            parsed = Frames.Parse(logout, CommandFormationType.GENERAL, Frames.Response(0x8C02, 0), out ok);
+            Assert.True(ok);
+            Assert.Equal(CommandResponseCode.OK, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
+        }
+
+        [Fact]
+        public void AddUserRequestsWaitsAndConfirmsTheUser()
+        {
+            INonSafeApduFormatter formatter = Frames.Formatter(LinkCommandType.AddUserReq, Credentials(CcbCommandParameters.PARAMETER_ID, UserRoles.USER_SPV));
+
+            Assert.Equal(Frames.Concat(Header(0x0014), Frames.UserName("admin"), (byte)UserRoles.USER_SPV, Hash("secret")),
+                formatter.CreateApdu(CommandFormationType.MODULE_CREATION_REQ).ToArray());
+            IDataProvider parsed = Frames.Parse(formatter, CommandFormationType.MODULE_CREATION_REQ, Frames.Response(0x8014, 1, 3), out bool ok);
+            Assert.True(ok);
+            Assert.Equal(3 * CcbCommandParameters.WAIT_CYCLE, parsed[CommandResponseDesc.CMD_WAITDELAY_TIME]);
+
+            Assert.Equal(Header(0x0015), formatter.CreateApdu(CommandFormationType.MODULE_CONFIRMATION_REQ).ToArray());
+            parsed = Frames.Parse(formatter, CommandFormationType.MODULE_CONFIRMATION_REQ,
+                Frames.Response(0x8015, Frames.Concat((byte)0, Frames.UserName("admin"), (byte)2)), out ok);
+            Assert.True(ok);
+            Assert.Equal(Padded("admin"), parsed[CommandResponseDesc.USER_NAME]);
+            Assert.Equal(2, parsed[CommandResponseDesc.USER_ROLE]);
+        }
+
+        [Fact]
+        public void DeleteUserRequestsWaitsAndFetchesTheResult()
+        {
+            INonSafeApduFormatter formatter = Frames.Formatter(LinkCommandType.DeleteUserReq, Frames.Parameters(CcbCommandParameters.USERNAME, "bob"));
+
+            Assert.Equal(Frames.Concat(Header(0x0016), Frames.UserName("bob")), formatter.CreateApdu(CommandFormationType.CreateAPDU).ToArray());
+            IDataProvider parsed = Frames.Parse(formatter, CommandFormationType.CreateAPDU, Frames.Response(0x8016, 1, 2), out bool ok);
+            Assert.True(ok);
+            Assert.Equal(2 * CcbCommandParameters.WAIT_CYCLE, parsed[CommandResponseDesc.CMD_WAITDELAY_TIME]);
+
+            Assert.Equal(Header(0x0017), formatter.CreateApdu(CommandFormationType.NextAPDU).ToArray());
+            parsed = Frames.Parse(formatter, CommandFormationType.NextAPDU, Frames.Response(0x8017, 0), out ok);
+            Assert.True(ok);
+            Assert.Equal(CommandResponseCode.Success, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
+        }
+
+        [Fact]
+        public void WritePasswordSendsBothHashesWaitsAndFetchesTheUser()
+        {
+            INonSafeApduFormatter formatter = Frames.Formatter(LinkCommandType.WritePasswordReq, Credentials(CcbCommandParameters.OLD_PASSWORD, "old"));
+
+            Assert.Equal(Frames.Concat(Header(0x0018), Frames.UserName("admin"), Hash("old"), Hash("secret")),
+                formatter.CreateApdu(CommandFormationType.COMPLETE_APDU).ToArray());
+            IDataProvider parsed = Frames.Parse(formatter, CommandFormationType.COMPLETE_APDU, Frames.Response(0x8018, 1, 4), out bool ok);
+            Assert.True(ok);
+            Assert.Equal(4 * CcbCommandParameters.WAIT_CYCLE, parsed[CommandResponseDesc.CMD_WAITDELAY_TIME]);
+
+            Assert.Equal(Header(0x0019), formatter.CreateApdu(CommandFormationType.FETCH_RESPONSE_APDU).ToArray());
+            parsed = Frames.Parse(formatter, CommandFormationType.FETCH_RESPONSE_APDU,
+                Frames.Response(0x8019, Frames.Concat((byte)0, Frames.UserName("admin"))), out ok);
+            Assert.True(ok);
+            Assert.Equal(Padded("admin"), parsed[CommandResponseDesc.PARSED_DATA]);
+        }
+
+        [Fact]
+        public void GetUsersGivesTenUsersAndGetUsersNextListTheRest()
+        {
+            string[] names = Enumerable.Range(1, 12).Select(number => "user" + number).ToArray();
+
+            INonSafeApduFormatter first = Frames.Formatter(LinkCommandType.GetUsersReq, Frames.Parameters());
+            Assert.Equal(Frames.WithCrc32(Header(0x002E).ToList()), first.CreateApdu(CommandFormationType.GENERAL));
+            IDataProvider parsed = Frames.Parse(first, CommandFormationType.GENERAL, UserList(0x802E, 12, names), out bool ok);
+            Assert.True(ok);
+            AssertUsers(parsed, true, names.Take(10).ToArray());
+
+            INonSafeApduFormatter next = Frames.Formatter(LinkCommandType.NscGetNextUsers, Frames.Parameters());
+            Assert.Equal(Frames.WithCrc32(Header(0x005A).ToList()), next.CreateApdu(CommandFormationType.GENERAL));
+            parsed = Frames.Parse(next, CommandFormationType.GENERAL, UserList(0x805A, 12, names.Skip(10).ToArray()), out ok);
+            Assert.True(ok);
+            AssertUsers(parsed, false, names.Skip(10).ToArray());
+        }
+    }
+}
