@@ -55,6 +55,15 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             Assert.Equal(sendNext, parsed["SEND_NEXT"]);
         }
 
+        private static IDataProvider Rejected(LinkCommandType command, IDataProvider parameters, CommandFormationType formation, List<byte> response)
+        {
+            INonSafeApduFormatter formatter = Frames.Formatter(command, parameters);
+            formatter.CreateApdu(formation);
+            IDataProvider parsed = Frames.Parse(formatter, formation, response, out bool ok);
+            Assert.False(ok);
+            return parsed;
+        }
+
         [Fact]
         public void SessionOpenWithRandomKeySendsTheHashEncryptedWithTheKey()
         {
@@ -224,6 +233,71 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             parsed = Frames.Parse(next, CommandFormationType.GENERAL, UserList(0x805A, 12, names.Skip(10).ToArray()), out ok);
             Assert.True(ok);
             AssertUsers(parsed, false, names.Skip(10).ToArray());
+        }
+
+        [Fact]
+        public void ResponsesWithAWrongCrcOrFromAnotherSessionAreRejected()
+        {
+            List<byte> badCrc = UserList(0x802E, 1, "user1");
+            badCrc[badCrc.Count - 1] ^= 0xFF;
+            IDataProvider parsed = Rejected(LinkCommandType.GetUsersReq, Frames.Parameters(), CommandFormationType.GENERAL, badCrc);
+            Assert.Equal(CommandResponseResult.COMMAND_APDU_CRC_ERR, parsed[CommandResponseDesc.CMD_RESULT_TYPE]);
+            badCrc = UserList(0x805A, 11, "user11");
+            badCrc[badCrc.Count - 1] ^= 0xFF;
+            parsed = Rejected(LinkCommandType.NscGetNextUsers, Frames.Parameters(), CommandFormationType.GENERAL, badCrc);
+            Assert.Equal(CommandResponseResult.CRC, parsed[CommandResponseDesc.CMD_RESULT_TYPE]);
+
+            List<byte> otherSession = Frames.Response(0x8004, 0);
+            otherSession[0] = 0x22;
+            parsed = Rejected(LinkCommandType.TransactionOpen, Frames.Parameters(), CommandFormationType.GENERAL, otherSession);
+            Assert.Equal(CommandResponseResult.REQUEST_FAILED, parsed[CommandResponseDesc.CMD_RESULT_TYPE]);
+            Assert.Null(parsed[CommandResponseDesc.PARSED_DATA]);
+            otherSession = Frames.Response(0x8005, 0);
+            otherSession[0] = 0x22;
+            parsed = Rejected(LinkCommandType.TransactionClose, Frames.Parameters(), CommandFormationType.GENERAL, otherSession);
+            Assert.Equal(CommandResponseResult.PAUSED, parsed[CommandResponseDesc.CMD_RESULT_TYPE]);
+        }
+
+        [Fact]
+        public void FailingResultCodesAreReported()
+        {
+            IDataProvider user = Credentials(CcbCommandParameters.PARAMETER_ID, UserRoles.USER_SPV, CcbCommandParameters.OLD_PASSWORD, "old");
+            (LinkCommandType Command, CommandFormationType Formation, ushort Code, object ResultType)[] cases =
+            {
+                (LinkCommandType.SessionOpen, CommandFormationType.GENERAL, 0x8001, CommandResponseResult.CmdRespError),
+                (LinkCommandType.SessionClose, CommandFormationType.GENERAL, 0x8002, null),
+                (LinkCommandType.SessionKill, CommandFormationType.GENERAL, 0x8003, null),
+                (LinkCommandType.RefreshSession, CommandFormationType.GENERAL, 0x805C, CommandResponseResult.COMMAND_FAILED),
+                (LinkCommandType.NscLogin, CommandFormationType.GENERAL, 0x8C01, CommandResponseResult.COMMAND_FAILED),
+                (LinkCommandType.NscLogout, CommandFormationType.GENERAL, 0x8C02, CommandResponseResult.CommandFailure),
+                (LinkCommandType.AddUserReq, CommandFormationType.MODULE_CREATION_REQ, 0x8014, CommandResponseResult.INVALID_RESPONSECODE),
+                (LinkCommandType.DeleteUserReq, CommandFormationType.CreateAPDU, 0x8016, CommandResponseResult.CommandExecutionFailure),
+                (LinkCommandType.WritePasswordReq, CommandFormationType.COMPLETE_APDU, 0x8018, CommandResponseResult.UnknownServerError),
+            };
+            foreach (var failing in cases)
+            {
+                IDataProvider parsed = Rejected(failing.Command, user, failing.Formation, Frames.Response(failing.Code, 5, 0));
+                Assert.Equal(5, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
+                Assert.Equal(failing.ResultType, parsed[CommandResponseDesc.CMD_RESULT_TYPE]);
+                Assert.Null(parsed[CommandResponseDesc.PARSED_DATA]);
+            }
+            IDataProvider users = Rejected(LinkCommandType.GetUsersReq, Frames.Parameters(), CommandFormationType.GENERAL, Frames.WithCrc32(Frames.Response(0x802E, 5)));
+            Assert.Equal(5, users[CommandResponseDesc.CMD_RESPONSE_CODE]);
+            Assert.Null(users[CommandResponseDesc.USER_DATA]);
+        }
+
+        [Fact]
+        public void AnswersToAnotherCommandAreRejected()
+        {
+            IDataProvider parsed = Rejected(LinkCommandType.SessionOpen, Credentials(), CommandFormationType.GENERAL, Frames.Response(0x8003, 0));
+            Assert.Equal(CommandResponseResult.CmdRespInvalidCmdCode, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
+
+            parsed = Rejected(LinkCommandType.DeleteUserReq, Frames.Parameters(CcbCommandParameters.USERNAME, "bob"), CommandFormationType.CreateAPDU, Frames.Response(0x8017, 0));
+            Assert.Equal(CommandResponseCode.UnidentifiedResponse, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
+
+            parsed = Rejected(LinkCommandType.NscLogin, Credentials(), CommandFormationType.GENERAL, Frames.Response(0x8C02, 0, 3));
+            Assert.Equal(CommandResponseCode.COMMAND_ERROR, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
+            Assert.Null(parsed["Response"]);
         }
     }
 }
