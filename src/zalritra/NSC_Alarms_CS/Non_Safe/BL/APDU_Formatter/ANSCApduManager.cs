@@ -60,6 +60,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                 }
                 else if (readReqType == ReadRequestType.Fetch)
                 {
+                    bModuleID = Convert.ToByte(dataProvider[CcbCommandParameters.MODULE_ID]);
                     CommandCode = COMMAND_ANSC_REMOVE_MODULE_FETCH_REQ;
                     apdu.AddRange(BitConverter.GetBytes(CommandCode));
                 }
