@@ -1,7 +1,9 @@
 namespace Link.Cob.NonSafe.Utility
 {
     /// <summary>
-    /// Parameter IDs and counts of the ring network status command.
+    /// Parameter IDs and counts of the ring network status command. It reads the CCB parameters
+    /// (command 0x000B, as FetchCcbDetailStatus does), so its IDs share their ID space: the ring
+    /// initialisation status is the network initialisation state, and the ring IDs follow it.
     /// </summary>
     public static class NonSafeCommonDefinition
     {
@@ -15,16 +17,16 @@ namespace Link.Cob.NonSafe.Utility
         #region PARAMETER IDS
 
         /// <summary>Ring initialisation status (one byte, a <see cref="ParameterValueType"/>).</summary>
-        public const int PARAM_INTER_MODULE_RING_INT_STATUS = 1;
+        public const int PARAM_INTER_MODULE_RING_INT_STATUS = (int)CcbParameters.Network_Initialization_State;
 
         /// <summary>Number of modules initialised on the ring (one byte).</summary>
-        public const int PARAM_INTER_MODULE_RING_INT_NO_OF_MODULES = 2;
+        public const int PARAM_INTER_MODULE_RING_INT_NO_OF_MODULES = PARAM_INTER_MODULE_RING_INT_STATUS + 1;
 
         /// <summary>UDID of a foreign module found on the ring (six bytes).</summary>
-        public const int PARAM_INTER_MODULE_RING_INT_FRGN_MOD_UDID = 3;
+        public const int PARAM_INTER_MODULE_RING_INT_FRGN_MOD_UDID = PARAM_INTER_MODULE_RING_INT_STATUS + 2;
 
         /// <summary>Ring communication status (one byte, a <see cref="ParameterValueType"/>).</summary>
-        public const int PARAM_INTER_MODULE_RING_COMM_STATUS = 4;
+        public const int PARAM_INTER_MODULE_RING_COMM_STATUS = PARAM_INTER_MODULE_RING_INT_STATUS + 3;
 
         #endregion PARAMETER IDS
     }

@@ -150,16 +150,16 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         public void RingNetworkStatusPollAndPlainRead()
         {
             INonSafeApduFormatter poll = Frames.Formatter(LinkCommandType.NscRingNetworkStatus, Frames.Parameters(CcbCommandParameters.RING_INIT_POLL_COMMAND, true));
-            Assert.Equal(WithCrc32(Request(0x000B, 3, 1, 2, 3)), poll.CreateApdu(CommandFormationType.GENERAL).ToArray());
-            IDataProvider parsed = Frames.Parse(poll, CommandFormationType.GENERAL, Frames.WithCrc32(Reply(0x800B, 0, 3, 1, 2, 2, 5, 3, UDID_B)), out bool ok);
+            Assert.Equal(WithCrc32(Request(0x000B, 3, 19, 20, 21)), poll.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            IDataProvider parsed = Frames.Parse(poll, CommandFormationType.GENERAL, Frames.WithCrc32(Reply(0x800B, 0, 3, 19, 2, 20, 5, 21, UDID_B)), out bool ok);
             Assert.True(ok);
             Assert.Equal(Link.Cob.LinkInterfaces.RingNetworkStatus.INTIALIZED, parsed["RingNetworkStatus"]);
             Assert.Equal((byte)5, parsed["InitializedModuleCount"]);
             Assert.Equal(UDID_B, (List<byte>)parsed["ForeignModuleId"]);
 
             INonSafeApduFormatter read = Frames.Formatter(LinkCommandType.NscRingNetworkStatus, Frames.Parameters(CcbCommandParameters.RING_INIT_POLL_COMMAND, false));
-            Assert.Equal(WithCrc32(Request(0x000B, 1, 4)), read.CreateApdu(CommandFormationType.GENERAL).ToArray());
-            parsed = Frames.Parse(read, CommandFormationType.GENERAL, Frames.WithCrc32(Reply(0x800B, 0, 1, 4, 3)), out ok);
+            Assert.Equal(WithCrc32(Request(0x000B, 1, 22)), read.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            parsed = Frames.Parse(read, CommandFormationType.GENERAL, Frames.WithCrc32(Reply(0x800B, 0, 1, 22, 3)), out ok);
             Assert.True(ok);
             Assert.Equal(Link.Cob.LinkInterfaces.RingNetworkStatus.NORMAL, parsed["RingNetworkStatus"]);
         }
