@@ -10,7 +10,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
     /// <summary>
     /// Class for Non-Safe channel Parameter read
     /// </summary>
-    public class NscAomRead : NscChannelParameterWrite
+    public class NscAomRead : NscChannelParameterRead
     {
         /// <summary>
         /// Data Holder for Command Parameters from User

@@ -82,6 +82,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         #region PRIVATE METHODS
         private List<byte> CreateRequestApdu()
         {
+            lstApdu = new List<byte>();
             lstApdu.Add(bSessionId);
             lstApdu.Add(bTransactionId);
             if (commandPurpose == CommandPurpose.Read)
@@ -320,7 +321,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             bool bResponseParsed = false;
             if (responseApdu.Count > 5)
             {
-                parsedResponse[CommandResponseDesc.CMD_WAITDELAY_TIME] = (CcbCommandParameters.WAIT_CYCLE * Convert.ToInt32(responseApdu[4]));
+                parsedResponse[CommandResponseDesc.CMD_WAITDELAY_TIME] = (CcbCommandParameters.WAIT_CYCLE * Convert.ToInt32(responseApdu[5]));
                 bResponseParsed = true;
             }
             return bResponseParsed;
@@ -328,6 +329,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
         private List<byte> CreateFetchRequestApdu()
         {
+            lstApdu = new List<byte>();
             lstApdu.Add(bSessionId);
             lstApdu.Add(bTransactionId);
             lstParameterIDs = (List<int>)channelData[CcbCommandParameters.PARAMETER_IDs];
@@ -337,7 +339,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             }
             else if (commandPurpose == CommandPurpose.Write)
             {
-                lstApdu.AddRange(BitConverter.GetBytes(COMMAND_ANSC_WRITE_PARAMSET_FLASH_REQ));
+                lstApdu.AddRange(BitConverter.GetBytes(COMMAND_ANSC_WRITE_PARAMSET_FLASH_FETCH_REQ));
                 lstParameterDetail = (List<ParameterIdValue>)channelData[CcbCommandParameters.PARAMETER_ID_INFO];
             }
             lstApdu.Add(Convert.ToByte(iParameterCount));

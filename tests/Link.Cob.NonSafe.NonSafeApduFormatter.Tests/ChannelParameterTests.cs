@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Link.Cob.LinkInterfaces;
+using Link.Cob.NonSafe.Utility;
+using Xunit;
+
+namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
+{
+    public class ChannelParameterTests
+    {
+        private const byte OBJECT_ID = 5;
+
+        private static INonSafeApduFormatter Read(ChannelTypes channel, ObjectType objectType, params int[] ids)
+        {
+            return Frames.Formatter(LinkCommandType.NscAddChannelRequestReply, Frames.Parameters(CcbCommandParameters.CHANNEL_TYPE, channel,
+                CcbCommandParameters.OBJECT_TYPE, objectType, CcbCommandParameters.OBJECT_IDENTIFIER, OBJECT_ID,
+                CcbCommandParameters.PARAMETER_COUNT, ids.Length, CcbCommandParameters.PARAMETER_IDs, ids.ToList()));
+        }
+
+        private static INonSafeApduFormatter Write(ChannelTypes channel, ObjectType objectType, params object[] idsAndValues)
+        {
+            List<ParameterIdValue> values = new List<ParameterIdValue>();
+            for (int index = 0; index < idsAndValues.Length; index += 2)
+            {
+                values.Add(new ParameterIdValue { ParameterId = Convert.ToInt32(idsAndValues[index]), Value = idsAndValues[index + 1] });
+            }
+            return Frames.Formatter(LinkCommandType.NscRemoveChannelRequestReply, Frames.Parameters(CcbCommandParameters.CHANNEL_TYPE, channel,
+                CcbCommandParameters.OBJECT_TYPE, objectType, CcbCommandParameters.OBJECT_IDENTIFIER, OBJECT_ID,
+                CcbCommandParameters.PARAMETER_COUNT, values.Count, CcbCommandParameters.PARAMETER_ID_INFO, values));
+        }
+
+        /// <summary>Request, a wait of 3 cycles, then the fetch; checks both requests carry the header and body.</summary>
+        private static void Exchange(INonSafeApduFormatter manager, bool read, ObjectType objectType, int count, byte[] body)
+        {
+            ushort code = (ushort)(read ? 6 : 8);
+            byte[] header = Frames.Concat(Frames.SESSION, Frames.TRANSACTION, BitConverter.GetBytes(code), count, (byte)objectType, OBJECT_ID);
+            List<byte> request = new List<byte>(Frames.Concat(header, body));
+            Assert.Equal(read ? request : Frames.WithCrc32(request), manager.CreateApdu(CommandFormationType.eRequest));
+
+            IDataProvider wait = Frames.Parse(manager, CommandFormationType.eTimedResponse, Frames.Response((ushort)(code | 0x8000), 1, 3), out bool waited);
+            Assert.True(waited);
+            Assert.Equal(300, wait[CommandResponseDesc.CMD_WAITDELAY_TIME]);
+
+            header[2] = (byte)(code + 1);
+            Assert.Equal(Frames.WithCrc32(new List<byte>(Frames.Concat(header, body))), manager.CreateApdu(CommandFormationType.eFetchRequest));
+        }
+
+        /// <summary>Fetched answer: [result][count][object type][object id][id value ...], written answers inverted and reversed.</summary>
+        private static List<ParameterIdValue> Fetch(INonSafeApduFormatter manager, bool read, ObjectType objectType, int count, byte[] body)
+        {
+            byte[] data = Frames.Concat(count, (byte)objectType, OBJECT_ID, body);
+            if (!read)
+            {
+                data = DiverseUtility.exculsiveOR(data.Reverse().ToArray());
+            }
+            IDataProvider parsed = Frames.Parse(manager, CommandFormationType.eFetchResponse,
+                Frames.WithCrc32(Frames.Response((ushort)(read ? 0x8007 : 0x8009), Frames.Concat(0, data))), out bool ok);
+            Assert.True(ok);
+            return (List<ParameterIdValue>)parsed[CommandResponseDesc.PARSED_DATA];
+        }
+
+        private static object[] Values(List<ParameterIdValue> values)
+        {
+            return values.SelectMany(value => new object[] { value.ParameterId, value.Value }).ToArray();
+        }
+
+        private static byte[] Title(string text, int chars)
+        {
+            return Encoding.Unicode.GetBytes(text.PadRight(chars, '\0'));
+        }
+
+        [Fact]
+        public void Aim4_20mAParametersAreReadAndWritten()
+        {
+            INonSafeApduFormatter read = Read(ChannelTypes.eAIM_4_20mA, ObjectType.STANDARDIoChannel, 0x58, 0x55);
+            Exchange(read, true, ObjectType.STANDARDIoChannel, 2, new byte[] { 0x58, 0x55 });
+            byte[] answer = Frames.Concat(0x58, BitConverter.GetBytes(4.5f), 0x55, 1);
+            Assert.Equal(new object[] { 0x58, 4.5f, 0x55, BooleanResponseCodes.BOOLSHORTIDENABLED },
+                Values(Fetch(read, true, ObjectType.STANDARDIoChannel, 2, answer)));
+
+            INonSafeApduFormatter write = Write(ChannelTypes.eAIM_4_20mA, ObjectType.STANDARDIoChannel,
+                CcbParameterId.ENABLE_DEVICE, "Enabled", CcbParameterId.SENSOR_LOW_LIMIT, "4.5", CcbParameterId.ALGORITHM_TITLE, "Gas");
+            byte[] body = Frames.Concat(0x55, 1, 0x58, BitConverter.GetBytes(4.5f), 0x5A, Title("Gas", 21));
+            Exchange(write, false, ObjectType.STANDARDIoChannel, 3, body);
+            Assert.Equal(new object[] { 0x55, BooleanResponseCodes.ALARM_ON, 0x58, 4.5f, 0x5A, "Gas" },
+                Values(Fetch(write, false, ObjectType.STANDARDIoChannel, 3, body)));
+        }
+    }
+}
