@@ -47,11 +47,11 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             Assert.Equal(Frames.WithCrc32(new List<byte>(Frames.Concat(header, body))), manager.CreateApdu(CommandFormationType.eFetchRequest));
         }
 
-        /// <summary>Fetched answer: [result][count][object type][object id][id value ...], written answers inverted and reversed.</summary>
-        private static List<ParameterIdValue> Fetch(INonSafeApduFormatter manager, bool read, ObjectType objectType, int count, byte[] body)
+        /// <summary>Fetched answer: [result][count][object type][object id][id value ...], written answers inverted and reversed unless plain.</summary>
+        private static List<ParameterIdValue> Fetch(INonSafeApduFormatter manager, bool read, ObjectType objectType, int count, byte[] body, bool plain = false)
         {
             byte[] data = Frames.Concat(count, (byte)objectType, OBJECT_ID, body);
-            if (!read)
+            if (!read && !plain)
             {
                 data = DiverseUtility.exculsiveOR(data.Reverse().ToArray());
             }
@@ -86,6 +86,36 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             Exchange(write, false, ObjectType.STANDARDIoChannel, 3, body);
             Assert.Equal(new object[] { 0x55, BooleanResponseCodes.ALARM_ON, 0x58, 4.5f, 0x5A, "Gas" },
                 Values(Fetch(write, false, ObjectType.STANDARDIoChannel, 3, body)));
+        }
+
+        [Fact]
+        public void AimMVBridgeParametersAreReadAndWritten()
+        {
+            INonSafeApduFormatter read = Read(ChannelTypes.eAIM_mVBridge, ObjectType.SafetyIoChannel, 85, (int)ChannelObjectType.CID_ChannelScanRate);
+            Exchange(read, true, ObjectType.SafetyIoChannel, 2, new byte[] { 85, 51 });
+            byte[] answer = Frames.Concat(85, BitConverter.GetBytes(2.5f), 51, BitConverter.GetBytes((ushort)500));
+            Assert.Equal(new object[] { 85, 2.5f, 51, (ushort)500 }, Values(Fetch(read, true, ObjectType.SafetyIoChannel, 2, answer)));
+
+            INonSafeApduFormatter write = Write(ChannelTypes.eAIM_mVBridge, ObjectType.SafetyIoChannel,
+                85, 2.5f, NscDefines.FAULT_INHIBIT_ENABLE, "Enabled", NscDefines.FAULT_INHIBIT_DELAY, 300);
+            byte[] body = Frames.Concat(85, BitConverter.GetBytes(2.5f), NscDefines.FAULT_INHIBIT_ENABLE, 1, NscDefines.FAULT_INHIBIT_DELAY, BitConverter.GetBytes((ushort)300));
+            Exchange(write, false, ObjectType.SafetyIoChannel, 3, body);
+            Assert.Equal(new object[] { 85, 2.5f, NscDefines.FAULT_INHIBIT_ENABLE, BooleanResponseCodes.NumericReplyFalse, NscDefines.FAULT_INHIBIT_DELAY, (ushort)300 },
+                Values(Fetch(write, false, ObjectType.SafetyIoChannel, 3, body)));
+        }
+
+        [Fact]
+        public void AomParametersAreReadAndWritten()
+        {
+            INonSafeApduFormatter read = Read(ChannelTypes.eAO, ObjectType.STANDARDIoChannel, (int)DataElementIDs.AomZeroConstMonitorEnabled, (int)DataElementIDs.AomZeroConstPauseMonitoringValue);
+            Exchange(read, true, ObjectType.STANDARDIoChannel, 2, new byte[] { 12, 14 });
+            byte[] answer = Frames.Concat(12, 1, 14, BitConverter.GetBytes(7.25f));
+            Assert.Equal(new object[] { 12, BooleanResponseCodes.Yes, 14, 7.25f }, Values(Fetch(read, true, ObjectType.STANDARDIoChannel, 2, answer)));
+
+            INonSafeApduFormatter write = Write(ChannelTypes.eAO, ObjectType.STANDARDIoChannel, 12, 1, 14, 7.25f);
+            byte[] body = Frames.Concat(12, 1, 14, BitConverter.GetBytes(7.25f));
+            Exchange(write, false, ObjectType.STANDARDIoChannel, 2, body);
+            Assert.Equal(new object[] { 12, BooleanResponseCodes.False, 14, 7.25f }, Values(Fetch(write, false, ObjectType.STANDARDIoChannel, 2, body, true)));
         }
     }
 }
