@@ -117,5 +117,21 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             Exchange(write, false, ObjectType.STANDARDIoChannel, 2, body);
             Assert.Equal(new object[] { 12, BooleanResponseCodes.False, 14, 7.25f }, Values(Fetch(write, false, ObjectType.STANDARDIoChannel, 2, body, true)));
         }
+
+        [Fact]
+        public void DimParametersAreReadAndWritten()
+        {
+            INonSafeApduFormatter read = Read(ChannelTypes.eDI, ObjectType.STANDARDIoChannel, (int)IODefinitions.AC_IN_STATUS, (int)IODefinitions.SYSTEM_CH_SUPERVISION_FAULT);
+            Exchange(read, true, ObjectType.STANDARDIoChannel, 2, new byte[] { 1, 7 });
+            byte[] answer = Frames.Concat(1, 1, 7, BitConverter.GetBytes(0x11u), BitConverter.GetBytes(0x22u));
+            Assert.Equal(new object[] { 1, BooleanResponseCodes.FAILURE, 7, new uint[] { 0x11, 0x22 } }, Values(Fetch(read, true, ObjectType.STANDARDIoChannel, 2, answer)));
+
+            INonSafeApduFormatter write = Write(ChannelTypes.eDI, ObjectType.STANDARDIoChannel,
+                CcbCommandParameters.DIM_LOW_ENABLED, 1, CcbCommandParameters.DIM_SW_PRIORITIES, new uint[] { 0x11, 0x22 });
+            byte[] body = Frames.Concat(4, 1, 10, BitConverter.GetBytes(0x11u), BitConverter.GetBytes(0x22u));
+            Exchange(write, false, ObjectType.STANDARDIoChannel, 2, body);
+            Assert.Equal(new object[] { 4, BooleanResponseCodes.NSC_DIMMING_ENABLED, 10, new uint[] { 0x11, 0x22 } },
+                Values(Fetch(write, false, ObjectType.STANDARDIoChannel, 2, body)));
+        }
     }
 }
