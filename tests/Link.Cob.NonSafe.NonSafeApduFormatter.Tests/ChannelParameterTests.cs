@@ -133,5 +133,21 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             Assert.Equal(new object[] { 4, BooleanResponseCodes.NSC_DIMMING_ENABLED, 10, new uint[] { 0x11, 0x22 } },
                 Values(Fetch(write, false, ObjectType.STANDARDIoChannel, 2, body)));
         }
+
+        [Fact]
+        public void DomParametersAreReadAndWritten()
+        {
+            INonSafeApduFormatter read = Read(ChannelTypes.eDO, ObjectType.STANDARDIoChannel, (int)ParameterValue.VALIDATION_ENABLED, (int)ParameterValue.STUCK_CHANNELS);
+            Exchange(read, true, ObjectType.STANDARDIoChannel, 2, new byte[] { 0, 4 });
+            byte[] answer = Frames.Concat(0, 1, 4, BitConverter.GetBytes(0x11u), BitConverter.GetBytes(0x22u));
+            Assert.Equal(new object[] { 0, BooleanResponseCodes.True, 4, new uint[] { 0x11, 0x22 } }, Values(Fetch(read, true, ObjectType.STANDARDIoChannel, 2, answer)));
+
+            INonSafeApduFormatter write = Write(ChannelTypes.eDO, ObjectType.STANDARDIoChannel,
+                NscConstants.PARAM_ENABLE_THERMAL_OVERLOAD, 1, NscConstants.PARAM_CHANNELS_ON_FOR_GROUND_FAULT_TEST, new List<int> { 3, 34 });
+            byte[] body = Frames.Concat(1, 1, 10, BitConverter.GetBytes(2u), BitConverter.GetBytes(4u));
+            Exchange(write, false, ObjectType.STANDARDIoChannel, 2, body);
+            Assert.Equal(new object[] { 1, BooleanResponseCodes.SET_ENABLE_THERMAL_OVERLOAD_TO_TRUE, 10, new List<int> { 3, 34 } },
+                Values(Fetch(write, false, ObjectType.STANDARDIoChannel, 2, body, true)));
+        }
     }
 }
