@@ -63,7 +63,8 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
 
         private static object[] Values(List<ParameterIdValue> values)
         {
-            return values.SelectMany(value => new object[] { value.ParameterId, value.Value }).ToArray();
+            return values.SelectMany(value => new object[] { value.ParameterId,
+                value.Value is DelayHoldTime time ? (time.Minute, time.Second) : value.Value }).ToArray();
         }
 
         private static byte[] Title(string text, int chars)
@@ -148,6 +149,22 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             Exchange(write, false, ObjectType.STANDARDIoChannel, 2, body);
             Assert.Equal(new object[] { 1, BooleanResponseCodes.SET_ENABLE_THERMAL_OVERLOAD_TO_TRUE, 10, new List<int> { 3, 34 } },
                 Values(Fetch(write, false, ObjectType.STANDARDIoChannel, 2, body, true)));
+        }
+
+        [Fact]
+        public void RomParametersAreReadAndWritten()
+        {
+            INonSafeApduFormatter read = Read(ChannelTypes.eRelayOutput, ObjectType.STANDARDIoChannel,
+                (int)DataElementIDs.DigoutIsolatedLegacyTamperStateMask, (int)DataElementIDs.DigoutIsolatedExpirationCounterValue, (int)DataElementIDs.DigoutMonitorHighChannelEnableMask);
+            Exchange(read, true, ObjectType.STANDARDIoChannel, 3, new byte[] { 10, 12, 15 });
+            byte[] answer = Frames.Concat(10, 1, 12, 2, 30, 15, BitConverter.GetBytes(0x11u), BitConverter.GetBytes(0x22u));
+            Assert.Equal(new object[] { 10, BooleanResponseCodes.Digout_out_of_Tamper, 12, (2, 30), 15, new uint[] { 0x11, 0x22 } },
+                Values(Fetch(read, true, ObjectType.STANDARDIoChannel, 3, answer)));
+
+            INonSafeApduFormatter write = Write(ChannelTypes.eRelayOutput, ObjectType.STANDARDIoChannel, 10, 1, 12, new List<byte> { 2, 30 });
+            byte[] body = Frames.Concat(10, 1, 12, 2, 30);
+            Exchange(write, false, ObjectType.STANDARDIoChannel, 2, body);
+            Assert.Equal(new object[] { 10, BooleanResponseCodes.UseHoldT1, 12, (2, 30) }, Values(Fetch(write, false, ObjectType.STANDARDIoChannel, 2, body)));
         }
     }
 }
