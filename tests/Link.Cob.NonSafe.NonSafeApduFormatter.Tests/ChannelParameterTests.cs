@@ -166,5 +166,21 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             Exchange(write, false, ObjectType.STANDARDIoChannel, 2, body);
             Assert.Equal(new object[] { 10, BooleanResponseCodes.UseHoldT1, 12, (2, 30) }, Values(Fetch(write, false, ObjectType.STANDARDIoChannel, 2, body)));
         }
+
+        [Theory]
+        [InlineData(ObjectType.CCB)]
+        [InlineData(ObjectType.STANDARDIoChannel)]
+        public void CcbParametersAreReadAndWritten(ObjectType objectType)
+        {
+            INonSafeApduFormatter read = Read(ChannelTypes.eCCB, objectType, (int)CCBParameterID.PARAM_AUDIBLE_ALARM_STATUS, (int)CCBParameterID.PARAM_END_DOOR_01_ACTIVE);
+            Exchange(read, true, objectType, 2, new byte[] { 0, 1 });
+            Assert.Equal(new object[] { 0, 3, 1, BooleanResponseCodes.True }, Values(Fetch(read, true, objectType, 2, new byte[] { 0, 3, 1, 1 })));
+
+            INonSafeApduFormatter write = Write(ChannelTypes.eCCB, objectType,
+                NSCCCBWriteParams.Param_nscCcbsRandomTimeoutValue, 7, NSCCCBWriteParams.Param_nscCcbsRandomDelayValue, 1);
+            byte[] body = { 0, 7, 1, 1 };
+            Exchange(write, false, objectType, 2, body);
+            Assert.Equal(new object[] { 0, 7, 1, BooleanResponseCodes.SUCCESS }, Values(Fetch(write, false, objectType, 2, body)));
+        }
     }
 }
