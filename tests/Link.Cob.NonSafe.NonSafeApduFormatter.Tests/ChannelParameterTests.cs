@@ -182,5 +182,19 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             Exchange(write, false, objectType, 2, body);
             Assert.Equal(new object[] { 0, 7, 1, BooleanResponseCodes.SUCCESS }, Values(Fetch(write, false, objectType, 2, body)));
         }
+
+        [Fact]
+        public void LocalPsuParametersAreReadAndWritten()
+        {
+            INonSafeApduFormatter read = Read(ChannelTypes.eCCB, ObjectType.LocalPsu, CcbCommandParameters.PARAM_ID_DOOR_STATUS, CcbCommandParameters.PARAM_ID_24V_PSU_1);
+            Exchange(read, true, ObjectType.LocalPsu, 2, new byte[] { 1, 3 });
+            Assert.Equal(new object[] { 1, BooleanResponseCodes.DOOR_OPEN, 3, 24 }, Values(Fetch(read, true, ObjectType.LocalPsu, 2, new byte[] { 1, 1, 3, 24 })));
+
+            INonSafeApduFormatter write = Write(ChannelTypes.eCCB, ObjectType.LocalPsu,
+                ExtChannelParamInfo.ANSC_NSC_NONSAFE_LOCAL_PSU_SUPPLY_SELECT, 1, ExtChannelParamInfo.ANSC_NSC_NONSAFE_EXT_PSU_CUTOFFVOLTAGE, 24);
+            byte[] body = { 0, 1, 2, 24 };
+            Exchange(write, false, ObjectType.LocalPsu, 2, body);
+            Assert.Equal(new object[] { 0, BooleanResponseCodes.SAFETY, 2, 24 }, Values(Fetch(write, false, ObjectType.LocalPsu, 2, body)));
+        }
     }
 }
