@@ -196,5 +196,18 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             Exchange(write, false, ObjectType.LocalPsu, 2, body);
             Assert.Equal(new object[] { 0, BooleanResponseCodes.SAFETY, 2, 24 }, Values(Fetch(write, false, ObjectType.LocalPsu, 2, body)));
         }
+
+        [Fact]
+        public void ModuleTagNameIsReadAndWritten()
+        {
+            INonSafeApduFormatter read = Read(ChannelTypes.eCCB, ObjectType.Module, 8);
+            Exchange(read, true, ObjectType.Module, 1, new byte[] { 8 });
+            byte[] tag = Frames.Concat(8, Title("Pump-1", 31));
+            Assert.Equal(new object[] { 8, "Pump-1" }, Values(Fetch(read, true, ObjectType.Module, 1, tag)));
+
+            INonSafeApduFormatter write = Write(ChannelTypes.eCCB, ObjectType.Module, 8, "Pump-1");
+            Exchange(write, false, ObjectType.Module, 1, tag);
+            Assert.Equal(new object[] { 8, "Pump-1" }, Values(Fetch(write, false, ObjectType.Module, 1, tag)));
+        }
     }
 }
