@@ -209,5 +209,36 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             Exchange(write, false, ObjectType.Module, 1, tag);
             Assert.Equal(new object[] { 8, "Pump-1" }, Values(Fetch(write, false, ObjectType.Module, 1, tag)));
         }
+
+        [Fact]
+        public void ShortWaitBadCrcAndFailingResultAreReported()
+        {
+            INonSafeApduFormatter read = Read(ChannelTypes.eAIM_4_20mA, ObjectType.STANDARDIoChannel, 0x55);
+            read.CreateApdu(CommandFormationType.eRequest);
+            Frames.Parse(read, CommandFormationType.eTimedResponse, Frames.Response(0x8006, 1), out bool waited);
+            Assert.False(waited);
+            read.CreateApdu(CommandFormationType.eFetchRequest);
+            List<byte> answer = Frames.WithCrc32(Frames.Response(0x8007, 0, 1, (byte)ObjectType.STANDARDIoChannel, OBJECT_ID, 0x55, 1));
+            answer[9]++;
+            IDataProvider parsed = Frames.Parse(read, CommandFormationType.eFetchResponse, answer, out bool ok);
+            Assert.False(ok);
+            Assert.Equal(CommandResponseResult.CRC_MISMATCH_AT_SERVER, parsed[CommandResponseDesc.CMD_RESULT_TYPE]);
+            parsed = Frames.Parse(read, CommandFormationType.eFetchResponse, Frames.WithCrc32(Frames.Response(0x8007, 2)), out ok);
+            Assert.False(ok);
+            Assert.Equal(2, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
+            Assert.Equal(CommandResponseResult.FAILURE_SPI_RESPONSE_CODE, parsed[CommandResponseDesc.CMD_RESULT_TYPE]);
+
+            INonSafeApduFormatter write = Write(ChannelTypes.eAIM_4_20mA, ObjectType.STANDARDIoChannel, CcbParameterId.ENABLE_DEVICE, "Disabled");
+            Assert.Equal(Frames.Concat(0x55, 0), write.CreateApdu(CommandFormationType.eFetchRequest).Skip(7).Take(2));
+            answer = Frames.WithCrc32(Frames.Response(0x8009, 0, 0xFE));
+            answer[5]++;
+            parsed = Frames.Parse(write, CommandFormationType.eFetchResponse, answer, out ok);
+            Assert.False(ok);
+            Assert.Equal(CommandResponseResult.CHECKSUM_FAILED, parsed[CommandResponseDesc.CMD_RESULT_TYPE]);
+            parsed = Frames.Parse(write, CommandFormationType.eFetchResponse, Frames.WithCrc32(Frames.Response(0x8009, 2)), out ok);
+            Assert.False(ok);
+            Assert.Equal(2, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
+            Assert.Equal(CommandResponseResult.PARSING_ERROR, parsed[CommandResponseDesc.CMD_RESULT_TYPE]);
+        }
     }
 }
