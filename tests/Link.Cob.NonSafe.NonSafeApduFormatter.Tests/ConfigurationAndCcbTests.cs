@@ -13,19 +13,9 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         private static readonly byte[] UDID_A = { 1, 2, 3, 4, 5, 6 };
         private static readonly byte[] UDID_B = { 9, 8, 7, 6, 5, 4 };
 
-        private static byte[] Request(ushort commandCode, params object[] body)
-        {
-            return Frames.Concat(Frames.SESSION, Frames.TRANSACTION, BitConverter.GetBytes(commandCode), Frames.Concat(body));
-        }
-
         private static byte[] WithCrc32(byte[] frame)
         {
             return Frames.Concat(frame, BitConverter.GetBytes(CRC.CalculateCRC32(frame)));
-        }
-
-        private static List<byte> Reply(ushort commandCode, params object[] data)
-        {
-            return Frames.Response(commandCode, Frames.Concat(data));
         }
 
         private static List<byte> CobiReply(params object[] data)
@@ -39,15 +29,15 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         public void ApplyConfigurationWaitsThenFetchesTheVersion()
         {
             INonSafeApduFormatter apply = Frames.Formatter(LinkCommandType.NscApplyConfiguration, Frames.Parameters(CcbCommandParameters.FILE_ID, (byte)3));
-            Assert.Equal(Request(0x002C, 3), apply.CreateApdu(CommandFormationType.GENERAL).ToArray());
-            IDataProvider parsed = Frames.Parse(apply, CommandFormationType.GENERAL, Reply(0x802C, 1, 5, 0), out bool ok);
+            Assert.Equal(Frames.Request(0x002C, 3), apply.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            IDataProvider parsed = Frames.Parse(apply, CommandFormationType.GENERAL, Frames.Response(0x802C, 1, 5, 0), out bool ok);
             Assert.True(ok);
             Assert.Equal(500, parsed[CommandResponseDesc.CMD_WAITDELAY_TIME]);
 
             INonSafeApduFormatter fetch = Frames.Formatter(LinkCommandType.NscApplyConfigurationFetch, Frames.Parameters());
-            Assert.Equal(Request(0x002D), fetch.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            Assert.Equal(Frames.Request(0x002D), fetch.CreateApdu(CommandFormationType.GENERAL).ToArray());
             byte[] timeStamp = { 12, 31, 0xE9, 0x07, 23, 59, 58 };
-            parsed = Frames.Parse(fetch, CommandFormationType.GENERAL, Reply(0x802D, 0, Encoding.Unicode.GetBytes("config".PadRight(21, '\0')), timeStamp, (byte)7, (byte)0, (byte)2, (byte)9, (byte)1, (byte)2, (byte)3, (byte)4), out ok);
+            parsed = Frames.Parse(fetch, CommandFormationType.GENERAL, Frames.Response(0x802D, 0, Encoding.Unicode.GetBytes("config".PadRight(21, '\0')), timeStamp, (byte)7, (byte)0, (byte)2, (byte)9, (byte)1, (byte)2, (byte)3, (byte)4), out ok);
             Assert.True(ok);
             ObjectDetailsForApplyConfig config = (ObjectDetailsForApplyConfig)parsed[CommandResponseDesc.PARSED_DATA];
             Assert.Equal("config", Frames.Text(config.ConfigVersionUserName));
@@ -62,8 +52,8 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         public void DeleteConfigurationReportsTheWait()
         {
             INonSafeApduFormatter formatter = Frames.Formatter(LinkCommandType.NscAnscDeleteConfiguration, Frames.Parameters());
-            Assert.Equal(Request(0x0032), formatter.CreateApdu(CommandFormationType.GENERAL).ToArray());
-            IDataProvider parsed = Frames.Parse(formatter, CommandFormationType.GENERAL, Reply(0x8032, 1, 7), out bool ok);
+            Assert.Equal(Frames.Request(0x0032), formatter.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            IDataProvider parsed = Frames.Parse(formatter, CommandFormationType.GENERAL, Frames.Response(0x8032, 1, 7), out bool ok);
             Assert.True(ok);
             Assert.Equal(CommandResponseCode.PROCESS_INPROGRESS, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
             Assert.Equal(700, parsed[CommandResponseDesc.CMD_WAITDELAY_TIME]);
@@ -74,15 +64,15 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         {
             INonSafeApduFormatter request = Frames.Formatter(LinkCommandType.NscTransferConfig,
                 Frames.Parameters(CcbCommandParameters.READEREQTYPE, ReadRequestType.READ_WITH_CCBID, CcbCommandParameters.CCB_ID, 2));
-            Assert.Equal(Request(0x0030, 2), request.CreateApdu(CommandFormationType.GENERAL).ToArray());
-            IDataProvider parsed = Frames.Parse(request, CommandFormationType.GENERAL, Reply(0x8030, 75, 3, 0), out bool ok);
+            Assert.Equal(Frames.Request(0x0030, 2), request.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            IDataProvider parsed = Frames.Parse(request, CommandFormationType.GENERAL, Frames.Response(0x8030, 75, 3, 0), out bool ok);
             Assert.True(ok);
             Assert.Equal(300, parsed[CommandResponseDesc.CMD_WAITDELAY_TIME]);
 
             INonSafeApduFormatter fetch = Frames.Formatter(LinkCommandType.NscTransferConfig,
                 Frames.Parameters(CcbCommandParameters.READEREQTYPE, ReadRequestType.READ_WITHOUT_CCBID));
-            Assert.Equal(Request(0x0031), fetch.CreateApdu(CommandFormationType.GENERAL).ToArray());
-            parsed = Frames.Parse(fetch, CommandFormationType.GENERAL, Reply(0x8031, 0), out ok);
+            Assert.Equal(Frames.Request(0x0031), fetch.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            parsed = Frames.Parse(fetch, CommandFormationType.GENERAL, Frames.Response(0x8031, 0), out ok);
             Assert.True(ok);
             Assert.Equal(CommandResponseCode.COMMAND_SUCCESS, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
         }
@@ -91,10 +81,10 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         public void ReadSystemSnapshotParsesCcbsPsusAndModules()
         {
             INonSafeApduFormatter formatter = Frames.Formatter(LinkCommandType.NscReadSystemSnapshot, Frames.Parameters());
-            Assert.Equal(WithCrc32(Request(0x002F, BitConverter.GetBytes(100))), formatter.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            Assert.Equal(WithCrc32(Frames.Request(0x002F, BitConverter.GetBytes(100))), formatter.CreateApdu(CommandFormationType.GENERAL).ToArray());
 
             byte[] module = Frames.Concat(17, UDID_B, 0x32, 1, 3, 2, 4, 3, 5, 4, 6);
-            List<byte> response = Frames.WithCrc32(Reply(0x802F, 0, UDID_A, 1, UDID_B, 2, 1, 7, UDID_A, 3, 10, 1, 11, 2, 12, 3, 13, 4, 1, module));
+            List<byte> response = Frames.WithCrc32(Frames.Response(0x802F, 0, UDID_A, 1, UDID_B, 2, 1, 7, UDID_A, 3, 10, 1, 11, 2, 12, 3, 13, 4, 1, module));
             IDataProvider parsed = Frames.Parse(formatter, CommandFormationType.GENERAL, response, out bool ok);
             Assert.True(ok);
             Assert.Equal(UDID_A, (List<byte>)parsed[CommandResponseDesc.MASTER_CCB_UDID]);
@@ -121,14 +111,14 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         {
             IDataProvider parameters = Frames.Parameters(CcbCommandParameters.OBJECT_TYPE, 1, CcbCommandParameters.OBJECT_IDENTIFIER, 2, CcbCommandParameters.MODULE_STATE, 3);
             INonSafeApduFormatter request = Frames.Formatter(LinkCommandType.NscChangeCcbStateRequest, parameters);
-            Assert.Equal(Request(0x001A, 1, 2, 3), request.CreateApdu(CommandFormationType.GENERAL).ToArray());
-            IDataProvider parsed = Frames.Parse(request, CommandFormationType.GENERAL, Reply(0x801A, 1, 4), out bool ok);
+            Assert.Equal(Frames.Request(0x001A, 1, 2, 3), request.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            IDataProvider parsed = Frames.Parse(request, CommandFormationType.GENERAL, Frames.Response(0x801A, 1, 4), out bool ok);
             Assert.True(ok);
             Assert.Equal(400, parsed[CommandResponseDesc.CMD_WAITDELAY_TIME]);
 
             INonSafeApduFormatter fetch = Frames.Formatter(LinkCommandType.NscChangeCcbStateFetch, Frames.Parameters());
-            Assert.Equal(Request(0x0022), fetch.CreateApdu(CommandFormationType.GENERAL).ToArray());
-            parsed = Frames.Parse(fetch, CommandFormationType.GENERAL, Reply(0x8022, 0, 1, 2, 5), out ok);
+            Assert.Equal(Frames.Request(0x0022), fetch.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            parsed = Frames.Parse(fetch, CommandFormationType.GENERAL, Frames.Response(0x8022, 0, 1, 2, 5), out ok);
             Assert.True(ok);
             ObjectDetailsAfterChangeState state = (ObjectDetailsAfterChangeState)parsed[CommandResponseDesc.PARSED_DATA];
             Assert.Equal(new byte[] { 1, 2, 5 }, new[] { state.ObjectType, state.ObjectId, state.State });
@@ -138,8 +128,8 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         public void FetchCcbDetailStatusReadsBothUdids()
         {
             INonSafeApduFormatter formatter = Frames.Formatter(LinkCommandType.NscFetchCcbDetailStatus, Frames.Parameters());
-            Assert.Equal(WithCrc32(Request(0x000B, 2, 4, 5)), formatter.CreateApdu(CommandFormationType.GENERAL).ToArray());
-            IDataProvider parsed = Frames.Parse(formatter, CommandFormationType.GENERAL, Frames.WithCrc32(Reply(0x800B, 0, 2, 4, UDID_A, 5, UDID_B)), out bool ok);
+            Assert.Equal(WithCrc32(Frames.Request(0x000B, 2, 4, 5)), formatter.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            IDataProvider parsed = Frames.Parse(formatter, CommandFormationType.GENERAL, Frames.WithCrc32(Frames.Response(0x800B, 0, 2, 4, UDID_A, 5, UDID_B)), out bool ok);
             Assert.True(ok);
             Ccb ccb = (Ccb)parsed[CommandResponseDesc.PARSED_DATA];
             Assert.Equal(UDID_A, ccb.MasterCcbUdId);
@@ -150,16 +140,16 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         public void RingNetworkStatusPollAndPlainRead()
         {
             INonSafeApduFormatter poll = Frames.Formatter(LinkCommandType.NscRingNetworkStatus, Frames.Parameters(CcbCommandParameters.RING_INIT_POLL_COMMAND, true));
-            Assert.Equal(WithCrc32(Request(0x000B, 3, 19, 20, 21)), poll.CreateApdu(CommandFormationType.GENERAL).ToArray());
-            IDataProvider parsed = Frames.Parse(poll, CommandFormationType.GENERAL, Frames.WithCrc32(Reply(0x800B, 0, 3, 19, 2, 20, 5, 21, UDID_B)), out bool ok);
+            Assert.Equal(WithCrc32(Frames.Request(0x000B, 3, 19, 20, 21)), poll.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            IDataProvider parsed = Frames.Parse(poll, CommandFormationType.GENERAL, Frames.WithCrc32(Frames.Response(0x800B, 0, 3, 19, 2, 20, 5, 21, UDID_B)), out bool ok);
             Assert.True(ok);
             Assert.Equal(Link.Cob.LinkInterfaces.RingNetworkStatus.INTIALIZED, parsed["RingNetworkStatus"]);
             Assert.Equal((byte)5, parsed["InitializedModuleCount"]);
             Assert.Equal(UDID_B, (List<byte>)parsed["ForeignModuleId"]);
 
             INonSafeApduFormatter read = Frames.Formatter(LinkCommandType.NscRingNetworkStatus, Frames.Parameters(CcbCommandParameters.RING_INIT_POLL_COMMAND, false));
-            Assert.Equal(WithCrc32(Request(0x000B, 1, 22)), read.CreateApdu(CommandFormationType.GENERAL).ToArray());
-            parsed = Frames.Parse(read, CommandFormationType.GENERAL, Frames.WithCrc32(Reply(0x800B, 0, 1, 22, 3)), out ok);
+            Assert.Equal(WithCrc32(Frames.Request(0x000B, 1, 22)), read.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            parsed = Frames.Parse(read, CommandFormationType.GENERAL, Frames.WithCrc32(Frames.Response(0x800B, 0, 1, 22, 3)), out ok);
             Assert.True(ok);
             Assert.Equal(Link.Cob.LinkInterfaces.RingNetworkStatus.NORMAL, parsed["RingNetworkStatus"]);
         }
@@ -168,14 +158,14 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         public void RingNetworkInitAndContinue()
         {
             INonSafeApduFormatter init = Frames.Formatter(LinkCommandType.NscRingNetworkInit, Frames.Parameters());
-            Assert.Equal(Request(0x000A, 0), init.CreateApdu(CommandFormationType.GENERAL).ToArray());
-            IDataProvider parsed = Frames.Parse(init, CommandFormationType.GENERAL, Reply(0x800A, 0), out bool ok);
+            Assert.Equal(Frames.Request(0x000A, 0), init.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            IDataProvider parsed = Frames.Parse(init, CommandFormationType.GENERAL, Frames.Response(0x800A, 0), out bool ok);
             Assert.True(ok);
             Assert.Equal(LinkCommandType.RING_NETWORK_INIT, parsed[CommandResponseDesc.CMD_NAME]);
 
             INonSafeApduFormatter next = Frames.Formatter(LinkCommandType.NscRingNetwork, Frames.Parameters(CcbCommandParameters.RING_CONTINUE_OPTION, 2));
-            Assert.Equal(Request(0x0037, 2), next.CreateApdu(CommandFormationType.GENERAL).ToArray());
-            parsed = Frames.Parse(next, CommandFormationType.GENERAL, Reply(0x8037, 0), out ok);
+            Assert.Equal(Frames.Request(0x0037, 2), next.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            parsed = Frames.Parse(next, CommandFormationType.GENERAL, Frames.Response(0x8037, 0), out ok);
             Assert.True(ok);
             Assert.Equal(LinkCommandType.RING_CONT, parsed[CommandResponseDesc.CMD_NAME]);
         }
@@ -237,15 +227,15 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         public void CrcSessionAndTransactionChecksGiveTheCodesResults()
         {
             IDataProvider poll = Frames.Parameters(CcbCommandParameters.RING_INIT_POLL_COMMAND, true);
-            List<byte> badCrc = Frames.WithCrc32(Reply(0x800B, 0, 1, 1, 2));
+            List<byte> badCrc = Frames.WithCrc32(Frames.Response(0x800B, 0, 1, 1, 2));
             badCrc[badCrc.Count - 1] ^= 0xFF;
             AssertRejected(LinkCommandType.NscRingNetworkStatus, poll, badCrc, false, CommandResponseResult.eCrcMismatch);
             AssertRejected(LinkCommandType.NscFetchCcbDetailStatus, Frames.Parameters(), badCrc, true, (int)CommandResponseCode.UnidentifiedResponse);
 
-            List<byte> otherSession = Reply(0x8032, 1, 7);
+            List<byte> otherSession = Frames.Response(0x8032, 1, 7);
             otherSession[0]++;
             AssertRejected(LinkCommandType.NscAnscDeleteConfiguration, Frames.Parameters(), otherSession, false, CommandResponseResult.eSessionIdMismatch);
-            List<byte> otherTransaction = Reply(0x8022, 0, 1, 2, 5);
+            List<byte> otherTransaction = Frames.Response(0x8022, 0, 1, 2, 5);
             otherTransaction[1]++;
             AssertRejected(LinkCommandType.NscChangeCcbStateFetch, Frames.Parameters(), otherTransaction, false, CommandResponseResult.eTransactionIdMismatch);
 
@@ -258,17 +248,17 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         [Fact]
         public void FailingResultsAndOtherCommandCodesGiveTheCodesResults()
         {
-            AssertRejected(LinkCommandType.NscApplyConfiguration, Frames.Parameters(CcbCommandParameters.FILE_ID, 3), Reply(0x802C, 6), false, 6);
-            AssertRejected(LinkCommandType.NscApplyConfigurationFetch, Frames.Parameters(), Reply(0x802D, 6), false, 6);
-            AssertRejected(LinkCommandType.NscAnscDeleteConfiguration, Frames.Parameters(), Reply(0x8032, 0), false, 0);
-            AssertRejected(LinkCommandType.NscTransferConfig, Frames.Parameters(CcbCommandParameters.READEREQTYPE, ReadRequestType.READ_WITH_CCBID, CcbCommandParameters.CCB_ID, 2), Reply(0x8030, 6), false, 6);
-            AssertRejected(LinkCommandType.NscReadSystemSnapshot, Frames.Parameters(), Frames.WithCrc32(Reply(0x802F, 6)), false, 6);
-            AssertRejected(LinkCommandType.NscChangeCcbStateRequest, Frames.Parameters(), Reply(0x801A, 0), false, 0);
-            AssertRejected(LinkCommandType.NscChangeCcbStateFetch, Frames.Parameters(), Reply(0x8022, 6), false, 6);
-            AssertRejected(LinkCommandType.NscFetchCcbDetailStatus, Frames.Parameters(), Frames.WithCrc32(Reply(0x800B, 6)), true, 6);
-            AssertRejected(LinkCommandType.NscRingNetworkStatus, Frames.Parameters(CcbCommandParameters.RING_INIT_POLL_COMMAND, true), Frames.WithCrc32(Reply(0x800B, 6)), false, 6);
-            AssertRejected(LinkCommandType.NscRingNetworkInit, Frames.Parameters(), Reply(0x800A, 6), false, 6);
-            AssertRejected(LinkCommandType.NscRingNetworkInit, Frames.Parameters(), Reply(0x8037, 0), false, CommandResponseResult.COMMAND_CODE_DID_NOT_MATCH);
+            AssertRejected(LinkCommandType.NscApplyConfiguration, Frames.Parameters(CcbCommandParameters.FILE_ID, 3), Frames.Response(0x802C, 6), false, 6);
+            AssertRejected(LinkCommandType.NscApplyConfigurationFetch, Frames.Parameters(), Frames.Response(0x802D, 6), false, 6);
+            AssertRejected(LinkCommandType.NscAnscDeleteConfiguration, Frames.Parameters(), Frames.Response(0x8032, 0), false, 0);
+            AssertRejected(LinkCommandType.NscTransferConfig, Frames.Parameters(CcbCommandParameters.READEREQTYPE, ReadRequestType.READ_WITH_CCBID, CcbCommandParameters.CCB_ID, 2), Frames.Response(0x8030, 6), false, 6);
+            AssertRejected(LinkCommandType.NscReadSystemSnapshot, Frames.Parameters(), Frames.WithCrc32(Frames.Response(0x802F, 6)), false, 6);
+            AssertRejected(LinkCommandType.NscChangeCcbStateRequest, Frames.Parameters(), Frames.Response(0x801A, 0), false, 0);
+            AssertRejected(LinkCommandType.NscChangeCcbStateFetch, Frames.Parameters(), Frames.Response(0x8022, 6), false, 6);
+            AssertRejected(LinkCommandType.NscFetchCcbDetailStatus, Frames.Parameters(), Frames.WithCrc32(Frames.Response(0x800B, 6)), true, 6);
+            AssertRejected(LinkCommandType.NscRingNetworkStatus, Frames.Parameters(CcbCommandParameters.RING_INIT_POLL_COMMAND, true), Frames.WithCrc32(Frames.Response(0x800B, 6)), false, 6);
+            AssertRejected(LinkCommandType.NscRingNetworkInit, Frames.Parameters(), Frames.Response(0x800A, 6), false, 6);
+            AssertRejected(LinkCommandType.NscRingNetworkInit, Frames.Parameters(), Frames.Response(0x8037, 0), false, CommandResponseResult.COMMAND_CODE_DID_NOT_MATCH);
             AssertRejected(LinkCommandType.NscCobiCcbMessage, Frames.Parameters(CcbCommandParameters.PARAMETER_COUNT, 1, CcbCommandParameters.PARAMETER_IDs, new List<int> { 6 }), CobiReply(6), true, CommandResponseCode.FAILURE);
 
             IDataProvider parsed = new DataProvider();

@@ -15,19 +15,14 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         private static readonly byte[] FILE_CRC = { 0xDE, 0xAD, 0xBE, 0xEF };
         private static readonly byte[] DATA = { 0x10, 0x20, 0x30 };
 
-        private static byte[] Request(ushort commandCode, params object[] body)
-        {
-            return Frames.Concat(Frames.SESSION, Frames.TRANSACTION, BitConverter.GetBytes(commandCode), Frames.Concat(body));
-        }
-
         private static byte[] RequestWithCrc32(ushort commandCode, params object[] body)
         {
-            return Frames.WithCrc32(Request(commandCode, body).ToList()).ToArray();
+            return Frames.WithCrc32(Frames.Request(commandCode, body).ToList()).ToArray();
         }
 
         private static List<byte> Answer(ushort commandCode, params object[] data)
         {
-            return Frames.WithCrc32(Frames.Response(commandCode, Frames.Concat(data)));
+            return Frames.WithCrc32(Frames.Response(commandCode, data));
         }
 
         private static IDataProvider FileParameters()
@@ -49,11 +44,11 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         public void GetFileInformationWaitsThenFetchesTheFileDetails()
         {
             INonSafeApduFormatter request = Frames.Formatter(LinkCommandType.NscGetFileInformation, FileParameters());
-            Assert.Equal(Request(0x25, FILE), request.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            Assert.Equal(Frames.Request(0x25, FILE), request.CreateApdu(CommandFormationType.GENERAL).ToArray());
             AssertWait(request, Frames.Response(0x8025, 1, 5), 5 * CcbCommandParameters.WAIT_CYCLE);
 
             INonSafeApduFormatter fetch = Frames.Formatter(LinkCommandType.NscGetFileInformationFetch, FileParameters());
-            Assert.Equal(Request(0x26), fetch.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            Assert.Equal(Frames.Request(0x26), fetch.CreateApdu(CommandFormationType.GENERAL).ToArray());
             IDataProvider parsed = Frames.Parse(fetch, CommandFormationType.GENERAL,
                 Answer(0x8026, 0, FILE, BitConverter.GetBytes(4096), STAMP_BYTES, FILE_CRC), out bool ok);
             Assert.True(ok);
@@ -105,7 +100,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             AssertWait(request, Answer(0x8027, 1, 2), 2 * CcbCommandParameters.WAIT_CYCLE);
 
             INonSafeApduFormatter fetch = Frames.Formatter(LinkCommandType.NscWriteFileDataBlockFetch, FileParameters());
-            Assert.Equal(Request(0x28), fetch.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            Assert.Equal(Frames.Request(0x28), fetch.CreateApdu(CommandFormationType.GENERAL).ToArray());
             IDataProvider parsed = Frames.Parse(fetch, CommandFormationType.GENERAL,
                 Answer(0x8028, 0, FILE, (byte)0x02, (byte)0x01, FILE_CRC), out bool ok);
             Assert.True(ok);
@@ -118,7 +113,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         public void ApplyFirmwareSendsTheFileIdAndReportsSuccess()
         {
             INonSafeApduFormatter formatter = Frames.Formatter(LinkCommandType.NscApplyFirmware, FileParameters());
-            Assert.Equal(Request(0x2A, FILE), formatter.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            Assert.Equal(Frames.Request(0x2A, FILE), formatter.CreateApdu(CommandFormationType.GENERAL).ToArray());
 
             IDataProvider parsed = Frames.Parse(formatter, CommandFormationType.GENERAL, Frames.Response(0x802A, 0), out bool ok);
             Assert.True(ok);

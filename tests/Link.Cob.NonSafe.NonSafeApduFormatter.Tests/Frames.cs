@@ -29,13 +29,16 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             return parameters;
         }
 
-        /// <summary>[session][transaction][command code LE][data...]</summary>
-        internal static List<byte> Response(ushort commandCode, params byte[] data)
+        /// <summary>Request frame: [session][transaction][command code LE][body...]</summary>
+        internal static byte[] Request(ushort commandCode, params object[] body)
         {
-            List<byte> frame = new List<byte> { SESSION, TRANSACTION };
-            frame.AddRange(BitConverter.GetBytes(commandCode));
-            frame.AddRange(data);
-            return frame;
+            return Concat(SESSION, TRANSACTION, BitConverter.GetBytes(commandCode), Concat(body));
+        }
+
+        /// <summary>Response frame: [session][transaction][command code LE][data...]</summary>
+        internal static List<byte> Response(ushort commandCode, params object[] data)
+        {
+            return Request(commandCode, data).ToList();
         }
 
         /// <summary>The frame with its CRC32 appended little-endian.</summary>

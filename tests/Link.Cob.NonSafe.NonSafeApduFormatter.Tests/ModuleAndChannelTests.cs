@@ -13,16 +13,6 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         private static readonly byte[] UDID_A = { 1, 2, 3, 4, 5, 6 };
         private static readonly byte[] UDID_B = { 0x11, 0x12, 0x13, 0x14, 0x15, 0x16 };
 
-        private static byte[] Header(ushort commandCode)
-        {
-            return Frames.Concat(Frames.SESSION, Frames.TRANSACTION, BitConverter.GetBytes(commandCode));
-        }
-
-        private static List<byte> Response(ushort commandCode, params object[] parts)
-        {
-            return Frames.Response(commandCode, Frames.Concat(parts));
-        }
-
         private static byte[] Crc32(params object[] parts)
         {
             return Frames.WithCrc32(Frames.Concat(parts).ToList()).ToArray();
@@ -52,9 +42,9 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         public void FetchModulesListsIdUdidAndState()
         {
             INonSafeApduFormatter formatter = Formatter(LinkCommandType.NscFetchModules, out List<byte> request);
-            Assert.Equal(Crc32(Header(0x000C)), request.ToArray());
+            Assert.Equal(Crc32(Frames.Request(0x000C)), request.ToArray());
 
-            IDataProvider parsed = Parse(formatter, Frames.WithCrc32(Response(0x800C, 0, 2, 5, UDID_A, 1, 9, UDID_B, 3)), true);
+            IDataProvider parsed = Parse(formatter, Frames.WithCrc32(Frames.Response(0x800C, 0, 2, 5, UDID_A, 1, 9, UDID_B, 3)), true);
             List<IoModule> modules = (List<IoModule>)parsed[CommandResponseDesc.PARSED_DATA];
             Assert.Equal(new[] { 5, 9 }, modules.Select(module => module.ModuleID));
             Assert.Equal(UDID_B, modules[1].UDID);
@@ -66,13 +56,13 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         public void ModuleFreeListListsIdsAndFlagsAnEmptyList()
         {
             INonSafeApduFormatter formatter = Formatter(LinkCommandType.ModuleIDFreeList, out List<byte> request);
-            Assert.Equal(Header(0x000D), request.ToArray());
+            Assert.Equal(Frames.Request(0x000D), request.ToArray());
 
-            IDataProvider parsed = Parse(formatter, Response(0x800D, 0, 3, 4, 7, 9), true);
+            IDataProvider parsed = Parse(formatter, Frames.Response(0x800D, 0, 3, 4, 7, 9), true);
             Assert.Equal(new List<int> { 4, 7, 9 }, parsed[CommandResponseDesc.PARSED_DATA]);
             Assert.Equal(CommandResponseCode.CMD_SUCCESS, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
 
-            parsed = Parse(formatter, Response(0x800D, 0, 0), true);
+            parsed = Parse(formatter, Frames.Response(0x800D, 0, 0), true);
             Assert.Empty((List<int>)parsed[CommandResponseDesc.PARSED_DATA]);
             Assert.Equal(CommandResponseResult.CMD_RESP_NO_FREE_MODULE_EXIST, parsed[CommandResponseDesc.CMD_RESULT_TYPE]);
         }
@@ -81,9 +71,9 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         public void GetForeignModuleListListsUdids()
         {
             INonSafeApduFormatter formatter = Formatter(LinkCommandType.NscGetForeignModuleList, out List<byte> request);
-            Assert.Equal(Crc32(Header(0x0038)), request.ToArray());
+            Assert.Equal(Crc32(Frames.Request(0x0038)), request.ToArray());
 
-            IDataProvider parsed = Parse(formatter, Frames.WithCrc32(Response(0x8038, 0, 2, UDID_A, UDID_B)), true);
+            IDataProvider parsed = Parse(formatter, Frames.WithCrc32(Frames.Response(0x8038, 0, 2, UDID_A, UDID_B)), true);
             List<List<byte>> udids = (List<List<byte>>)parsed[CommandResponseDesc.PARSED_DATA];
             Assert.Equal(new[] { UDID_A, UDID_B }, udids.Select(udid => udid.ToArray()));
             Assert.Equal(CommandResponseCode.CMD_SUCCESS, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
@@ -94,17 +84,17 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         {
             INonSafeApduFormatter formatter = Formatter(LinkCommandType.NscModuleIDAssignmentRequest, out List<byte> request,
                 CcbCommandParameters.MODULE_UDID, UDID_A.ToList(), CcbCommandParameters.MODULE_ID, 5);
-            Assert.Equal(Crc32(Header(0x000E), UDID_A, 5), request.ToArray());
+            Assert.Equal(Crc32(Frames.Request(0x000E), UDID_A, 5), request.ToArray());
 
-            IDataProvider parsed = Parse(formatter, Frames.WithCrc32(Response(0x800E, 0, Scrambled(UDID_B, 9))), true);
+            IDataProvider parsed = Parse(formatter, Frames.WithCrc32(Frames.Response(0x800E, 0, Scrambled(UDID_B, 9))), true);
             ModuleDetails details = (ModuleDetails)parsed[CommandResponseDesc.PARSED_DATA];
             Assert.Equal(UDID_B, details.UDID);
             Assert.Equal(9, details.ID);
             Assert.Equal(CommandResponseCode.SUCCESS, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
 
             formatter = Formatter(LinkCommandType.NscModuleIDAssignmentFetch, out request);
-            Assert.Equal(Header(0x000F), request.ToArray());
-            parsed = Parse(formatter, Response(0x800F, 0), true);
+            Assert.Equal(Frames.Request(0x000F), request.ToArray());
+            parsed = Parse(formatter, Frames.Response(0x800F, 0), true);
             Assert.Equal(CommandResponseCode.PROCESS_COMPLETE, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
         }
 
@@ -112,17 +102,17 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         public void SendChannelParamsConfirmWaitsOrSucceedsThenFetches()
         {
             INonSafeApduFormatter formatter = Formatter(LinkCommandType.NscModuleIDConfirm, out List<byte> request, CcbCommandParameters.DATA, 1);
-            Assert.Equal(Crc32(Header(0x0039), 1), request.ToArray());
+            Assert.Equal(Crc32(Frames.Request(0x0039), 1), request.ToArray());
 
-            IDataProvider parsed = Parse(formatter, Frames.WithCrc32(Response(0x8039, 1, 3)), true);
+            IDataProvider parsed = Parse(formatter, Frames.WithCrc32(Frames.Response(0x8039, 1, 3)), true);
             Assert.Equal(CommandResponseCode.RETRY_REQUIRED, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
             Assert.Equal(300, parsed[CommandResponseDesc.CMD_WAITDELAY_TIME]);
-            parsed = Parse(formatter, Frames.WithCrc32(Response(0x8039, 0)), true);
+            parsed = Parse(formatter, Frames.WithCrc32(Frames.Response(0x8039, 0)), true);
             Assert.Equal(CommandResponseCode.SUCCESS, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
 
             formatter = Formatter(LinkCommandType.NscModuleIDConfirmFetch, out request);
-            Assert.Equal(Header(0x0009), request.ToArray());
-            parsed = Parse(formatter, Response(0x8009, 0), true);
+            Assert.Equal(Frames.Request(0x0009), request.ToArray());
+            parsed = Parse(formatter, Frames.Response(0x8009, 0), true);
             Assert.Equal(CommandResponseCode.ACK, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
         }
 
@@ -130,12 +120,12 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         public void ModuleIdWriteConfirmWaitsOrSucceeds()
         {
             INonSafeApduFormatter formatter = Formatter(LinkCommandType.NscSendModuleIDConfirm, out List<byte> request, CcbCommandParameters.DATA, 1);
-            Assert.Equal(Crc32(Header(0x003B), 1), request.ToArray());
+            Assert.Equal(Crc32(Frames.Request(0x003B), 1), request.ToArray());
 
-            IDataProvider parsed = Parse(formatter, Frames.WithCrc32(Response(0x803B, 1, 4)), true);
+            IDataProvider parsed = Parse(formatter, Frames.WithCrc32(Frames.Response(0x803B, 1, 4)), true);
             Assert.Equal(CommandResponseCode.Pending, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
             Assert.Equal(400, parsed[CommandResponseDesc.CMD_WAITDELAY_TIME]);
-            parsed = Parse(formatter, Frames.WithCrc32(Response(0x803B, 0)), true);
+            parsed = Parse(formatter, Frames.WithCrc32(Frames.Response(0x803B, 0)), true);
             Assert.Equal(CommandResponseCode.Success, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
         }
 
@@ -144,15 +134,15 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         {
             INonSafeApduFormatter formatter = Formatter(LinkCommandType.NscAnscRemoveModule, out List<byte> request,
                 CcbCommandParameters.READEREQTYPE, ReadRequestType.Request, CcbCommandParameters.MODULE_UDID, UDID_A.ToList(), CcbCommandParameters.MODULE_ID, 5);
-            Assert.Equal(Frames.Concat(Header(27), UDID_A, 5), request.ToArray());
-            IDataProvider parsed = Parse(formatter, Response(0x801B, 1, 2), true);
+            Assert.Equal(Frames.Concat(Frames.Request(27), UDID_A, 5), request.ToArray());
+            IDataProvider parsed = Parse(formatter, Frames.Response(0x801B, 1, 2), true);
             Assert.Equal(CommandResponseCode.SUCCESS, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
             Assert.Equal(200, parsed[CommandResponseDesc.CMD_WAITDELAY_TIME]);
 
             formatter = Formatter(LinkCommandType.NscAnscRemoveModule, out request,
                 CcbCommandParameters.READEREQTYPE, ReadRequestType.Fetch, CcbCommandParameters.MODULE_ID, 5);
-            Assert.Equal(Header(28), request.ToArray());
-            parsed = Parse(formatter, Response(0x801C, 0, UDID_B), true);
+            Assert.Equal(Frames.Request(28), request.ToArray());
+            parsed = Parse(formatter, Frames.Response(0x801C, 0, UDID_B), true);
             ObjectDetailsForRemoveChannel removed = (ObjectDetailsForRemoveChannel)parsed[CommandResponseDesc.PARSED_DATA];
             Assert.Equal(UDID_B, removed.ModuleUdId);
             Assert.Equal(5, removed.ModuleID);
@@ -166,14 +156,14 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             INonSafeApduFormatter formatter = Formatter(LinkCommandType.NscAnscReplaceModule, out List<byte> request,
                 CcbCommandParameters.READEREQTYPE, ReadRequestType.SPI_WRITE, CcbCommandParameters.OLD_MODULE_UDID, UDID_A.ToList(),
                 CcbCommandParameters.NEW_MODULE_UDID, UDID_B.ToList(), CcbCommandParameters.MODULE_ID, 5);
-            Assert.Equal(Frames.Concat(Header(29), UDID_A, UDID_B, 5), request.ToArray());
-            IDataProvider parsed = Parse(formatter, Response(0x801D, 1, 3), true);
+            Assert.Equal(Frames.Concat(Frames.Request(29), UDID_A, UDID_B, 5), request.ToArray());
+            IDataProvider parsed = Parse(formatter, Frames.Response(0x801D, 1, 3), true);
             Assert.Equal(CommandResponseCode.SUCCESS, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
             Assert.Equal(300, parsed[CommandResponseDesc.CMD_WAITDELAY_TIME]);
 
             formatter = Formatter(LinkCommandType.NscAnscReplaceModule, out request, CcbCommandParameters.READEREQTYPE, ReadRequestType.SPI_READ);
-            Assert.Equal(Header(30), request.ToArray());
-            parsed = Parse(formatter, Response(0x801E, 0, UDID_B, UDID_A, 7), true);
+            Assert.Equal(Frames.Request(30), request.ToArray());
+            parsed = Parse(formatter, Frames.Response(0x801E, 0, UDID_B, UDID_A, 7), true);
             ObjectDetailsForReplaceModule replaced = (ObjectDetailsForReplaceModule)parsed[CommandResponseDesc.PARSED_DATA];
             Assert.Equal(UDID_B, replaced.CurrentModuleUdId);
             Assert.Equal(UDID_A, replaced.NewModuleUdID);
@@ -181,8 +171,8 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             Assert.Equal(0, replaced.ResponseResult);
 
             formatter = Formatter(LinkCommandType.NscGetAvailableModuleList, out request, CcbCommandParameters.MODULE_UDID, UDID_A.ToList());
-            Assert.Equal(Frames.Concat(Header(0x005B), UDID_A), request.ToArray());
-            parsed = Parse(formatter, Response(0x805B, 0, 2, UDID_B, UDID_A), true);
+            Assert.Equal(Frames.Concat(Frames.Request(0x005B), UDID_A), request.ToArray());
+            parsed = Parse(formatter, Frames.Response(0x805B, 0, 2, UDID_B, UDID_A), true);
             List<IoModule> compatible = (List<IoModule>)parsed[CommandResponseDesc.PARSED_DATA];
             Assert.Equal(new[] { UDID_B, UDID_A }, compatible.Select(module => module.UDID.ToArray()));
             Assert.Equal(CommandResponseCode.SUCCESS, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
@@ -192,9 +182,9 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         public void ChannelFreeListListsNonZeroIds()
         {
             INonSafeApduFormatter formatter = Formatter(LinkCommandType.ChannelIDFreeList, out List<byte> request, CcbCommandParameters.OBJECT_TYPE, 3);
-            Assert.Equal(Crc32(Header(0x0011), 3), request.ToArray());
+            Assert.Equal(Crc32(Frames.Request(0x0011), 3), request.ToArray());
 
-            IDataProvider parsed = Parse(formatter, Response(0x8011, 0, 3, 12, 0, 14), true);
+            IDataProvider parsed = Parse(formatter, Frames.Response(0x8011, 0, 3, 12, 0, 14), true);
             Assert.Equal(new List<int> { 12, 14 }, parsed[CommandResponseDesc.PARSED_DATA]);
             Assert.Equal(CommandResponseCode.PROCESS_COMPLETE, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
         }
@@ -204,23 +194,23 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         {
             INonSafeApduFormatter formatter = Formatter(LinkCommandType.NscChannelIDWriteRequest, out List<byte> request,
                 CcbCommandParameters.MODULE_ID, 5, CcbCommandParameters.CHANNEL_ID, 12, CcbCommandParameters.CHANNEL_NUMBER, 2);
-            Assert.Equal(Crc32(Header(18), 5, 2, 12), request.ToArray());
-            IDataProvider parsed = Parse(formatter, Frames.WithCrc32(Response(0x8012, 0, Scrambled(6, 3, 13))), true);
+            Assert.Equal(Crc32(Frames.Request(18), 5, 2, 12), request.ToArray());
+            IDataProvider parsed = Parse(formatter, Frames.WithCrc32(Frames.Response(0x8012, 0, Scrambled(6, 3, 13))), true);
             ModuleDetailsForChannel channel = (ModuleDetailsForChannel)parsed[CommandResponseDesc.PARSED_DATA];
             Assert.Equal(new byte[] { 6, 3, 13 }, new[] { channel.ModuleId, channel.ChannelNumber, channel.ChannelId });
             Assert.Equal(CommandResponseCode.SUCCESS, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
 
             formatter = Formatter(LinkCommandType.NscChannelIDFetch, out request);
-            Assert.Equal(Header(19), request.ToArray());
-            parsed = Parse(formatter, Response(0x8013, 0), true);
+            Assert.Equal(Frames.Request(19), request.ToArray());
+            parsed = Parse(formatter, Frames.Response(0x8013, 0), true);
             Assert.Equal(CommandResponseCode.CMD_SUCCESS, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
 
             formatter = Formatter(LinkCommandType.NscChannelIDWriteRequestReply, out request, CcbCommandParameters.DATA, 1);
-            Assert.Equal(Crc32(Header(0x003A), 1), request.ToArray());
-            parsed = Parse(formatter, Frames.WithCrc32(Response(0x803A, 1, 2)), true);
+            Assert.Equal(Crc32(Frames.Request(0x003A), 1), request.ToArray());
+            parsed = Parse(formatter, Frames.WithCrc32(Frames.Response(0x803A, 1, 2)), true);
             Assert.Equal(CommandResponseCode.Pending, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
             Assert.Equal(200, parsed[CommandResponseDesc.CMD_WAITDELAY_TIME]);
-            parsed = Parse(formatter, Frames.WithCrc32(Response(0x803A, 0)), true);
+            parsed = Parse(formatter, Frames.WithCrc32(Frames.Response(0x803A, 0)), true);
             Assert.Equal(CommandResponseCode.Success, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
         }
 
@@ -230,21 +220,21 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             INonSafeApduFormatter formatter = Formatter(LinkCommandType.NscAnscRemoveChannel, out List<byte> request,
                 CcbCommandParameters.READEREQTYPE, ReadRequestType.ChannelActionRequest, CcbCommandParameters.MODULE_UDID, UDID_A.ToList(),
                 CcbCommandParameters.MODULE_ID, 5, CcbCommandParameters.OBJECT_IDENTIFIER, 12);
-            Assert.Equal(Frames.Concat(Header(31), UDID_A, 5, 12), request.ToArray());
-            IDataProvider parsed = Parse(formatter, Response(0x801F, 1, 2), true);
+            Assert.Equal(Frames.Concat(Frames.Request(31), UDID_A, 5, 12), request.ToArray());
+            IDataProvider parsed = Parse(formatter, Frames.Response(0x801F, 1, 2), true);
             Assert.Equal(CommandResponseCode.NO_ERROR, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
             Assert.Equal(200, parsed[CommandResponseDesc.CMD_WAITDELAY_TIME]);
 
             int listMultiple = (int)EnumApduResults.LIST_MULTIPLE;
-            parsed = Parse(formatter, Response(0x801F, listMultiple, 2, 5, 6, 3, 12, 13, 14), true);
+            parsed = Parse(formatter, Frames.Response(0x801F, listMultiple, 2, 5, 6, 3, 12, 13, 14), true);
             List<List<int>> ids = (List<List<int>>)parsed[CommandResponseDesc.PARSED_DATA];
             Assert.Equal(new[] { 5, 6 }, ids[0]);
             Assert.Equal(new[] { 12, 13, 14 }, ids[1]);
             Assert.Equal(listMultiple, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
 
             formatter = Formatter(LinkCommandType.NscAnscRemoveChannel, out request, CcbCommandParameters.READEREQTYPE, ReadRequestType.ChannelStatusRequest);
-            Assert.Equal(Header(32), request.ToArray());
-            parsed = Parse(formatter, Response(0x8020, 0, UDID_B, 9, 21), true);
+            Assert.Equal(Frames.Request(32), request.ToArray());
+            parsed = Parse(formatter, Frames.Response(0x8020, 0, UDID_B, 9, 21), true);
             ObjectDetailsForRemoveChannel removed = (ObjectDetailsForRemoveChannel)parsed[CommandResponseDesc.PARSED_DATA];
             Assert.Equal(UDID_B, removed.ModuleUdId);
             Assert.Equal(9, removed.ModuleID);
@@ -257,9 +247,9 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         {
             INonSafeApduFormatter formatter = Formatter(LinkCommandType.NscGetCneChannelsOfInputChannel, out List<byte> request,
                 CcbCommandParameters.OBJECT_TYPE, 3, CcbCommandParameters.OBJECT_IDENTIFIER, 12);
-            Assert.Equal(Frames.Concat(Header(0x0034), 3, 12), request.ToArray());
+            Assert.Equal(Frames.Concat(Frames.Request(0x0034), 3, 12), request.ToArray());
 
-            IDataProvider parsed = Parse(formatter, Response(0x8034, 0, 2, 20, 21), true);
+            IDataProvider parsed = Parse(formatter, Frames.Response(0x8034, 0, 2, 20, 21), true);
             Assert.Equal(new List<int> { 20, 21 }, parsed[CommandResponseDesc.PARSED_DATA]);
             Assert.Equal(CommandResponseResult.SUCCESS, parsed[CommandResponseDesc.CMD_RESULT_TYPE]);
         }
@@ -271,9 +261,9 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         {
             object[] keys = fromCneScreen ? new object[] { CcbCommandParameters.IS_FROM_CNE_SCREEN, true } : new object[0];
             INonSafeApduFormatter formatter = Formatter(LinkCommandType.NscReadModuleEnabledChannels, out List<byte> request, keys);
-            Assert.Equal(Crc32(Header((ushort)commandCode)), request.ToArray());
+            Assert.Equal(Crc32(Frames.Request((ushort)commandCode)), request.ToArray());
 
-            List<byte> response = Frames.WithCrc32(Response((ushort)(commandCode | 0x8000), 0, 2, 12, 7, 0, 13, 0x08, 0x01, 1, 20, 9, 0));
+            List<byte> response = Frames.WithCrc32(Frames.Response((ushort)(commandCode | 0x8000), 0, 2, 12, 7, 0, 13, 0x08, 0x01, 1, 20, 9, 0));
             EnabledChannelList channels = (EnabledChannelList)Parse(formatter, response, true)[CommandResponseDesc.PARSED_DATA];
             Assert.Equal(new byte[] { 12, 13 }, channels.InputChannels.Select(channel => channel.ChannelID));
             Assert.Equal(new[] { (ModuleType)7, (ModuleType)0x108 }, channels.InputChannels.Select(channel => channel.ChannelType));
@@ -284,16 +274,16 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         [Fact]
         public void EmptyListsAreReportedAsEachParserSays()
         {
-            IDataProvider parsed = Parse(Formatter(LinkCommandType.NscFetchModules, out _), Frames.WithCrc32(Response(0x800C, 0, 0)), false);
+            IDataProvider parsed = Parse(Formatter(LinkCommandType.NscFetchModules, out _), Frames.WithCrc32(Frames.Response(0x800C, 0, 0)), false);
             Assert.Equal(CommandResponseResult.NoDataReceived, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
 
-            parsed = Parse(Formatter(LinkCommandType.NscGetForeignModuleList, out _), Frames.WithCrc32(Response(0x8038, 0, 0)), true);
+            parsed = Parse(Formatter(LinkCommandType.NscGetForeignModuleList, out _), Frames.WithCrc32(Frames.Response(0x8038, 0, 0)), true);
             Assert.Equal(CommandResponseResult.CMD_RESP_NO_FOREIGN_MODULE_EXIST, parsed[CommandResponseDesc.CMD_RESULT_TYPE]);
 
-            parsed = Parse(Formatter(LinkCommandType.ChannelIDFreeList, out _, CcbCommandParameters.OBJECT_TYPE, 3), Response(0x8011, 0, 0), true);
+            parsed = Parse(Formatter(LinkCommandType.ChannelIDFreeList, out _, CcbCommandParameters.OBJECT_TYPE, 3), Frames.Response(0x8011, 0, 0), true);
             Assert.Equal(CommandResponseResult.CmdRespNoData, parsed[CommandResponseDesc.CMD_RESULT_TYPE]);
 
-            parsed = Parse(Formatter(LinkCommandType.NscGetAvailableModuleList, out _, CcbCommandParameters.MODULE_UDID, UDID_A.ToList()), Response(0x805B, 0, 0), true);
+            parsed = Parse(Formatter(LinkCommandType.NscGetAvailableModuleList, out _, CcbCommandParameters.MODULE_UDID, UDID_A.ToList()), Frames.Response(0x805B, 0, 0), true);
             Assert.Equal(CommandResponseResult.CommandResendFailed, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
             Assert.Empty((List<IoModule>)parsed[CommandResponseDesc.PARSED_DATA]);
         }
@@ -301,18 +291,18 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         [Fact]
         public void WrongCrcOrSessionIsRejected()
         {
-            List<byte> corrupted = Frames.WithCrc32(Response(0x800C, 0, 1, 5, UDID_A, 1));
+            List<byte> corrupted = Frames.WithCrc32(Frames.Response(0x800C, 0, 1, 5, UDID_A, 1));
             corrupted[5] ^= 0xFF;
             IDataProvider parsed = Parse(Formatter(LinkCommandType.NscFetchModules, out _), corrupted, false);
             Assert.Equal(CommandResponseResult.eCrcMismatch, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
             Assert.Equal(CommandResponseResult.eCrcReceived, parsed[CommandResponseDesc.CMD_RESULT_TYPE]);
 
-            List<byte> otherSession = Response(0x800D, 0, 1, 4);
+            List<byte> otherSession = Frames.Response(0x800D, 0, 1, 4);
             otherSession[0] = Frames.SESSION + 1;
             parsed = Parse(Formatter(LinkCommandType.ModuleIDFreeList, out _), otherSession, false);
             Assert.Equal(CommandResponseResult.eSessionIdMismatch, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
 
-            otherSession = Response(0x8013, 0);
+            otherSession = Frames.Response(0x8013, 0);
             otherSession[0] = Frames.SESSION + 1;
             parsed = Parse(Formatter(LinkCommandType.NscChannelIDFetch, out _), otherSession, false);
             Assert.Equal(CommandResponseCode.CMD_APDU_CRC_ERR, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
@@ -324,24 +314,24 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             const byte FAILED = 0x05;
             List<(INonSafeApduFormatter, List<byte>)> cases = new List<(INonSafeApduFormatter, List<byte>)>
             {
-                (Formatter(LinkCommandType.NscFetchModules, out _), Frames.WithCrc32(Response(0x800C, FAILED))),
-                (Formatter(LinkCommandType.ModuleIDFreeList, out _), Response(0x800D, FAILED)),
-                (Formatter(LinkCommandType.NscGetForeignModuleList, out _), Frames.WithCrc32(Response(0x8038, FAILED))),
-                (Formatter(LinkCommandType.NscModuleIDAssignmentRequest, out _, CcbCommandParameters.MODULE_UDID, UDID_A.ToList()), Frames.WithCrc32(Response(0x800E, FAILED))),
-                (Formatter(LinkCommandType.NscModuleIDAssignmentFetch, out _), Response(0x800F, FAILED)),
-                (Formatter(LinkCommandType.NscModuleIDConfirm, out _), Frames.WithCrc32(Response(0x8039, FAILED))),
-                (Formatter(LinkCommandType.NscModuleIDConfirmFetch, out _), Response(0x8009, FAILED)),
-                (Formatter(LinkCommandType.NscSendModuleIDConfirm, out _), Frames.WithCrc32(Response(0x803B, FAILED))),
-                (Formatter(LinkCommandType.NscAnscRemoveModule, out _, CcbCommandParameters.READEREQTYPE, ReadRequestType.Fetch), Response(0x801C, FAILED)),
-                (Formatter(LinkCommandType.NscAnscReplaceModule, out _, CcbCommandParameters.READEREQTYPE, ReadRequestType.SPI_READ), Response(0x801E, FAILED)),
-                (Formatter(LinkCommandType.NscGetAvailableModuleList, out _, CcbCommandParameters.MODULE_UDID, UDID_A.ToList()), Response(0x805B, FAILED)),
-                (Formatter(LinkCommandType.ChannelIDFreeList, out _), Response(0x8011, FAILED)),
-                (Formatter(LinkCommandType.NscChannelIDWriteRequest, out _), Frames.WithCrc32(Response(0x8012, FAILED))),
-                (Formatter(LinkCommandType.NscChannelIDFetch, out _), Response(0x8013, FAILED)),
-                (Formatter(LinkCommandType.NscChannelIDWriteRequestReply, out _), Frames.WithCrc32(Response(0x803A, FAILED))),
-                (Formatter(LinkCommandType.NscAnscRemoveChannel, out _, CcbCommandParameters.READEREQTYPE, ReadRequestType.ChannelStatusRequest), Response(0x8020, FAILED)),
-                (Formatter(LinkCommandType.NscGetCneChannelsOfInputChannel, out _), Response(0x8034, FAILED)),
-                (Formatter(LinkCommandType.NscReadModuleEnabledChannels, out _), Frames.WithCrc32(Response(0x8021, FAILED))),
+                (Formatter(LinkCommandType.NscFetchModules, out _), Frames.WithCrc32(Frames.Response(0x800C, FAILED))),
+                (Formatter(LinkCommandType.ModuleIDFreeList, out _), Frames.Response(0x800D, FAILED)),
+                (Formatter(LinkCommandType.NscGetForeignModuleList, out _), Frames.WithCrc32(Frames.Response(0x8038, FAILED))),
+                (Formatter(LinkCommandType.NscModuleIDAssignmentRequest, out _, CcbCommandParameters.MODULE_UDID, UDID_A.ToList()), Frames.WithCrc32(Frames.Response(0x800E, FAILED))),
+                (Formatter(LinkCommandType.NscModuleIDAssignmentFetch, out _), Frames.Response(0x800F, FAILED)),
+                (Formatter(LinkCommandType.NscModuleIDConfirm, out _), Frames.WithCrc32(Frames.Response(0x8039, FAILED))),
+                (Formatter(LinkCommandType.NscModuleIDConfirmFetch, out _), Frames.Response(0x8009, FAILED)),
+                (Formatter(LinkCommandType.NscSendModuleIDConfirm, out _), Frames.WithCrc32(Frames.Response(0x803B, FAILED))),
+                (Formatter(LinkCommandType.NscAnscRemoveModule, out _, CcbCommandParameters.READEREQTYPE, ReadRequestType.Fetch), Frames.Response(0x801C, FAILED)),
+                (Formatter(LinkCommandType.NscAnscReplaceModule, out _, CcbCommandParameters.READEREQTYPE, ReadRequestType.SPI_READ), Frames.Response(0x801E, FAILED)),
+                (Formatter(LinkCommandType.NscGetAvailableModuleList, out _, CcbCommandParameters.MODULE_UDID, UDID_A.ToList()), Frames.Response(0x805B, FAILED)),
+                (Formatter(LinkCommandType.ChannelIDFreeList, out _), Frames.Response(0x8011, FAILED)),
+                (Formatter(LinkCommandType.NscChannelIDWriteRequest, out _), Frames.WithCrc32(Frames.Response(0x8012, FAILED))),
+                (Formatter(LinkCommandType.NscChannelIDFetch, out _), Frames.Response(0x8013, FAILED)),
+                (Formatter(LinkCommandType.NscChannelIDWriteRequestReply, out _), Frames.WithCrc32(Frames.Response(0x803A, FAILED))),
+                (Formatter(LinkCommandType.NscAnscRemoveChannel, out _, CcbCommandParameters.READEREQTYPE, ReadRequestType.ChannelStatusRequest), Frames.Response(0x8020, FAILED)),
+                (Formatter(LinkCommandType.NscGetCneChannelsOfInputChannel, out _), Frames.Response(0x8034, FAILED)),
+                (Formatter(LinkCommandType.NscReadModuleEnabledChannels, out _), Frames.WithCrc32(Frames.Response(0x8021, FAILED))),
             };
             foreach ((INonSafeApduFormatter formatter, List<byte> response) in cases)
             {

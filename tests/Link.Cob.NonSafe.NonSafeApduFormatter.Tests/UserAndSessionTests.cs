@@ -20,11 +20,6 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             return SHA256.HashData(Encoding.Unicode.GetBytes(password));
         }
 
-        private static byte[] Header(ushort commandCode)
-        {
-            return Frames.Concat(Frames.SESSION, Frames.TRANSACTION, BitConverter.GetBytes(commandCode));
-        }
-
         private static string Padded(string name)
         {
             return name.PadRight(ChannelStaticInfo.MAX_USER_NAME_SIZE_IN_CHAR, '\0');
@@ -75,7 +70,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             aes.Key = Hash("k3y");
             byte[] encryptedHash = aes.EncryptEcb(Hash("secret"), PaddingMode.None);
             Assert.NotEqual(Hash("secret"), encryptedHash);
-            Assert.Equal(Frames.Concat(Header(0x0001), BitConverter.GetBytes(100), Frames.UserName("admin"), encryptedHash), request.ToArray());
+            Assert.Equal(Frames.Concat(Frames.Request(0x0001), BitConverter.GetBytes(100), Frames.UserName("admin"), encryptedHash), request.ToArray());
         }
 
         [Fact]
@@ -83,7 +78,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         {
             INonSafeApduFormatter formatter = Frames.Formatter(LinkCommandType.SessionClose, Frames.Parameters());
 
-            Assert.Equal(Header(0x0002), formatter.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            Assert.Equal(Frames.Request(0x0002), formatter.CreateApdu(CommandFormationType.GENERAL).ToArray());
 
             List<byte> response = Frames.Response(0x8002, Frames.Concat((byte)0, Frames.UserName("config"), TIME_STAMP, (byte)5, (byte)0, (byte)3, (byte)9));
             IDataProvider parsed = Frames.Parse(formatter, CommandFormationType.GENERAL, response, out bool ok);
@@ -102,7 +97,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         {
             INonSafeApduFormatter formatter = Frames.Formatter(LinkCommandType.SessionKill, Credentials());
 
-            Assert.Equal(Frames.Concat(Header(0x0003), BitConverter.GetBytes(100), Frames.UserName("admin"), Hash("secret")),
+            Assert.Equal(Frames.Concat(Frames.Request(0x0003), BitConverter.GetBytes(100), Frames.UserName("admin"), Hash("secret")),
                 formatter.CreateApdu(CommandFormationType.GENERAL).ToArray());
 
             List<byte> response = Frames.Response(0x8003, Frames.Concat((byte)0, BitConverter.GetBytes(100), MASTER_UDID, Frames.UserName("config"),
@@ -123,7 +118,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         {
             INonSafeApduFormatter formatter = Frames.Formatter(LinkCommandType.RefreshSession, Frames.Parameters());
 
-            Assert.Equal(Header(0x005C), formatter.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            Assert.Equal(Frames.Request(0x005C), formatter.CreateApdu(CommandFormationType.GENERAL).ToArray());
 
             IDataProvider parsed = Frames.Parse(formatter, CommandFormationType.GENERAL, Frames.Response(0x805C, 0), out bool ok);
             Assert.True(ok);
@@ -134,7 +129,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         public void TransactionOpenGivesTheNewIdAndTransactionCloseClosesIt()
         {
             INonSafeApduFormatter open = Frames.Formatter(LinkCommandType.TransactionOpen, Frames.Parameters());
-            Assert.Equal(Header(0x0004), open.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            Assert.Equal(Frames.Request(0x0004), open.CreateApdu(CommandFormationType.GENERAL).ToArray());
             List<byte> opened = Frames.Response(0x8004, 0);
             opened[1] = 0x08;
             IDataProvider parsed = Frames.Parse(open, CommandFormationType.GENERAL, opened, out bool ok);
@@ -142,7 +137,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             Assert.Equal((byte)0x08, parsed[CommandResponseDesc.PARSED_DATA]);
 
             INonSafeApduFormatter close = Frames.Formatter(LinkCommandType.TransactionClose, Frames.Parameters());
-            Assert.Equal(Header(0x0005), close.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            Assert.Equal(Frames.Request(0x0005), close.CreateApdu(CommandFormationType.GENERAL).ToArray());
             parsed = Frames.Parse(close, CommandFormationType.GENERAL, Frames.Response(0x8005, 0), out ok);
             Assert.True(ok);
             Assert.Equal(Frames.TRANSACTION, parsed[CommandResponseDesc.PARSED_DATA]);
@@ -152,13 +147,13 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         public void NscLoginGivesTheAccessLevelAndNscLogoutLogsOut()
         {
             INonSafeApduFormatter login = Frames.Formatter(LinkCommandType.NscLogin, Credentials());
-            Assert.Equal(Frames.Concat(Header(0x0C01), Frames.UserName("admin"), Hash("secret")), login.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            Assert.Equal(Frames.Concat(Frames.Request(0x0C01), Frames.UserName("admin"), Hash("secret")), login.CreateApdu(CommandFormationType.GENERAL).ToArray());
             IDataProvider parsed = Frames.Parse(login, CommandFormationType.GENERAL, Frames.Response(0x8C01, 0, 3), out bool ok);
             Assert.True(ok);
             Assert.Equal(3, parsed["Response"]);
 
             INonSafeApduFormatter logout = Frames.Formatter(LinkCommandType.NscLogout, Frames.Parameters());
-            Assert.Equal(Header(0x0C02), logout.CreateApdu(CommandFormationType.GENERAL).ToArray());
+            Assert.Equal(Frames.Request(0x0C02), logout.CreateApdu(CommandFormationType.GENERAL).ToArray());
             parsed = Frames.Parse(logout, CommandFormationType.GENERAL, Frames.Response(0x8C02, 0), out ok);
             Assert.True(ok);
             Assert.Equal(CommandResponseCode.OK, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
@@ -169,13 +164,13 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         {
             INonSafeApduFormatter formatter = Frames.Formatter(LinkCommandType.AddUserReq, Credentials(CcbCommandParameters.PARAMETER_ID, UserRoles.USER_SPV));
 
-            Assert.Equal(Frames.Concat(Header(0x0014), Frames.UserName("admin"), (byte)UserRoles.USER_SPV, Hash("secret")),
+            Assert.Equal(Frames.Concat(Frames.Request(0x0014), Frames.UserName("admin"), (byte)UserRoles.USER_SPV, Hash("secret")),
                 formatter.CreateApdu(CommandFormationType.MODULE_CREATION_REQ).ToArray());
             IDataProvider parsed = Frames.Parse(formatter, CommandFormationType.MODULE_CREATION_REQ, Frames.Response(0x8014, 1, 3), out bool ok);
             Assert.True(ok);
             Assert.Equal(3 * CcbCommandParameters.WAIT_CYCLE, parsed[CommandResponseDesc.CMD_WAITDELAY_TIME]);
 
-            Assert.Equal(Header(0x0015), formatter.CreateApdu(CommandFormationType.MODULE_CONFIRMATION_REQ).ToArray());
+            Assert.Equal(Frames.Request(0x0015), formatter.CreateApdu(CommandFormationType.MODULE_CONFIRMATION_REQ).ToArray());
             parsed = Frames.Parse(formatter, CommandFormationType.MODULE_CONFIRMATION_REQ,
                 Frames.Response(0x8015, Frames.Concat((byte)0, Frames.UserName("admin"), (byte)2)), out ok);
             Assert.True(ok);
@@ -188,12 +183,12 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         {
             INonSafeApduFormatter formatter = Frames.Formatter(LinkCommandType.DeleteUserReq, Frames.Parameters(CcbCommandParameters.USERNAME, "bob"));
 
-            Assert.Equal(Frames.Concat(Header(0x0016), Frames.UserName("bob")), formatter.CreateApdu(CommandFormationType.CreateAPDU).ToArray());
+            Assert.Equal(Frames.Concat(Frames.Request(0x0016), Frames.UserName("bob")), formatter.CreateApdu(CommandFormationType.CreateAPDU).ToArray());
             IDataProvider parsed = Frames.Parse(formatter, CommandFormationType.CreateAPDU, Frames.Response(0x8016, 1, 2), out bool ok);
             Assert.True(ok);
             Assert.Equal(2 * CcbCommandParameters.WAIT_CYCLE, parsed[CommandResponseDesc.CMD_WAITDELAY_TIME]);
 
-            Assert.Equal(Header(0x0017), formatter.CreateApdu(CommandFormationType.NextAPDU).ToArray());
+            Assert.Equal(Frames.Request(0x0017), formatter.CreateApdu(CommandFormationType.NextAPDU).ToArray());
             parsed = Frames.Parse(formatter, CommandFormationType.NextAPDU, Frames.Response(0x8017, 0), out ok);
             Assert.True(ok);
             Assert.Equal(CommandResponseCode.Success, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
@@ -204,13 +199,13 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         {
             INonSafeApduFormatter formatter = Frames.Formatter(LinkCommandType.WritePasswordReq, Credentials(CcbCommandParameters.OLD_PASSWORD, "old"));
 
-            Assert.Equal(Frames.Concat(Header(0x0018), Frames.UserName("admin"), Hash("old"), Hash("secret")),
+            Assert.Equal(Frames.Concat(Frames.Request(0x0018), Frames.UserName("admin"), Hash("old"), Hash("secret")),
                 formatter.CreateApdu(CommandFormationType.COMPLETE_APDU).ToArray());
             IDataProvider parsed = Frames.Parse(formatter, CommandFormationType.COMPLETE_APDU, Frames.Response(0x8018, 1, 4), out bool ok);
             Assert.True(ok);
             Assert.Equal(4 * CcbCommandParameters.WAIT_CYCLE, parsed[CommandResponseDesc.CMD_WAITDELAY_TIME]);
 
-            Assert.Equal(Header(0x0019), formatter.CreateApdu(CommandFormationType.FETCH_RESPONSE_APDU).ToArray());
+            Assert.Equal(Frames.Request(0x0019), formatter.CreateApdu(CommandFormationType.FETCH_RESPONSE_APDU).ToArray());
             parsed = Frames.Parse(formatter, CommandFormationType.FETCH_RESPONSE_APDU,
                 Frames.Response(0x8019, Frames.Concat((byte)0, Frames.UserName("admin"))), out ok);
             Assert.True(ok);
@@ -223,13 +218,13 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             string[] names = Enumerable.Range(1, 12).Select(number => "user" + number).ToArray();
 
             INonSafeApduFormatter first = Frames.Formatter(LinkCommandType.GetUsersReq, Frames.Parameters());
-            Assert.Equal(Frames.WithCrc32(Header(0x002E).ToList()), first.CreateApdu(CommandFormationType.GENERAL));
+            Assert.Equal(Frames.WithCrc32(Frames.Request(0x002E).ToList()), first.CreateApdu(CommandFormationType.GENERAL));
             IDataProvider parsed = Frames.Parse(first, CommandFormationType.GENERAL, UserList(0x802E, 12, names), out bool ok);
             Assert.True(ok);
             AssertUsers(parsed, true, names.Take(10).ToArray());
 
             INonSafeApduFormatter next = Frames.Formatter(LinkCommandType.NscGetNextUsers, Frames.Parameters());
-            Assert.Equal(Frames.WithCrc32(Header(0x005A).ToList()), next.CreateApdu(CommandFormationType.GENERAL));
+            Assert.Equal(Frames.WithCrc32(Frames.Request(0x005A).ToList()), next.CreateApdu(CommandFormationType.GENERAL));
             parsed = Frames.Parse(next, CommandFormationType.GENERAL, UserList(0x805A, 12, names.Skip(10).ToArray()), out ok);
             Assert.True(ok);
             AssertUsers(parsed, false, names.Skip(10).ToArray());
