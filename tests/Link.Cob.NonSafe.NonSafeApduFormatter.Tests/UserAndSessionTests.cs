@@ -60,11 +60,27 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         }
 
         [Fact]
-        public void SessionOpenWithRandomKeySendsTheHashEncryptedWithTheKey()
+        public void SessionOpenSendsTheHashPlainOrEncryptedWithTheKeyAndParsesTheSession()
         {
-            IDataProvider parameters = Credentials(CcbCommandParameters.RANDOM_KEY, CredentialsEncryptionUtility.Encrypt("k3y"));
+            INonSafeApduFormatter formatter = Frames.Formatter(LinkCommandType.SessionOpen, Credentials());
 
-            List<byte> request = Frames.Formatter(LinkCommandType.SessionOpen, parameters).CreateApdu(CommandFormationType.GENERAL);
+            Assert.Equal(Frames.Concat(Frames.Request(0x0001), BitConverter.GetBytes(100), Frames.UserName("admin"), Hash("secret")),
+                formatter.CreateApdu(CommandFormationType.GENERAL).ToArray());
+
+            List<byte> response = Frames.Response(0x8001, Frames.Concat((byte)0, BitConverter.GetBytes(100), MASTER_UDID, Frames.UserName("config"),
+                TIME_STAMP, (byte)5, (byte)0, (byte)3, (byte)9, (byte)2, Frames.UserName("admin"), (byte)0x44));
+            IDataProvider parsed = Frames.Parse(formatter, CommandFormationType.GENERAL, response, out bool ok);
+            Assert.True(ok);
+            ObjectDetailsForSessionManager session = (ObjectDetailsForSessionManager)parsed[CommandResponseDesc.PARSED_DATA];
+            Assert.Equal(Frames.SESSION, session.SessionId);
+            Assert.Equal(MASTER_UDID, session.ActiveMasterCcbUdId);
+            Assert.Equal("config", Frames.Text(session.ConfigVersionUserName));
+            Assert.Equal("admin", Frames.Text(session.UserName));
+            Assert.Equal(2, session.UserAccessLevel);
+            Assert.Equal(0x44, session.SourceAddress);
+
+            IDataProvider withKey = Credentials(CcbCommandParameters.RANDOM_KEY, CredentialsEncryptionUtility.Encrypt("k3y"));
+            List<byte> request = Frames.Formatter(LinkCommandType.SessionOpen, withKey).CreateApdu(CommandFormationType.GENERAL);
 
             using Aes aes = Aes.Create();
             aes.Key = Hash("k3y");
