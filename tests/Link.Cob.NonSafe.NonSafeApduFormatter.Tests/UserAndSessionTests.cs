@@ -30,6 +30,19 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             return Frames.Parameters(new object[] { CcbCommandParameters.USERNAME, "admin", CcbCommandParameters.PASSWORD, "secret" }.Concat(more).ToArray());
         }
 
+        /// <summary>Request of a session command: application id 100, the user "admin" and the password field.</summary>
+        private static byte[] CredentialsRequest(ushort commandCode, byte[] password)
+        {
+            return Frames.Concat(Frames.Request(commandCode), BitConverter.GetBytes(100), Frames.UserName("admin"), password);
+        }
+
+        /// <summary>Session details answer: application id, master UDID, config version (user "config") and the session's user.</summary>
+        private static List<byte> SessionAnswer(ushort commandCode, string userName)
+        {
+            return Frames.Response(commandCode, Frames.Concat((byte)0, BitConverter.GetBytes(100), MASTER_UDID, Frames.UserName("config"),
+                TIME_STAMP, (byte)5, (byte)0, (byte)3, (byte)9, (byte)2, Frames.UserName(userName), (byte)0x44));
+        }
+
         private static List<byte> UserList(ushort commandCode, int total, params string[] names)
         {
             List<byte> data = new List<byte> { 0, (byte)total };
@@ -64,11 +77,10 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         {
             INonSafeApduFormatter formatter = Frames.Formatter(LinkCommandType.SessionOpen, Credentials());
 
-            Assert.Equal(Frames.Concat(Frames.Request(0x0001), BitConverter.GetBytes(100), Frames.UserName("admin"), Hash("secret")),
+            Assert.Equal(CredentialsRequest(0x0001, Hash("secret")),
                 formatter.CreateApdu(CommandFormationType.GENERAL).ToArray());
 
-            List<byte> response = Frames.Response(0x8001, Frames.Concat((byte)0, BitConverter.GetBytes(100), MASTER_UDID, Frames.UserName("config"),
-                TIME_STAMP, (byte)5, (byte)0, (byte)3, (byte)9, (byte)2, Frames.UserName("admin"), (byte)0x44));
+            List<byte> response = SessionAnswer(0x8001, "admin");
             IDataProvider parsed = Frames.Parse(formatter, CommandFormationType.GENERAL, response, out bool ok);
             Assert.True(ok);
             ObjectDetailsForSessionManager session = (ObjectDetailsForSessionManager)parsed[CommandResponseDesc.PARSED_DATA];
@@ -86,7 +98,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             aes.Key = Hash("k3y");
             byte[] encryptedHash = aes.EncryptEcb(Hash("secret"), PaddingMode.None);
             Assert.NotEqual(Hash("secret"), encryptedHash);
-            Assert.Equal(Frames.Concat(Frames.Request(0x0001), BitConverter.GetBytes(100), Frames.UserName("admin"), encryptedHash), request.ToArray());
+            Assert.Equal(CredentialsRequest(0x0001, encryptedHash), request.ToArray());
         }
 
         [Fact]
@@ -113,11 +125,10 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         {
             INonSafeApduFormatter formatter = Frames.Formatter(LinkCommandType.SessionKill, Credentials());
 
-            Assert.Equal(Frames.Concat(Frames.Request(0x0003), BitConverter.GetBytes(100), Frames.UserName("admin"), Hash("secret")),
+            Assert.Equal(CredentialsRequest(0x0003, Hash("secret")),
                 formatter.CreateApdu(CommandFormationType.GENERAL).ToArray());
 
-            List<byte> response = Frames.Response(0x8003, Frames.Concat((byte)0, BitConverter.GetBytes(100), MASTER_UDID, Frames.UserName("config"),
-                TIME_STAMP, (byte)5, (byte)0, (byte)3, (byte)9, (byte)2, Frames.UserName("other"), (byte)0x44));
+            List<byte> response = SessionAnswer(0x8003, "other");
             IDataProvider parsed = Frames.Parse(formatter, CommandFormationType.GENERAL, response, out bool ok);
             Assert.True(ok);
             ObjectDetailsForSessionManager session = (ObjectDetailsForSessionManager)parsed[CommandResponseDesc.PARSED_DATA];
