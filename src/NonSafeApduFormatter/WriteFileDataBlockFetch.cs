@@ -48,7 +48,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         dataOffset += 1;
                         parsedResponse[CommandResponseDesc.FILE_ID] = responseApdu[dataOffset];
                         dataOffset += (Message.BYTE_ONE);
-                        parsedResponse[CommandResponseDesc.FILE_DATA_BLOCK_NUMBER] = BitConverter.ToInt16(
+                        parsedResponse[CommandResponseDesc.FILE_DATA_BLOCK_NUMBER] = BitConverter.ToUInt16(
                                                                                     responseApdu.GetRange(dataOffset, Message.BYTE_TWO).ToArray(), 0);
                         dataOffset += (Message.BYTE_TWO);
                         parsedResponse[CommandResponseDesc.FILE_CRC] = responseApdu.GetRange(dataOffset, Message.BYTE_FOUR).ToArray();

@@ -102,10 +102,10 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             INonSafeApduFormatter fetch = Frames.Formatter(LinkCommandType.NscWriteFileDataBlockFetch, FileParameters());
             Assert.Equal(Frames.Request(0x28), fetch.CreateApdu(CommandFormationType.GENERAL).ToArray());
             IDataProvider parsed = Frames.Parse(fetch, CommandFormationType.GENERAL,
-                Answer(0x8028, 0, FILE, (byte)0x02, (byte)0x01, FILE_CRC), out bool ok);
+                Answer(0x8028, 0, FILE, (byte)0x05, (byte)0xA0, FILE_CRC), out bool ok);
             Assert.True(ok);
             Assert.Equal(FILE, parsed[CommandResponseDesc.FILE_ID]);
-            Assert.Equal((short)0x0102, parsed[CommandResponseDesc.FILE_DATA_BLOCK_NUMBER]);
+            Assert.Equal((ushort)0xA005, parsed[CommandResponseDesc.FILE_DATA_BLOCK_NUMBER]);
             Assert.Equal(FILE_CRC, parsed[CommandResponseDesc.FILE_CRC]);
         }
 
