@@ -520,6 +520,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             catch (Exception ex)
             {
                 LinkTraceLog.WriteLine(ex.Message + ex.StackTrace);
+                throw;
             }
 
             return ccbMessage;
@@ -1087,6 +1088,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         parsingStatus = false;
                         responseData[CommandResponseDesc.CMD_RESPONSE_CODE] = ResponseCode;
                         responseData[CommandResponseDesc.PARSED_DATA] = CommandResponseResult.COMMAND_FAILED;
+                        responseData[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.COMMAND_FAILED;
                     }
                     }
                     else

@@ -86,6 +86,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             catch (Exception ex)
             {
                 LinkTraceLog.WriteLine(ex.Message + ex.StackTrace);
+                throw;
             }
 
             return ccbMessage;
@@ -214,6 +215,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         returnValue = false;
                         responseData[CommandResponseDesc.CMD_RESPONSE_CODE] = ResponseCode;
                         responseData[CommandResponseDesc.PARSED_DATA] = CommandResponseResult.INVALID_RESPONSECODE;
+                        responseData[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.INVALID_RESPONSECODE;
                     }
 
                 }

@@ -32,6 +32,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             catch (Exception ex)
             {
                 LinkTraceLog.WriteLine(ex.Message + ex.StackTrace);
+                throw;
             }
             return ccbMessage;
         }
@@ -82,6 +83,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                             for (int index = 0; index < numOfParameters; index++)
                             {
                                 ParameterIdValue newValue = new ParameterIdValue();
+                                enumValue = BooleanResponseCodes.INVALID;
                                 if (index == 0)
                                 {
                                     CurrentParameterOffset = dataOffset + 1;

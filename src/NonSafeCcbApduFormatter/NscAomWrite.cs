@@ -105,6 +105,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                 } 
             } catch (Exception e) {
                 LinkTraceLog.WriteLine(e.Message + e.StackTrace);
+                throw;
             }
 
             return ccbMessage;
@@ -273,6 +274,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 						retValue = false;
                         responseData[CommandResponseDesc.CMD_RESPONSE_CODE]= ResponseCode;
                         responseData[CommandResponseDesc.PARSED_DATA] = CommandResponseResult.CommandFailure;
+                        responseData[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.CommandFailure;
                     }
                 } else {
                     retValue = false;
@@ -287,6 +289,9 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
             } catch (Exception e) {
                 LinkTraceLog.WriteLine(e.Message + e.StackTrace);
+                retValue = false;
+                responseData[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.CommandFailure;
+                responseData[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.EXCEPTION;
             }
             return retValue;
         }

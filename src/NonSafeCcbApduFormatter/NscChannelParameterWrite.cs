@@ -177,6 +177,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
             } catch (Exception e) {
                 LinkTraceLog.WriteLine(e.Message + e.StackTrace);
+                throw;
             }
 
             return ccbMessage;

@@ -80,13 +80,15 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             byte[] answer = Frames.Concat(0x58, BitConverter.GetBytes(4.5f), 0x55, 1);
             Assert.Equal(new object[] { 0x58, 4.5f, 0x55, BooleanResponseCodes.BOOLSHORTIDENABLED },
                 Values(Fetch(read, true, ObjectType.STANDARDIoChannel, 2, answer)));
+            Assert.Equal(new object[] { 0x55, BooleanResponseCodes.BOOLSHORTIDENABLED, 0x56, BooleanResponseCodes.INVALID },
+                Values(Fetch(read, true, ObjectType.STANDARDIoChannel, 2, new byte[] { 0x55, 1, 0x56, 2 })));
 
-            INonSafeApduFormatter write = Write(ChannelTypes.eAIM_4_20mA, ObjectType.STANDARDIoChannel,
-                CcbParameterId.ENABLE_DEVICE, "Enabled", CcbParameterId.SENSOR_LOW_LIMIT, "4.5", CcbParameterId.ALGORITHM_TITLE, "Gas");
-            byte[] body = Frames.Concat(0x55, 1, 0x58, BitConverter.GetBytes(4.5f), 0x5A, Title("Gas", 21));
-            Exchange(write, false, ObjectType.STANDARDIoChannel, 3, body);
-            Assert.Equal(new object[] { 0x55, BooleanResponseCodes.ALARM_ON, 0x58, 4.5f, 0x5A, "Gas" },
-                Values(Fetch(write, false, ObjectType.STANDARDIoChannel, 3, body)));
+            INonSafeApduFormatter write = Write(ChannelTypes.eAIM_4_20mA, ObjectType.STANDARDIoChannel, CcbParameterId.ENABLE_DEVICE, "Enabled",
+                CcbParameterId.SENSOR_LOW_LIMIT, "4.5", CcbParameterId.ALGORITHM_TITLE, "Gas", CcbParameterId.TRIGGER_TIME_DELAY, 5);
+            byte[] body = Frames.Concat(0x55, 1, 0x58, BitConverter.GetBytes(4.5f), 0x5A, Title("Gas", 21), 0x5E, 5);
+            Exchange(write, false, ObjectType.STANDARDIoChannel, 4, body);
+            Assert.Equal(new object[] { 0x55, BooleanResponseCodes.ALARM_ON, 0x58, 4.5f, 0x5A, "Gas", 0x5E, 5 },
+                Values(Fetch(write, false, ObjectType.STANDARDIoChannel, 4, body)));
         }
 
         [Fact]
@@ -103,6 +105,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             Exchange(write, false, ObjectType.SafetyIoChannel, 3, body);
             Assert.Equal(new object[] { 85, 2.5f, NscDefines.FAULT_INHIBIT_ENABLE, BooleanResponseCodes.NumericReplyFalse, NscDefines.FAULT_INHIBIT_DELAY, (ushort)300 },
                 Values(Fetch(write, false, ObjectType.SafetyIoChannel, 3, body)));
+            Assert.Empty(Write(ChannelTypes.eAIM_mVBridge, ObjectType.SafetyIoChannel, NscDefines.LTEL_CLOCK_OFFSET, "6").CreateApdu(CommandFormationType.eRequest));
         }
 
         [Fact]
@@ -117,6 +120,10 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             byte[] body = Frames.Concat(12, 1, 14, BitConverter.GetBytes(7.25f));
             Exchange(write, false, ObjectType.STANDARDIoChannel, 2, body);
             Assert.Equal(new object[] { 12, BooleanResponseCodes.False, 14, 7.25f }, Values(Fetch(write, false, ObjectType.STANDARDIoChannel, 2, body, true)));
+            IDataProvider parsed = Frames.Parse(write, CommandFormationType.eFetchResponse,
+                Frames.WithCrc32(Frames.Response(0x8009, 0, 2, (byte)ObjectType.STANDARDIoChannel, OBJECT_ID, 14)), out bool ok);
+            Assert.False(ok);
+            Assert.Equal(CommandResponseResult.CommandFailure, parsed[CommandResponseDesc.CMD_RESULT_TYPE]);
         }
 
         [Fact]
@@ -142,6 +149,10 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             Exchange(read, true, ObjectType.STANDARDIoChannel, 2, new byte[] { 0, 4 });
             byte[] answer = Frames.Concat(0, 1, 4, BitConverter.GetBytes(0x11u), BitConverter.GetBytes(0x22u));
             Assert.Equal(new object[] { 0, BooleanResponseCodes.True, 4, new uint[] { 0x11, 0x22 } }, Values(Fetch(read, true, ObjectType.STANDARDIoChannel, 2, answer)));
+            IDataProvider parsed = Frames.Parse(read, CommandFormationType.eFetchResponse, Frames.WithCrc32(Frames.Response(0x8007, 0, 1,
+                (byte)ObjectType.STANDARDIoChannel, OBJECT_ID, (int)CommandParameterType.DO_SAFETY_FR_ENABLED_DO, 1, new byte[5])), out bool ok);
+            Assert.True(ok);
+            Assert.Equal(BooleanResponseCodes.SAFETY_FR_ENABLED, parsed["ReturnData"]);
 
             INonSafeApduFormatter write = Write(ChannelTypes.eDO, ObjectType.STANDARDIoChannel,
                 NscConstants.PARAM_ENABLE_THERMAL_OVERLOAD, 1, NscConstants.PARAM_CHANNELS_ON_FOR_GROUND_FAULT_TEST, new List<int> { 3, 34 });

@@ -81,6 +81,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             catch (Exception ex)
             {
                 LinkTraceLog.WriteLine(ex.Message + ex.StackTrace);
+                throw;
             }
             return ccbMessage;
 

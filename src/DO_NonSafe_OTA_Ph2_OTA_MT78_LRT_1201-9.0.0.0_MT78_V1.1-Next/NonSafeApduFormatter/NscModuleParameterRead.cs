@@ -44,6 +44,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             catch (Exception ex)
             {
                 LinkTraceLog.WriteLine(ex.Message + ex.StackTrace);
+                throw;
             }
             return ccbMessage;
         }
@@ -74,7 +75,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         result = true;
                         responseData[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.SUCCESS;
                         responseData[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.NO_ERROR;
-                        commandWaitTime = CcbCommandParameters.WAIT_CYCLE * Convert.ToInt32(spiResponse[index]);
+                        commandWaitTime = CcbCommandParameters.WAIT_CYCLE * Convert.ToInt32(spiResponse[index + 1]);
                         responseData[CommandResponseDesc.CMD_WAITDELAY_TIME] = commandWaitTime;
 
                     }
@@ -147,6 +148,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         responseData[CommandResponseDesc.CMD_RESPONSE_CODE] = ResponseCode;
 
                         responseData[CommandResponseDesc.PARSED_DATA] = CommandResponseResult.FAILED;
+                        responseData[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.FAILED;
                     }
                 }
                 else

@@ -90,6 +90,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     catch (Exception ex)
                     {
                         LinkTraceLog.WriteLine(ex.Message + ex.StackTrace);
+                        throw;
                     }
                 }//using binary
             }//using MemoryStream

@@ -301,11 +301,11 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         iResult = ResponseParser.ExtractBoolEnum(temp);
                         if (iResult == 0)
                         {
-                            result = BooleanResponseCodes.SAFETY_FR_ENABLED;
+                            result = BooleanResponseCodes.SAFETY_FR_DISABLED;
                         }
                         else if (iResult == 1)
                         {
-                            result = BooleanResponseCodes.SAFETY_FR_DISABLED;
+                            result = BooleanResponseCodes.SAFETY_FR_ENABLED;
                         }
                         responseData["ReturnData"] = result;
                         break;

@@ -71,6 +71,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             {
                 LinkTraceLog.WriteLine("Parsing Error Parameter ID - " + ParameterID.ToString());
                 LinkTraceLog.WriteLine(ex.Message + ex.StackTrace);
+                throw;
             }
             return ccbMessage;
         }
@@ -145,6 +146,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         result = false;
                         responseData[CommandResponseDesc.CMD_RESPONSE_CODE] = ResponseCode;
                         responseData[CommandResponseDesc.PARSED_DATA] = CommandResponseResult.COMMAND_FAILED;
+                        responseData[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.COMMAND_FAILED;
                     }
                 }
                 else

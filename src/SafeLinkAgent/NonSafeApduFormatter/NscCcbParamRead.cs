@@ -41,6 +41,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
               catch (Exception ex)
              {
                  LinkTraceLog.WriteLine(ex.Message + ex.StackTrace);            
+                 throw;
              }
          
             return ccbMessage;
@@ -78,7 +79,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         responseData[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.HardResetRqrd;
                         responseData[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.Success;
 
-                        waitDelay = (CcbCommandParameters.WAIT_CYCLE) * Convert.ToInt32(spiResponse[i]);
+                        waitDelay = (CcbCommandParameters.WAIT_CYCLE) * Convert.ToInt32(spiResponse[i + 1]);
                         responseData[CommandResponseDesc.CMD_WAITDELAY_TIME] = waitDelay;
 
                     }
@@ -197,6 +198,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         Status = false;
                         responseData[CommandResponseDesc.CMD_RESPONSE_CODE] = ResponseCode;
                         responseData[CommandResponseDesc.PARSED_DATA] = CommandResponseResult.Discard;
+                        responseData[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.Discard;
                     }
 
                 }

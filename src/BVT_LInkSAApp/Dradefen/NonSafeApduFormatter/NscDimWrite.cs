@@ -121,6 +121,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             catch (Exception ex)
             {
                 LinkTraceLog.WriteLine(ex.Message + ex.StackTrace);
+                throw;
             }
             return this.ccbMessage;
         }
@@ -196,6 +197,10 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     else if (responseValue == 3)
                                     {
                                         paramValue.Value = PsuEventType.SET_TO_ONE;
+                                    }
+                                    else
+                                    {
+                                        paramValue.Value = responseValue;
                                     }
                                     ParameterValueList.Add(paramValue);
                                     this.CurrentParameterOffset += 1;
@@ -332,6 +337,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         isParsed = false;
                         responseData[CommandResponseDesc.CMD_RESPONSE_CODE] = this.ResponseCode;
                         responseData[CommandResponseDesc.PARSED_DATA] = CommandResponseResult.REQUEST_FAILED;
+                        responseData[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.REQUEST_FAILED;
                     }
                 }
                 else

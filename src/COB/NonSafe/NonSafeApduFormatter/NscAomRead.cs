@@ -55,6 +55,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             catch (Exception e)
             {
                 LinkTraceLog.WriteLine(e.Message + e.StackTrace);
+                throw;
             }
             return ccbMessage;
         }
@@ -268,6 +269,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                             returnValue = false;
                             responseData[CommandResponseDesc.CMD_RESPONSE_CODE] = ResponseCode;
                             responseData[CommandResponseDesc.PARSED_DATA] = CommandResponseResult.FAIL;
+                            responseData[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.FAIL;
                         }
                     }
                     else

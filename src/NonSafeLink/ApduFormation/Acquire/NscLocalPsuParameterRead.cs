@@ -58,6 +58,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             catch (Exception ex)
             {
                 LinkTraceLog.WriteLine(ex.Message + ex.StackTrace);
+                throw;
             }
 
             return this.ccbMessage;
@@ -92,7 +93,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                             retVal = true;
                             responseData[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.CmdRespSuccess;
                             responseData[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.PROCESS_COMPLETE;
-                            int execTime = CcbCommandParameters.WAIT_CYCLE * Convert.ToInt32(spiResponse[infoLength]);
+                            int execTime = CcbCommandParameters.WAIT_CYCLE * Convert.ToInt32(spiResponse[infoLength + 1]);
                             responseData[CommandResponseDesc.CMD_WAITDELAY_TIME] = execTime;
                         }
                         else
@@ -119,6 +120,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                 for (int index = 0; index < paramCount; index++)
                                 {
                                     ParameterIdValue psuParameter = new ParameterIdValue();
+                                    temp = BooleanResponseCodes.UNKOWN_VALID;
                                     if (index == 0)
                                     {
                                         this.CurrentParameterOffset = ++infoLength;
@@ -201,6 +203,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                 retVal = false;
                                 responseData[CommandResponseDesc.CMD_RESPONSE_CODE] = this.ResponseCode;
                                 responseData[CommandResponseDesc.PARSED_DATA] = CommandResponseResult.CmdRespError;
+                                responseData[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.CmdRespError;
                             }
                         }
                         else

@@ -46,6 +46,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             {
                 
                 LinkTraceLog.WriteLine(ex.Message + ex.StackTrace);
+                throw;
               
             }
             return ccbMessage;
@@ -348,6 +349,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         bRetValue = false;
                         responseData[CommandResponseDesc.CMD_RESPONSE_CODE] = ResponseCode;
                         responseData[CommandResponseDesc.PARSED_DATA] = CommandResponseResult.STATUS_UNKNOWN;
+                        responseData[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.STATUS_UNKNOWN;
                     }
                 }
 

@@ -84,6 +84,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             catch (Exception ex)
             {
                 Utility.LinkTraceLog.WriteLine(ex.Message + ex.StackTrace);
+                throw;
             }
             return ccbMessage;
         }
@@ -206,6 +207,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         Status = false;
                         responseData[CommandResponseDesc.CMD_RESPONSE_CODE] = ResponseCode;
                         responseData[CommandResponseDesc.PARSED_DATA] = CommandResponseResult.CMD_FAILURE;
+                        responseData[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.CMD_FAILURE;
                     }
                 }
                 else

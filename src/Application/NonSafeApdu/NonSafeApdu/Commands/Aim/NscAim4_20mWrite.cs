@@ -438,6 +438,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                 {
                     LinkTraceLog.WriteLine("Parsing Error Parameter ID - " + ParameterID.ToString());
                     LinkTraceLog.WriteLine(ex.Message + ex.StackTrace);
+                    throw;
                 }
             return ccbMessage;
         }
@@ -538,11 +539,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                                 case (int)Link.Cob.NonSafe.Utility.CcbParameterId.TRIGGER_TIME_DELAY:
                                     rawData = message.GetRange(CurrentParameterOffset, 1).ToArray();
-                                    conditionId = ResponseParser.ExtractBoolEnum(rawData);
-                                    if (conditionId == 0) { booleanResponse = BooleanResponseCodes.ALARM_DELAY_OFF; }
-                                    else if (conditionId == 1) { booleanResponse = BooleanResponseCodes.ALARM_DELAY_ON; }
-                                    paramValue.Value =
-                                    booleanResponse;
+                                    paramValue.Value = ResponseParser.ExtractInt32(rawData);
                                     ParameterValueList.Add(paramValue);
                                     CurrentParameterOffset = CurrentParameterOffset + 1;
                                     break;
@@ -592,11 +589,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                                 case (int)Link.Cob.NonSafe.Utility.CcbParameterId.ALARM_MAX_DELAY:
                                     rawData = message.GetRange(CurrentParameterOffset, 1).ToArray();
-                                    conditionId = ResponseParser.ExtractBoolEnum(rawData);
-                                    if (conditionId == 0) { booleanResponse = BooleanResponseCodes.ALARM_DELAY_OFF; }
-                                    else if (conditionId == 1) { booleanResponse = BooleanResponseCodes.ALARM_DELAY_ON; }
-                                    paramValue.Value =
-                                    booleanResponse;
+                                    paramValue.Value = ResponseParser.ExtractInt32(rawData);
                                     ParameterValueList.Add(paramValue);
                                     CurrentParameterOffset = CurrentParameterOffset + 1;
                                     break;
@@ -646,11 +639,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                                 case (int)Link.Cob.NonSafe.Utility.CcbParameterId.ALARM_MIN_DELAY:
                                     rawData = message.GetRange(CurrentParameterOffset, 1).ToArray();
-                                    conditionId = ResponseParser.ExtractBoolEnum(rawData);
-                                    if (conditionId == 0) { booleanResponse = BooleanResponseCodes.ALARM_DELAY_OFF; }
-                                    else if (conditionId == 1) { booleanResponse = BooleanResponseCodes.ALARM_DELAY_ON; }
-                                    paramValue.Value =
-                                    booleanResponse;
+                                    paramValue.Value = ResponseParser.ExtractInt32(rawData);
                                     ParameterValueList.Add(paramValue);
                                     CurrentParameterOffset = CurrentParameterOffset + 1;
                                     break;
@@ -700,11 +689,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                                 case (int)Link.Cob.NonSafe.Utility.CcbParameterId.HIGH_TOLERANCE_1_DELAY:
                                     rawData = message.GetRange(CurrentParameterOffset, 1).ToArray();
-                                    conditionId = ResponseParser.ExtractBoolEnum(rawData);
-                                    if (conditionId == 0) { booleanResponse = BooleanResponseCodes.ALARM_DELAY_OFF; }
-                                    else if (conditionId == 1) { booleanResponse = BooleanResponseCodes.ALARM_DELAY_ON; }
-                                    paramValue.Value =
-                                    booleanResponse;
+                                    paramValue.Value = ResponseParser.ExtractInt32(rawData);
                                     ParameterValueList.Add(paramValue);
                                     CurrentParameterOffset = CurrentParameterOffset + 1;
                                     break;
@@ -754,11 +739,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                                 case (int)Link.Cob.NonSafe.Utility.CcbParameterId.HIGH_TOLERANCE_2_DELAY:
                                     rawData = message.GetRange(CurrentParameterOffset, 1).ToArray();
-                                    conditionId = ResponseParser.ExtractBoolEnum(rawData);
-                                    if (conditionId == 0) { booleanResponse = BooleanResponseCodes.ALARM_DELAY_OFF; }
-                                    else if (conditionId == 1) { booleanResponse = BooleanResponseCodes.ALARM_DELAY_ON; }
-                                    paramValue.Value =
-                                    booleanResponse;
+                                    paramValue.Value = ResponseParser.ExtractInt32(rawData);
                                     ParameterValueList.Add(paramValue);
                                     CurrentParameterOffset = CurrentParameterOffset + 1;
                                     break;

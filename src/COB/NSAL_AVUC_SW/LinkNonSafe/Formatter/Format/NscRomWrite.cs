@@ -166,6 +166,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             catch (Exception exception)
             {
                 LinkTraceLog.WriteLine(exception.Message + exception.StackTrace);
+                throw;
             }
             return ccbMessage;
         }
@@ -450,6 +451,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         blnResponseParsed = false;
                         responseData[CommandResponseDesc.CMD_RESPONSE_CODE] = ResponseCode;
                         responseData[CommandResponseDesc.PARSED_DATA] = CommandResponseResult.MessageRejected;
+                        responseData[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.MessageRejected;
                     }
                 }
                 else

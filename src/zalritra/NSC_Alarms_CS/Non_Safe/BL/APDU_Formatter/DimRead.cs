@@ -37,6 +37,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             catch (System.Exception ex)
             {
                 LinkTraceLog.WriteLine(ex.Message + ex.StackTrace);
+                throw;
 
             }
             return ccbMessage;
@@ -271,6 +272,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         status = false;
                         responseData[CommandResponseDesc.CMD_RESPONSE_CODE] = ResponseCode;
                         responseData[CommandResponseDesc.PARSED_DATA] = CommandResponseResult.ERROR_INVALID_RESPONSE;
+                        responseData[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.ERROR_INVALID_RESPONSE;
 
                     }
                 }

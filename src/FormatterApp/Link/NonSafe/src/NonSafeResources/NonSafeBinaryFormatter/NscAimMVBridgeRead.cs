@@ -45,6 +45,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 			catch (Exception exception)
 			{
 				LinkTraceLog.WriteLine(exception.Message+exception.StackTrace);
+				throw;
 			}
 			
 			return ccbMessage;

@@ -814,6 +814,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             {
                 LinkTraceLog.WriteLine("Parsing Error!!!! " + this.ParameterID.ToString());
                 LinkTraceLog.WriteLine(ex.Message + ex.StackTrace);
+                throw;
             }
 
             return base.ccbMessage;
