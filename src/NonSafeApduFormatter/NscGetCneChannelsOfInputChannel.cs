@@ -83,7 +83,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     else
                     {
                         status = false;
-                        parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseResult.SERVER_CRC_MISMATCH;
+                        parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseResult.INVALID_COMMANDCODE;
                     }
                 }
                 else

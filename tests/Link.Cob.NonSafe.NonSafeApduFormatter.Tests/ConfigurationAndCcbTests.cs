@@ -33,6 +33,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             IDataProvider parsed = Frames.Parse(apply, CommandFormationType.GENERAL, Frames.Response(0x802C, 1, 5, 0), out bool ok);
             Assert.True(ok);
             Assert.Equal(500, parsed[CommandResponseDesc.CMD_WAITDELAY_TIME]);
+            Assert.Equal(CommandResponseCode.PROCESS_INPROGRESS, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
 
             INonSafeApduFormatter fetch = Frames.Formatter(LinkCommandType.NscApplyConfigurationFetch, Frames.Parameters());
             Assert.Equal(Frames.Request(0x002D), fetch.CreateApdu(CommandFormationType.GENERAL).ToArray());
@@ -152,6 +153,9 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             parsed = Frames.Parse(read, CommandFormationType.GENERAL, Frames.WithCrc32(Frames.Response(0x800B, 0, 1, 22, 3)), out ok);
             Assert.True(ok);
             Assert.Equal(Link.Cob.LinkInterfaces.RingNetworkStatus.NORMAL, parsed["RingNetworkStatus"]);
+            parsed = Frames.Parse(read, CommandFormationType.GENERAL, Frames.WithCrc32(Frames.Response(0x800B, 5, 1, 22, 3)), out ok);
+            Assert.False(ok);
+            Assert.Equal(5, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
         }
 
         [Fact]

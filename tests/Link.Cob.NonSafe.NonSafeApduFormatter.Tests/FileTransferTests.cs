@@ -65,7 +65,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             INonSafeApduFormatter request = Frames.Formatter(LinkCommandType.NscSetFileInformation, FileParameters());
             Assert.Equal(RequestWithCrc32(0x23, FILE, BitConverter.GetBytes(4096), STAMP_BYTES, FILE_CRC, DATA),
                 request.CreateApdu(CommandFormationType.GENERAL).ToArray());
-            AssertWait(request, Frames.Response(0x8023, 1, 4), 4 * CcbCommandParameters.WAIT_CYCLE);
+            AssertWait(request, Answer(0x8023, 1, 4), 4 * CcbCommandParameters.WAIT_CYCLE);
 
             INonSafeApduFormatter fetch = Frames.Formatter(LinkCommandType.NscSetFileInformationFetch, FileParameters());
             Assert.Equal(RequestWithCrc32(0x24), fetch.CreateApdu(CommandFormationType.GENERAL).ToArray());
@@ -143,8 +143,10 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
                 (int)CommandResponseResult.CMD_RESP_CRC_VERIFICATION_FAILED);
             AssertRefused(LinkCommandType.NscSetFileInformationFetch, Corrupted(new List<byte>(info)), CommandResponseResult.RESPONSE_CRC_MISMATCH,
                 CommandResponseResult.RESPONSE_CRC_MISMATCH);
+            AssertRefused(LinkCommandType.NscSetFileInformation, Corrupted(Answer(0x8023, 1, 4)), CommandResponseResult.eCrcReceived,
+                CommandResponseResult.eCrcMismatch);
             AssertRefused(LinkCommandType.NscReadFileDataBlock, Corrupted(Answer(0x8029, 0, FILE, (byte)2, (byte)1, DATA)),
-                CommandResponseResult.ERROR, CommandResponseResult.ERROR);
+                CommandResponseResult.ERROR, (int)CommandResponseCode.CRC);
             AssertRefused(LinkCommandType.NscWriteFileDataBlock, Corrupted(Answer(0x8027, 1, 2)), CommandResponseResult.CRC_CHECK_FAILED,
                 CommandResponseResult.CRC_CHECK_FAILED);
             AssertRefused(LinkCommandType.NscWriteFileDataBlockFetch, Corrupted(Answer(0x8028, 0, FILE, (byte)2, (byte)1, FILE_CRC)),
@@ -156,7 +158,9 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
         {
             AssertRefused(LinkCommandType.NscGetFileInformation, Frames.Response(0x8025, 7), CommandResponseResult.STATUS_UNKNOWN, 7);
             AssertRefused(LinkCommandType.NscGetFileInformationFetch, Answer(0x8026, 7), CommandResponseResult.CMD_RESP_NACK, 7);
-            AssertRefused(LinkCommandType.NscSetFileInformation, Frames.Response(0x8023, 7), CommandResponseResult.MessageRejected, 7);
+            AssertRefused(LinkCommandType.NscSetFileInformation, Answer(0x8023, 7), CommandResponseResult.MessageRejected, 7);
+            AssertRefused(LinkCommandType.NscSetFileInformation, Answer(0x8024, 1, 4), CommandResponseResult.MessageRejected,
+                CommandResponseResult.CmdRespInvalidCmdCode);
             AssertRefused(LinkCommandType.NscSetFileInformationFetch, Answer(0x8024, 7), CommandResponseResult.RESULT_TYPE_FAILURE, 7);
             AssertRefused(LinkCommandType.NscReadFileDataBlock, Answer(0x8029, 7), CommandResponseResult.FAIL, 7);
             AssertRefused(LinkCommandType.NscReadFileDataBlock, Answer(0x8027, 0, FILE, (byte)2, (byte)1, DATA), CommandResponseResult.FAIL, 0);

@@ -138,6 +138,9 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             IDataProvider parsed = Parse(formatter, Frames.Response(0x801B, 1, 2), true);
             Assert.Equal(CommandResponseCode.SUCCESS, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
             Assert.Equal(200, parsed[CommandResponseDesc.CMD_WAITDELAY_TIME]);
+            parsed = Parse(formatter, Frames.Response(0x801B, 0), true);
+            Assert.Equal(CommandResponseCode.SUCCESS, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
+            Assert.Equal(0, parsed[CommandResponseDesc.CMD_WAITDELAY_TIME]);
 
             formatter = Formatter(LinkCommandType.NscAnscRemoveModule, out request,
                 CcbCommandParameters.READEREQTYPE, ReadRequestType.Fetch, CcbCommandParameters.MODULE_ID, 5);
@@ -224,6 +227,9 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             IDataProvider parsed = Parse(formatter, Frames.Response(0x801F, 1, 2), true);
             Assert.Equal(CommandResponseCode.NO_ERROR, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
             Assert.Equal(200, parsed[CommandResponseDesc.CMD_WAITDELAY_TIME]);
+            parsed = Parse(formatter, Frames.Response(0x801F, 0), true);
+            Assert.Equal(CommandResponseCode.NO_ERROR, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
+            Assert.Equal(0, parsed[CommandResponseDesc.CMD_WAITDELAY_TIME]);
 
             int listMultiple = (int)EnumApduResults.LIST_MULTIPLE;
             parsed = Parse(formatter, Frames.Response(0x801F, listMultiple, 2, 5, 6, 3, 12, 13, 14), true);
@@ -284,7 +290,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter.Tests
             Assert.Equal(CommandResponseResult.CmdRespNoData, parsed[CommandResponseDesc.CMD_RESULT_TYPE]);
 
             parsed = Parse(Formatter(LinkCommandType.NscGetAvailableModuleList, out _, CcbCommandParameters.MODULE_UDID, UDID_A.ToList()), Frames.Response(0x805B, 0, 0), true);
-            Assert.Equal(CommandResponseResult.CommandResendFailed, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
+            Assert.Equal(CommandResponseCode.SUCCESS, parsed[CommandResponseDesc.CMD_RESPONSE_CODE]);
             Assert.Empty((List<IoModule>)parsed[CommandResponseDesc.PARSED_DATA]);
         }
 

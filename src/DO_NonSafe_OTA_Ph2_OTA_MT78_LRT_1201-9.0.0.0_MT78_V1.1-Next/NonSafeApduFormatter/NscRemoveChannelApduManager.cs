@@ -124,8 +124,10 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                             else if (ResponseCode == Convert.ToInt32(EnumApduResults.SUCCESS_NSC))
                             {
+                                parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.NO_ERROR;
                                 parsedResponse[CommandResponseDesc.CMD_WAITDELAY_TIME] =
                                     iCurrentOffset; 
+                                CompleteResponseSuccesful = true;
                             }
 
                             else if (ResponseCode == Convert.ToInt32(EnumApduResults.LIST_MULTIPLE))

@@ -141,7 +141,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     }
                     else// Command verification error
                     {
-                        parsedResponse[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseCode.COMMAND_ERROR;
+                        parsedResponse[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.COMMAND_ERROR;
                         parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.COMMAND_ERROR;
                     }
                 }
@@ -155,7 +155,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             catch (Exception ex)
             {
                 LinkTraceLog.WriteLine("AVLogin.ParseResponseApdu", ex.Message + ex.StackTrace);
-                parsedResponse[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseCode.COMMAND_ERROR;
+                parsedResponse[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.COMMAND_ERROR;
                 parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.COMMAND_ERROR;
             }
             return parsingStatus;

@@ -110,7 +110,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     {
                         //Return as Invalid for invalid response received 
                         status = false;
-                        parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseResult.Invalid;
+                        parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.Invalid;
                     }
                 }
                 else

@@ -148,7 +148,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
 
                         }
-                        else
+                        else if (ResponseCode == (int)CommandResponseCode.Success)
                         {
                             noOfparameters = System.Convert.ToInt32(responseApdu[index++]);
 
@@ -172,6 +172,11 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                             }
 
+                        }
+                        else
+                        {
+                            bStatus = false;
+                            parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = ResponseCode;
                         }
                             
                        

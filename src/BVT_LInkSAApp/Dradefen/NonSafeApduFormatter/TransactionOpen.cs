@@ -116,7 +116,8 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             {
                 LinkTraceLog.WriteLine(e.Message + e.StackTrace);
                 isParsed = false;
-                parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = (int)CommandResponseResult.UNSPECIFIED_ERROR;
+                parsedResponse[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.UNSPECIFIED_ERROR;
+                parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = (int)CommandResponseCode.EXCEPTION;
             }
             #endregion
 

@@ -79,7 +79,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                 else
                 {
                     ResponseCode = (int)CommandResponseCode.CRC;
-                    parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseResult.ERROR;
+                    parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = ResponseCode;
                     parsedResponse[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.ERROR;
                 }
             }

@@ -92,7 +92,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         {
                             retVal = true;
                             responseData[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.CmdRespSuccess;
-                            responseData[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.PROCESS_COMPLETE;
+                            responseData[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.PROCESS_INPROGRESS;
                             int execTime = CcbCommandParameters.WAIT_CYCLE * Convert.ToInt32(spiResponse[infoLength + 1]);
                             responseData[CommandResponseDesc.CMD_WAITDELAY_TIME] = execTime;
                         }

@@ -68,7 +68,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                 if (this.ResponseCode == CMD_RESP_INPROGRESS_WAIT)
                 {
                     parsedResponse[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.CmdRespSuccess;
-                    parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.PROCESS_COMPLETE;
+                    parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.PROCESS_INPROGRESS;
                     offset++;
                     byte[] execTimeFromPacket = responseApdu.GetRange(offset, 2).ToArray();
                     int execTime = CcbCommandParameters.WAIT_CYCLE * ResponseParser.ExtractInt32(execTimeFromPacket);

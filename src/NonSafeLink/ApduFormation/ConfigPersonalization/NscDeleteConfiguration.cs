@@ -130,6 +130,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             {
                 retValue = false;
                 LinkTraceLog.WriteLine(exception.Message + exception.StackTrace);
+                parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CmdRespIntError;
             }
 
             return retValue;

@@ -113,6 +113,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             catch (Exception exception)
             {
                 LinkTraceLog.WriteLine(exception.Message + exception.StackTrace);
+                throw;
             }
 
             return base.CreateApdu(formationType);

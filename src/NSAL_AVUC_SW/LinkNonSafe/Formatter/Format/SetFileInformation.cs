@@ -13,6 +13,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
     public class SetFileInformation : NscCommandApduBase
     {
         private const ushort COMMAND_CODE_ANSC_SET_FILE_INFO_REQ = 0x0023;
+        private const ushort COMMAND_CODE_ANSC_SET_FILE_INFO_RESP = 0x8023;
         private const int DATA_OFFSET = 4;
 
         private byte fileID;
@@ -86,10 +87,20 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             try
             {
                 int currOffset = DATA_OFFSET;
+                CrcRequired = RequiredCrc.NonSafeCrc32;
                 parsedResponse[Link.Cob.LinkInterfaces.CommandResponseDesc.CMD_NAME] = LinkCommandType.SetFileInformation;
 
                 ResponseCode = Convert.ToInt32(responseApdu[currOffset]);
-                if (ResponseCode == (int)BooleanResponseCodes.Processed)
+                if (!base.ParseResponseApdu(formationType, responseApdu, ref parsedResponse))
+                {
+                    blnSucceed = false;
+                }
+                else if (BitConverter.ToUInt16(responseApdu.ToArray(), COMMAND_CODE_OFFSET) != COMMAND_CODE_ANSC_SET_FILE_INFO_RESP)
+                {
+                    parsedResponse[Link.Cob.LinkInterfaces.CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.MessageRejected;
+                    parsedResponse[Link.Cob.LinkInterfaces.CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseResult.CmdRespInvalidCmdCode;
+                }
+                else if (ResponseCode == (int)BooleanResponseCodes.Processed)
                 {
                     parsedResponse[Link.Cob.LinkInterfaces.CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.MessageCompleted;
                     parsedResponse[Link.Cob.LinkInterfaces.CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.ACTION_COMPLETED;

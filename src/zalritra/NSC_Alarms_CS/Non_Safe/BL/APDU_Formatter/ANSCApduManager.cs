@@ -115,6 +115,8 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                             }
                             else if (ResponseCode == Convert.ToInt32(BooleanResponseCodes.SUCCESS))
                             {
+                                status = true;
+                                parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.SUCCESS;
                                 parsedResponse[CommandResponseDesc.CMD_WAITDELAY_TIME] = delay;
 
                             }

@@ -114,7 +114,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                             else
                             {
                                 retVal = true;
-                                parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = (CommandResponseResult)CommandResponseResult.CommandResendFailed; 
+                                parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = (CommandResponseCode)CommandResponseCode.SUCCESS;
                                 parsedResponse[CommandResponseDesc.PARSED_DATA] = ioModules;
                             }
                         }

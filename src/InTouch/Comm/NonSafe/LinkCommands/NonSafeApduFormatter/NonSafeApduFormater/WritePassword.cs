@@ -185,7 +185,8 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             {
                 LinkTraceLog.WriteLine("WritePassword.ParseResponseApdu " + ex.Message + ex.StackTrace);
                 retVal = false;
-                parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = (int)CommandResponseResult.IncorrectDataReceived;
+                parsedResponse[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.IncorrectDataReceived;
+                parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = (int)CommandResponseCode.EXCEPTION;
             }
             return retVal;
         }
