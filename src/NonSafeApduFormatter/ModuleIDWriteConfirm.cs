@@ -66,7 +66,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         public override bool ParseResponseApdu(CommandFormationType formationType, List<byte> responseApdu, ref IDataProvider parsedResponse)
         {
             bool status = false;
-            int respTime = 0;
+            int waitCycleOffset = 0;
 
             int waitInterval = 0;
             try
@@ -90,8 +90,8 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                             parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.Pending;
 
                             //Determine the wait period after which read response has to be sent
-                            respTime = 5;
-                            waitInterval = ResponseParser.ExtractInt32(responseApdu.GetRange(respTime, 1).ToArray());
+                            waitCycleOffset = 5;
+                            waitInterval = ResponseParser.ExtractInt32(responseApdu.GetRange(waitCycleOffset, 1).ToArray());
                             waitInterval *= CcbCommandParameters.WAIT_CYCLE;
                             parsedResponse[CommandResponseDesc.CMD_WAITDELAY_TIME] = waitInterval;
 

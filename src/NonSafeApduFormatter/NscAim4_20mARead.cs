@@ -41,7 +41,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         {
             Byte[] intArray;
             bool status = false;
-            Int32 responseCode;
+            Int32 waitDelayTime;
             Int32 dataOffset;
             Int32 boolEnum;
             Int32 numOfParameters;
@@ -57,8 +57,8 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     if (ResponseCode == 0x01)
                     {
                         status = true;
-                        responseCode = CcbCommandParameters.WAIT_CYCLE * Convert.ToInt32(spiResponse[++dataOffset]);
-                        responseData[CommandResponseDesc.CMD_WAITDELAY_TIME] = responseCode;
+                        waitDelayTime = CcbCommandParameters.WAIT_CYCLE * Convert.ToInt32(spiResponse[++dataOffset]);
+                        responseData[CommandResponseDesc.CMD_WAITDELAY_TIME] = waitDelayTime;
                         responseData[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.SUCCESS;
                         responseData[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.NONE;
                     }

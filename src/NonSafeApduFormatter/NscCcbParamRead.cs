@@ -56,7 +56,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         public override bool ParseResponseApdu(List<byte> spiResponse, ref IDataProvider responseData)
         {
             byte[] bdata;
-            int tmpdatalength, waitDelay, ccbParamLen;
+            int tmpdatalength, waitDelay, ccbParamValue;
             int i;
             bool Status = false;
             try
@@ -126,12 +126,12 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                                 case (int)CCBParameterID.PARAM_END_DOOR_01_ACTIVE:
                                     bdata = spiResponse.GetRange(CurrentParameterOffset, (int)ParameterLength.PARAM_END_DOOR_01_ACTIVE).ToArray();
-                                    ccbParamLen = ResponseParser.ExtractBoolEnum(bdata);
-                                    if (ccbParamLen == (int)CCBBooleanResponseType.CCB_PARAM_TRUE)
+                                    ccbParamValue = ResponseParser.ExtractBoolEnum(bdata);
+                                    if (ccbParamValue == (int)CCBBooleanResponseType.CCB_PARAM_TRUE)
                                     {
                                         boolVal = BooleanResponseCodes.True;
                                     }
-                                    else if (ccbParamLen == (int)CCBBooleanResponseType.CCB_PARAM_FALSE)
+                                    else if (ccbParamValue == (int)CCBBooleanResponseType.CCB_PARAM_FALSE)
                                     {
                                         boolVal = BooleanResponseCodes.False;
                                     }
@@ -143,12 +143,12 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                                 case (int)CCBParameterID.PARAM_END_DOOR_02_ACTIVE:
                                     bdata = spiResponse.GetRange(CurrentParameterOffset, (int)ParameterLength.PARAM_END_DOOR_02_ACTIVE).ToArray();
-                                    ccbParamLen = ResponseParser.ExtractBoolEnum(bdata);
-                                    if (ccbParamLen == (int)CCBBooleanResponseType.CCB_PARAM_TRUE)
+                                    ccbParamValue = ResponseParser.ExtractBoolEnum(bdata);
+                                    if (ccbParamValue == (int)CCBBooleanResponseType.CCB_PARAM_TRUE)
                                     {
                                         boolVal = BooleanResponseCodes.True;
                                     }
-                                    else if (ccbParamLen == (int)CCBBooleanResponseType.CCB_PARAM_FALSE)
+                                    else if (ccbParamValue == (int)CCBBooleanResponseType.CCB_PARAM_FALSE)
                                     {
                                         boolVal = BooleanResponseCodes.False;
                                     }
@@ -167,12 +167,12 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                                                     
                                 case (int)CCBParameterID.PARAM_CCB_TIMERS:
                                     bdata = spiResponse.GetRange(CurrentParameterOffset, (int)ParameterLength.PARAM_CCB_TIMERS).ToArray();
-                                    ccbParamLen = ResponseParser.ExtractBoolEnum(bdata);
-                                    if (ccbParamLen == (int)CCBBooleanResponseType.CCB_PARAM_TRUE)
+                                    ccbParamValue = ResponseParser.ExtractBoolEnum(bdata);
+                                    if (ccbParamValue == (int)CCBBooleanResponseType.CCB_PARAM_TRUE)
                                     {
                                         boolVal = BooleanResponseCodes.True;
                                     }
-                                    else if (ccbParamLen == 0xFF)
+                                    else if (ccbParamValue == 0xFF)
                                     {
                                         boolVal = BooleanResponseCodes.False;
                                     }

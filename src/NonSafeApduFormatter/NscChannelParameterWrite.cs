@@ -11,7 +11,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
         #region Constants
         const Int32 CHANNEL_TAGNAME_LENGTH = 31;
-        const Int32 CHANNEL_CUSTOM_ID = 21;
+        const Int32 CHANNEL_CUSTOM_ID_LENGTH = 21;
 
         #endregion
 
@@ -123,7 +123,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                     case AIUConstants.AIU_CHANNEL_DETAILS_CUSTOM_ID:
                         ccbMessage.Add(Convert.ToByte(ParameterID));
-                        ChannelCustomId = ChannelCustomId.PadRight(CHANNEL_CUSTOM_ID, '\x00');//Adding null characters at end if length is lessers
+                        ChannelCustomId = ChannelCustomId.PadRight(CHANNEL_CUSTOM_ID_LENGTH, '\x00');//Adding null characters at end if length is lessers
                         BytesBuffer = Encoding.Unicode.GetBytes(ChannelCustomId);
                         ccbMessage.AddRange(BytesBuffer);
                         break;

@@ -244,8 +244,8 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                 strUserName = strUserName.PadRight(Link.Cob.LinkInterfaces.ChannelStaticInfo.MAX_USER_NAME_SIZE_IN_CHAR, '\0');
                 // Encrypt user name
                 strUserName = CredentialsEncryptionUtility.Encrypt(strUserName);
-                byte[] bytesSessionID = Encoding.Unicode.GetBytes(strUserName);
-                apdu.AddRange(bytesSessionID);
+                byte[] userNameBytes = Encoding.Unicode.GetBytes(strUserName);
+                apdu.AddRange(userNameBytes);
                 if ((string.IsNullOrEmpty(strKey)))
                 {
                     byte[]

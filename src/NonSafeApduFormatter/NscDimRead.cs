@@ -53,7 +53,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         {
 
             byte[] extractedParameter;
-            int dataLength, getParameterID, value, delay;
+            int offset, getParameterID, value, delay;
 
             bool status = false;
 
@@ -68,15 +68,15 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                 if (readReqType == ReadRequestType.Request)
                 {
-                    dataLength = 4;
-                    ResponseCode = Convert.ToInt32(spiResponse[dataLength]);
+                    offset = 4;
+                    ResponseCode = Convert.ToInt32(spiResponse[offset]);
 
                     if (ResponseCode == Convert.ToInt32(BooleanResponseCodes.PENDING))
                     {
                         status = true;
                         responseData[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.SUCCESS_SEQUENCE_NONSAFE;
                         responseData[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.SUCCESS;
-                        delay = CcbCommandParameters.WAIT_CYCLE * Convert.ToInt32(spiResponse[++dataLength]);  
+                        delay = CcbCommandParameters.WAIT_CYCLE * Convert.ToInt32(spiResponse[++offset]);  
                         responseData[CommandResponseDesc.CMD_WAITDELAY_TIME] = delay;
 
                     }
@@ -90,21 +90,21 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                 }
                 else if (CRC.VerifyCRC32(spiResponse))
                 {
-                    dataLength = 4;
-                    ResponseCode = Convert.ToInt32(spiResponse[dataLength]);
+                    offset = 4;
+                    ResponseCode = Convert.ToInt32(spiResponse[offset]);
                     if (ResponseCode == Convert.ToInt32(BooleanResponseCodes.SUCCESS))
                     {
                         status = true;
 
-                        int number = Convert.ToInt32(spiResponse[++dataLength]);
-                        Convert.ToInt32(spiResponse[++dataLength]);
-                        Convert.ToInt32(spiResponse[++dataLength]);
+                        int parameterCount = Convert.ToInt32(spiResponse[++offset]);
+                        Convert.ToInt32(spiResponse[++offset]);
+                        Convert.ToInt32(spiResponse[++offset]);
 
-                        for (int count = 0; count < number; count++)
+                        for (int count = 0; count < parameterCount; count++)
                         {
                             ParameterIdValue paramIdValue = new ParameterIdValue();
                             if (count == 0){
-                                CurrentParameterOffset = ++dataLength;
+                                CurrentParameterOffset = ++offset;
                             }
                             paramIdValue.ParameterId = Convert.ToInt32(spiResponse[CurrentParameterOffset++]);
                             ParameterID = paramIdValue.ParameterId;

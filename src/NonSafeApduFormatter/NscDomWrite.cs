@@ -539,7 +539,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         public override bool ParseResponseApdu(List<byte> spiResponse, ref IDataProvider responseData)
         {
             byte[] val;
-            Int32 val2;
+            Int32 boolValue;
             Int32 offset;
             Int32 time;
             bool parsingStatus = false;
@@ -605,13 +605,13 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                             {
                                 case NscConstants.PARAM_ENABLE_THERMAL_OVERLOAD:
                                     val = spiResponse.GetRange(CurrentParameterOffset, 1).ToArray();
-                                    val2 = ResponseParser.ExtractBoolEnum(val);
-                                    if (val2 == NscConstants.TRUE_VALUE)
+                                    boolValue = ResponseParser.ExtractBoolEnum(val);
+                                    if (boolValue == NscConstants.TRUE_VALUE)
                                     {
                                         responseCodeValue = BooleanResponseCodes.SET_ENABLE_THERMAL_OVERLOAD_TO_TRUE;
 
                                     }
-                                    else if (val2 == NscConstants.FALSE_VALUE)
+                                    else if (boolValue == NscConstants.FALSE_VALUE)
                                     {
                                         responseCodeValue = BooleanResponseCodes.SET_ENABLE_THERMAL_OVERLOAD_TO_FALSE;
 
@@ -625,13 +625,13 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                                 case NscConstants.PARAM_ENABLE_OUT_OF_RANGE:
                                     val = spiResponse.GetRange(CurrentParameterOffset, 1).ToArray();
-                                    val2 = ResponseParser.ExtractBoolEnum(val);
-                                    if (val2 == NscConstants.TRUE_VALUE)
+                                    boolValue = ResponseParser.ExtractBoolEnum(val);
+                                    if (boolValue == NscConstants.TRUE_VALUE)
                                     {
                                         responseCodeValue = BooleanResponseCodes.SET_ENABLE_BOLCKING_SET_TO_TRUE;
 
                                     }
-                                    else if (val2 == NscConstants.FALSE_VALUE)
+                                    else if (boolValue == NscConstants.FALSE_VALUE)
                                     {
                                         responseCodeValue = BooleanResponseCodes.SET_ENABLE_BOLCKING_SET_TO_FALSE;
 

@@ -99,7 +99,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         public override bool ParseResponseApdu(List<byte> spiResponse, ref IDataProvider responseData)
         {
             byte[] dataBytes;
-            int preValue, parameterID, tempOffset, tempValue;
+            int parameterCount, parameterID, tempOffset, tempValue;
             bool returnValue = false;
 
 
@@ -129,13 +129,13 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         fullResponseData.AddRange(unPaddedSequence);
 
                         //Get number of parameters
-                        preValue = Convert.ToInt32(fullResponseData[++tempOffset]);
+                        parameterCount = Convert.ToInt32(fullResponseData[++tempOffset]);
                         //Get Paramater Set
                         Convert.ToInt32(fullResponseData[++tempOffset]);
                         //Get number of parameters bytes with this packet
                         Convert.ToInt32(fullResponseData[++tempOffset]);
 
-                        for (int iCntr = 0; iCntr < preValue; ++iCntr)
+                        for (int iCntr = 0; iCntr < parameterCount; ++iCntr)
                         {
                             ParameterIdValue paramValue = new ParameterIdValue();
                             if (iCntr == 0)

@@ -97,7 +97,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         LocalPsu localPsu;
                         List<LocalPsu> lstLocalPsu = new List<LocalPsu>();
 
-                        for (int localPsu_psuCount = 0; localPsu_psuCount < 4; localPsu_psuCount++)
+                        for (int psuCount = 0; psuCount < 4; psuCount++)
                         {
                             localPsu = new LocalPsu();
                             localPsu.PsuChannelId = responseApdu[responseParserPtr++];

@@ -88,7 +88,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         {
             bool CompleteResponseSuccesful = false;
             int iResultIndex = 0;
-            int iCurrentOffset = 0;
+            int delay = 0;
             try
             {
                 base.CrcRequired = RequiredCrc.None;
@@ -126,7 +126,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                             {
                                 parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.NO_ERROR;
                                 parsedResponse[CommandResponseDesc.CMD_WAITDELAY_TIME] =
-                                    iCurrentOffset; 
+                                    delay; 
                                 CompleteResponseSuccesful = true;
                             }
 
