@@ -90,7 +90,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             byte nCcbRequestparam = 0;
             try
             {
-                parsedResponse[CommandResponseDesc.CMD_NAME] = (LinkCommandType)LinkCommandType.COB_CCB;
+                parsedResponse[CommandResponseDesc.CMD_NAME] = LinkCommandType.COB_CCB;
 
                 if (base.ParseResponseApdu(formationType, responseApdu, ref parsedResponse))
                 {
@@ -108,7 +108,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         this.ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(index, 1).ToArray());
                         if (this.ResponseCode == NO_ERRORS)
                         {
-                            parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = (CommandResponseCode)CommandResponseCode.SUCCESS;
+                            parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.SUCCESS;
                             // No Errors
 
                             // Extract parameter count
@@ -338,19 +338,19 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         else
                         {
                             // Some error has occured
-                            parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = (CommandResponseCode)CommandResponseCode.FAILURE;
+                            parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.FAILURE;
                         }
                         retVal = true;
                     }
                     else
                     {
-                        parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = (CommandResponseCode)CommandResponseCode.FAILURE;
+                        parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.FAILURE;
                     }
                 }
                 else
                 {
-                    parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = (CommandResponseCode)CommandResponseCode.FAILURE;
-                    parsedResponse[CommandResponseDesc.CMD_RESULT_TYPE] = (CommandResponseResult)CommandResponseResult.SYSTEM_IMAGE_WRONG; 
+                    parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.FAILURE;
+                    parsedResponse[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.SYSTEM_IMAGE_WRONG; 
                 }
             }
             catch (Exception ex)

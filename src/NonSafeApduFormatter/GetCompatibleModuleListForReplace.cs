@@ -77,7 +77,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             {
                 CrcRequired = RequiredCrc.None;
                 this.CommandCode = ANSC_COMPATIBLE_MODULE_LIST_FOR_REPLACE_RESP;
-                parsedResponse[CommandResponseDesc.CMD_NAME] = (LinkCommandType)LinkCommandType.COMMAND_GET_COMPATIBLE_MODULE_FOR_REPLACE;
+                parsedResponse[CommandResponseDesc.CMD_NAME] = LinkCommandType.COMMAND_GET_COMPATIBLE_MODULE_FOR_REPLACE;
 
                 if (base.ParseResponseApdu(formationType, responseApdu, ref parsedResponse))
                 {
@@ -109,12 +109,12 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     ioModules.Add(ioModule);
                                 }
                                 parsedResponse[CommandResponseDesc.PARSED_DATA] = ioModules;
-                                parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = (CommandResponseCode)CommandResponseCode.SUCCESS;
+                                parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.SUCCESS;
                             }
                             else
                             {
                                 retVal = true;
-                                parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = (CommandResponseCode)CommandResponseCode.SUCCESS;
+                                parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.SUCCESS;
                                 parsedResponse[CommandResponseDesc.PARSED_DATA] = ioModules;
                             }
                         }
@@ -127,7 +127,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     else
                     {
                         retVal = false;
-                        parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = (CommandResponseResult)CommandResponseResult.SYSTEM_IMAGE_WRONG;
+                        parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseResult.SYSTEM_IMAGE_WRONG;
 
                     }
                 }

@@ -466,7 +466,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                 if (CRC.VerifyCRC32(spiResponse))
                 {
                     offset = (int)DataFrameOffset.RESPONSE_CODE_OFFSET;
-                    ResponseCode = Convert.ToInt32((Byte)spiResponse.ElementAt(offset));
+                    ResponseCode = Convert.ToInt32(spiResponse.ElementAt(offset));
                     if (ResponseCode == 0)
                     {
                         retVal = true;
@@ -476,9 +476,9 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         dataWithoutCRCBytes = DiverseUtility.reverseByteArray(dataWithoutCRCBytes.ToArray());
                         List<Byte> message = spiResponse.GetRange(0, 5);
                         message.AddRange(dataWithoutCRCBytes);
-                        parameterCount = Convert.ToInt32((Byte)message[++offset]);
-                        Convert.ToInt32((Byte)message[++offset]);
-                        Convert.ToInt32((Byte)message[++offset]);
+                        parameterCount = Convert.ToInt32(message[++offset]);
+                        Convert.ToInt32(message[++offset]);
+                        Convert.ToInt32(message[++offset]);
                         for (int ctr = 0; ctr < parameterCount; ctr++)
                         {
                             ParameterIdValue paramValue = new ParameterIdValue();
@@ -486,7 +486,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                             {
                                 CurrentParameterOffset = ++offset;
                             }
-                            paramValue.ParameterId = Convert.ToInt32(((Byte)message[CurrentParameterOffset++]));
+                            paramValue.ParameterId = Convert.ToInt32(message[CurrentParameterOffset++]);
                             this.ParameterID = paramValue.ParameterId;
                             switch (this.ParameterID)
                             {

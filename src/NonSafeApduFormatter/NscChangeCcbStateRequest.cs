@@ -151,7 +151,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             bool bRetValue = false;
 
             if (BitConverter.ToUInt16(responseApdu.GetRange(2, 2).ToArray(), 0) ==
-                   (ushort)CommandCode)
+                   CommandCode)
                 bRetValue = true;
 
             return bRetValue;

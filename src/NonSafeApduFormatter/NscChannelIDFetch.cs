@@ -76,7 +76,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     if (VerifyCommandCode(responseApdu))
                     {
                         ResponseCode =
-                            (int)ResponseParser.ExtractBoolEnum(
+                            ResponseParser.ExtractBoolEnum(
                             responseApdu.GetRange(4, 1).ToArray());
 
                         if (ResponseCode == (Int32)CommandResponseCode.CMD_SUCCESS)

@@ -113,7 +113,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     {
                         iOffset = ResultInfoSize;
 
-                        ResponseCode = (int)ResponseParser.ExtractBoolEnum(
+                        ResponseCode = ResponseParser.ExtractBoolEnum(
                                         responseApdu.GetRange(iOffset, 1).ToArray());
                         if (ResponseCode == (Int32)CommandResponseCode.CMD_SUCCESS)
                         {

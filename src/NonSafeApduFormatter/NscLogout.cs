@@ -54,8 +54,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                 {
                     if (VerifyCommandCode(responseApdu))
                     {
-                        responseCode = Message.BYTE_FOUR;
-                        responseCode = Convert.ToInt32(responseApdu[responseCode]);
+                        responseCode = Convert.ToInt32(responseApdu[Message.BYTE_FOUR]);
                         //Checking for ReponseCode fromAvSpi
                         if (responseCode == 0x00)
                         {

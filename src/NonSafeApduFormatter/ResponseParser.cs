@@ -38,14 +38,12 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         /// </summary>
         public static float ExtractFloat(byte[] response)
         {
-            float parsedVal = ToSingle(response, 0);
-            return parsedVal;
+            return ToSingle(response, 0);
         }
 
         public static int ExtractBoolEnum(byte[] response)
         { 
-            int parsedVal = Convert.ToInt32(response[0]);
-            return parsedVal;
+            return Convert.ToInt32(response[0]);
         }
 
         public static uint[] Extract64ChannelArray(byte[] response)

@@ -26,7 +26,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             
             CrcRequired = RequiredCrc.NonSafeCrc32;
             //Add the command code
-            apdu.AddRange(BitConverter.GetBytes((ushort)COMMAND_CODE_ANSC_SET_FILE_INFO_FETCH_REQ));
+            apdu.AddRange(BitConverter.GetBytes(COMMAND_CODE_ANSC_SET_FILE_INFO_FETCH_REQ));
             
             
             

@@ -152,13 +152,13 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             try
             {
                 int index = DATA_OFFSET;
-                parsedResponse[CommandResponseDesc.CMD_NAME] = (LinkCommandType)LinkCommandType.COMMAND_CHANGE_PASSWORD;
+                parsedResponse[CommandResponseDesc.CMD_NAME] = LinkCommandType.COMMAND_CHANGE_PASSWORD;
                 ResponseCode = Convert.ToInt32(responseApdu[index]);
                 if (ResponseCode == PASSWORD_VALIDATION_INPROGRESS)
                 {
                     retVal = true; 
-                    parsedResponse[CommandResponseDesc.CMD_RESULT_TYPE] = (CommandResponseResult)CommandResponseResult.SUCCESS_WITH_DATA;
-                    parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = (CommandResponseCode)CommandResponseCode.SUCCESS;
+                    parsedResponse[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.SUCCESS_WITH_DATA;
+                    parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.SUCCESS;
                     index = index + 1;
                     int waitDelayTime = (CcbCommandParameters.WAIT_CYCLE * Convert.ToInt32(responseApdu[index]));
                     parsedResponse[CommandResponseDesc.CMD_WAITDELAY_TIME] = waitDelayTime;
@@ -166,8 +166,8 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                 else if(ResponseCode == NO_ERRORS)
                 {
                     retVal = true;
-                    parsedResponse[CommandResponseDesc.CMD_RESULT_TYPE] = (CommandResponseResult)CommandResponseResult.SUCCESS_WITH_DATA; 
-                    parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = (CommandResponseCode)CommandResponseCode.SUCCESS;
+                    parsedResponse[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.SUCCESS_WITH_DATA; 
+                    parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.SUCCESS;
                     index = index + 1;
                     byte[] usernameByt = responseApdu.GetRange(index, ChannelStaticInfo.MAX_USER_NAME_SIZE).ToArray();
                     string strUserName = UnicodeEncoding.Unicode.GetString(usernameByt, 0, usernameByt.Length);
@@ -177,7 +177,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                 }
                 else
                 {
-                    parsedResponse[CommandResponseDesc.CMD_RESULT_TYPE] = (CommandResponseResult)CommandResponseResult.UnknownServerError;
+                    parsedResponse[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.UnknownServerError;
                     parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = ResponseCode;
                 }
             }
