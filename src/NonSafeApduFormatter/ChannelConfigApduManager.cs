@@ -319,9 +319,9 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         private bool GetResponseDelay(List<byte> responseApdu, ref IDataProvider parsedResponse)
         {
             bool bResponseParsed = false;
-            if (responseApdu.Count > 5)
+            if (responseApdu.Count > FieldOffsetValues.OFFSET_FIELD4)
             {
-                parsedResponse[CommandResponseDesc.CMD_WAITDELAY_TIME] = (CcbCommandParameters.WAIT_CYCLE * Convert.ToInt32(responseApdu[5]));
+                parsedResponse[CommandResponseDesc.CMD_WAITDELAY_TIME] = (CcbCommandParameters.WAIT_CYCLE * Convert.ToInt32(responseApdu[FieldOffsetValues.OFFSET_FIELD4]));
                 bResponseParsed = true;
             }
             return bResponseParsed;

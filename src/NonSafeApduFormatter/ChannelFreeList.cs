@@ -176,7 +176,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         private bool VerifyCommandCode(List<byte> responseApdu)
         {
             bool retValue = false;
-            if (BitConverter.ToUInt16(responseApdu.GetRange(FieldOffsetValues.OFFSET_FIELD2, 2).ToArray(), 0) == this.CommandCode)
+            if (BitConverter.ToUInt16(responseApdu.GetRange(FieldOffsetValues.OFFSET_FIELD2, COMMAND_CODE_SIZE).ToArray(), 0) == this.CommandCode)
             {
                 retValue = true;
             }

@@ -138,7 +138,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         private bool VerifyCommandCode(List<byte> responseApdu)
         {
             bool status = false;
-            if (BitConverter.ToUInt16(responseApdu.GetRange(2, 2).ToArray(), GeneralConstants.ZERO) == CommandCode)
+            if (BitConverter.ToUInt16(responseApdu.GetRange(COMMAND_CODE_OFFSET, COMMAND_CODE_SIZE).ToArray(), GeneralConstants.ZERO) == CommandCode)
             {
                 status = true;
             }

@@ -53,7 +53,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             {
                 ccbParameters = new Ccb();
                 parameteridList = new List<int>();
-                parameteridList.AddRange(new int[] { 4, 5 });
+                parameteridList.AddRange(new int[] { (int)CcbParameters.UDID_Of_Master_CCB, (int)CcbParameters.UDID_Of_Redundant_CCB });
                 cmdParameters[CcbCommandParameters.PARAMETER_COUNT] = parameteridList.Count;
                 cmdParameters[CcbCommandParameters.PARAMETER_IDs] = parameteridList;
             }
@@ -203,7 +203,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                         {
                                             ccbParameters.RingACommunicationErrorCounter =
                                                 BitConverter.ToInt32(responseApdu.ToArray(), ++paramItr);
-                                            paramItr = paramItr + 4 - 1;
+                                            paramItr = paramItr + BYTE_FOUR - 1;
                                             break;
                                         }
 
@@ -211,7 +211,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                         {
                                             ccbParameters.RingBCommunicationErrorCounter =
                                                 BitConverter.ToInt32(responseApdu.ToArray(), ++paramItr);
-                                            paramItr = paramItr + 4 - 1;
+                                            paramItr = paramItr + BYTE_FOUR - 1;
                                             break;
                                         }
 
@@ -224,35 +224,35 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     case CcbParameters.Master_CCB_Offline_Diagnostic_State:
                                         {
                                             ccbParameters.MasterCcbOfflineDiagnosticState = BitConverter.ToUInt32(responseApdu.ToArray(), ++paramItr);
-                                            paramItr = paramItr + 4 - 1;
+                                            paramItr = paramItr + BYTE_FOUR - 1;
                                             break;
                                         }
 
                                     case CcbParameters.Master_CCB_Runtime_Diagnostic_State:
                                         {
                                             ccbParameters.MasterCcbRuntimeDiagnosticState = BitConverter.ToUInt32(responseApdu.ToArray(), ++paramItr);
-                                            paramItr = paramItr + 4 - 1;
+                                            paramItr = paramItr + BYTE_FOUR - 1;
                                             break;
                                         }
 
                                     case CcbParameters.Redundant_CCB_Offline_Diagnostic_State:
                                         {
                                             ccbParameters.RedundantCcbOfflineDiagnosticState = BitConverter.ToUInt32(responseApdu.ToArray(), ++paramItr);
-                                            paramItr = paramItr + 4 - 1;
+                                            paramItr = paramItr + BYTE_FOUR - 1;
                                             break;
                                         }
 
                                     case CcbParameters.Redundant_CCB_Runtime_Diagnostic_State:
                                         {
                                             ccbParameters.RedundantCcbRuntimeDiagnosticState = BitConverter.ToUInt32(responseApdu.ToArray(), ++paramItr);
-                                            paramItr = paramItr + 4 - 1;
+                                            paramItr = paramItr + BYTE_FOUR - 1;
                                             break;
                                         }
 
                                     case CcbParameters.UD_ID_Of_The_Newly_Detected_I_O_Module:
                                         {
                                             ccbParameters.UdIdNewlyDetectedIoModule = responseApdu.GetRange(++paramItr, BYTE_SIX);
-                                            paramItr = paramItr + 6 - 1;
+                                            paramItr = paramItr + BYTE_SIX - 1;
                                             break;
                                         }
 

@@ -51,7 +51,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     if (VerifyCommandCode(responseApdu))
                     {
                         // Response Code
-                        ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(4, 1).ToArray());
+                        ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(COMMAND_CODE_RESP_OFFSET, 1).ToArray());
                         if (ResponseCode == 0)
                         {
                             //get the data bytes
@@ -122,7 +122,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         private bool VerifyCommandCode(List<byte> responseApdu)
         {
             bool blnSucceed = false;
-            if (BitConverter.ToUInt16(responseApdu.GetRange(2, 2).ToArray(), 0) == CommandCode)
+            if (BitConverter.ToUInt16(responseApdu.GetRange(COMMAND_CODE_OFFSET, COMMAND_CODE_SIZE).ToArray(), 0) == CommandCode)
                 blnSucceed = true;
             return blnSucceed;
         }

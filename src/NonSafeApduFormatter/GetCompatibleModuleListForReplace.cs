@@ -88,7 +88,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     {
                         // Command code and response match
                         // Extract response code
-                        int index = 4;
+                        int index = COMMAND_CODE_RESP_OFFSET;
 
                         ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(index, 1).ToArray());
                         if (ResponseCode == NO_ERRORS)

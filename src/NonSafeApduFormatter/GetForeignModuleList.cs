@@ -64,10 +64,10 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     isResponseParsed = true;
                     if (VerifyCommandCode(responseApdu))
                     {
-                        ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(4, 1).ToArray());
+                        ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(COMMAND_CODE_RESP_OFFSET, 1).ToArray());
                         if (ResponseCode == 0)
                         {
-                            responseParserPtr = 5;
+                            responseParserPtr = FieldOffsetValues.OFFSET_FIELD4;
                             {
                                 iModuleCount = ResponseParser.ExtractInt32(responseApdu.GetRange(responseParserPtr, MODULECOUNT_FIELD_COUNT).ToArray());
                                 responseParserPtr += MODULECOUNT_FIELD_COUNT;
@@ -78,7 +78,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     {
                                         List<byte> CCBUDID = new List<byte>();
                                         CCBUDID = responseApdu.GetRange(responseParserPtr, MODULECOUNT_UDID_BYTE_COUNT);
-                                        responseParserPtr += 6;
+                                        responseParserPtr += MODULECOUNT_UDID_BYTE_COUNT;
                                         UDIDList.Add(CCBUDID);
                                     }
                                     parsedResponse[CommandResponseDesc.PARSED_DATA] = UDIDList;
@@ -125,7 +125,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         {
             bool isCmdCodeVerified = false;
 
-            if (BitConverter.ToUInt16(responseApdu.GetRange(2, 2).ToArray(), 0) ==
+            if (BitConverter.ToUInt16(responseApdu.GetRange(COMMAND_CODE_OFFSET, COMMAND_CODE_SIZE).ToArray(), 0) ==
                 CommandCode)
                 isCmdCodeVerified = true;
 

@@ -31,7 +31,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         public Boolean ParseResponseApdu(CommandFormationType formationType, List<Byte> responseApdu, ref IDataProvider parsedResponse) {
             Boolean ret = false;
             int responseCode = 0;
-            int byteIndex = 4;
+            int byteIndex = FieldOffsetValues.OFFSET_RESPONSE_CODE;
             try {
                 CommandCode = COMMAND_CODE_AFMGI_GET_CCB_LOG_RESP;
                 parsedResponse[CommandResponseDesc.CMD_NAME] = LinkCommandType.AfmgiGetCcbLogs;      
@@ -63,7 +63,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             }catch(Exception e){
                 LinkTraceLog.WriteLine(e.Message + e.StackTrace);
                 ret = false;
-                parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = 117;
+                parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = (int)CommandResponseIndex.RESULT_EXCEPTION;
             }
             return ret;
         }
@@ -71,7 +71,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         private Boolean VerifyCommandCode(List<Byte> responseApdu) {
             Boolean ret = false;
             UInt16 commandCode = 0;
-            commandCode = BitConverter.ToUInt16(responseApdu.GetRange(2, 2).ToArray(), 0);
+            commandCode = BitConverter.ToUInt16(responseApdu.GetRange(FieldOffsetValues.OFFSET_FIELD2, (int)ParameterLength.PARAM_COMMAND_CODE).ToArray(), 0);
 
             if (commandCode == this.CommandCode) {
                 ret = true;

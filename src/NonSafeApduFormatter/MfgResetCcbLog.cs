@@ -67,7 +67,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                 parsedResponse[CommandResponseDesc.CMD_NAME] = LinkCommandType.NscCcbLogReset;
                 if (VerifyCommandCode(responseApdu))
                 {
-                    responseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(4, 1).ToArray());
+                    responseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(FieldOffsetValues.OFFSET_RESPONSE_CODE, 1).ToArray());
                     if (responseCode == (int)BooleanResponseCodes.ACK)
                     {
                         parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.ACK;
@@ -109,7 +109,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         private Boolean VerifyCommandCode(List<byte> responseApdu)
         {
             Boolean ret = false;
-            if (BitConverter.ToUInt16(responseApdu.GetRange(2, 2).ToArray(), 0) == CommandCode)
+            if (BitConverter.ToUInt16(responseApdu.GetRange(FieldOffsetValues.OFFSET_FIELD2, (int)ParameterLength.PARAM_COMMAND_CODE).ToArray(), 0) == CommandCode)
                 ret = true;
             return ret;
         }

@@ -83,14 +83,14 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     status = true;
                     if (VerifyCommandCode(responseApdu))
                     {
-                         ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(4, 1).ToArray());
+                         ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(COMMAND_CODE_RESP_OFFSET, 1).ToArray());
                         //Test Status of CMD_RESULT
                         if (ResponseCode == (int)CCBSFResponseCodes.PENDING_RESPONSE)
                         {
                             parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.Pending;
 
                             //Determine the wait period after which read response has to be sent
-                            waitCycleOffset = 5;
+                            waitCycleOffset = FieldOffsetValues.OFFSET_FIELD4;
                             waitInterval = ResponseParser.ExtractInt32(responseApdu.GetRange(waitCycleOffset, 1).ToArray());
                             waitInterval *= CcbCommandParameters.WAIT_CYCLE;
                             parsedResponse[CommandResponseDesc.CMD_WAITDELAY_TIME] = waitInterval;
@@ -139,7 +139,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         {
 
             bool cmdStatus = false;
-            if ((BitConverter.ToUInt16(responseApdu.GetRange(2, 2).ToArray(), 0) == CommandCode))
+            if ((BitConverter.ToUInt16(responseApdu.GetRange(COMMAND_CODE_OFFSET, COMMAND_CODE_SIZE).ToArray(), 0) == CommandCode))
             {
                 cmdStatus = true;
             }

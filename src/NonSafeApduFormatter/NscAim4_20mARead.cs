@@ -134,7 +134,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     case 0x58:
                                         {
                                             intArray = spiResponse.GetRange(CurrentParameterOffset, 4).ToArray();
-                                            if (ResponseParser.ExtractBoolEnum(intArray) != 0xff)
+                                            if (ResponseParser.ExtractBoolEnum(intArray) != (int)BooleanResponseCodes.NA)
                                             {
                                                 newValue.Value = ResponseParser.ExtractFloat(intArray);
                                             }
@@ -150,7 +150,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     case 0x57:
                                         {
                                             intArray = spiResponse.GetRange(CurrentParameterOffset, 4).ToArray();
-                                            if (ResponseParser.ExtractBoolEnum(intArray) != 0xff)
+                                            if (ResponseParser.ExtractBoolEnum(intArray) != (int)BooleanResponseCodes.NA)
                                             {
                                                 newValue.Value = ResponseParser.ExtractFloat(intArray);
                                             }
@@ -202,7 +202,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     case 0x5B:
                                         {
                                             intArray = spiResponse.GetRange(CurrentParameterOffset, 4).ToArray();
-                                            if (ResponseParser.ExtractBoolEnum(intArray) != 0xff)
+                                            if (ResponseParser.ExtractBoolEnum(intArray) != (int)BooleanResponseCodes.NA)
                                             {
                                                 newValue.Value = ResponseParser.ExtractFloat(intArray);
                                             }
@@ -218,7 +218,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     case 0x5C:
                                         {
                                             intArray = spiResponse.GetRange(CurrentParameterOffset, 4).ToArray();
-                                            if (ResponseParser.ExtractBoolEnum(intArray) != 0xff)
+                                            if (ResponseParser.ExtractBoolEnum(intArray) != (int)BooleanResponseCodes.NA)
                                             {
                                                 newValue.Value = ResponseParser.ExtractFloat(intArray);
                                             }
@@ -235,7 +235,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                         {
                                             intArray = spiResponse.GetRange(CurrentParameterOffset, 1).ToArray();
                                             boolEnum = ResponseParser.ExtractBoolEnum(intArray);
-                                            if (ResponseParser.ExtractBoolEnum(intArray) != 0xff)
+                                            if (ResponseParser.ExtractBoolEnum(intArray) != (int)BooleanResponseCodes.NA)
                                             {
                                                 if (boolEnum == 0x00)
                                                 {
@@ -255,7 +255,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     case 0x5A:
                                         {
                                             intArray = spiResponse.GetRange(CurrentParameterOffset, 42).ToArray();
-                                            if (ResponseParser.ExtractBoolEnum(intArray) != 0xff)
+                                            if (ResponseParser.ExtractBoolEnum(intArray) != (int)BooleanResponseCodes.NA)
                                             {
                                                 newValue.Value = ResponseParser.ExtractString(intArray);
                                             }
@@ -306,7 +306,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     case 0x61:
                                         {
                                             intArray = spiResponse.GetRange(CurrentParameterOffset, 4).ToArray();
-                                            if (ResponseParser.ExtractBoolEnum(intArray) != 0xff)
+                                            if (ResponseParser.ExtractBoolEnum(intArray) != (int)BooleanResponseCodes.NA)
                                             {
                                                 newValue.Value = ResponseParser.ExtractFloat(intArray);
                                             }
@@ -322,7 +322,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     case 0x62:
                                         {
                                             intArray = spiResponse.GetRange(CurrentParameterOffset, 4).ToArray();
-                                            if (ResponseParser.ExtractBoolEnum(intArray) != 0xff)
+                                            if (ResponseParser.ExtractBoolEnum(intArray) != (int)BooleanResponseCodes.NA)
                                             {
                                                 newValue.Value = ResponseParser.ExtractFloat(intArray);
                                             }
@@ -339,7 +339,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                         {
                                             intArray = spiResponse.GetRange(CurrentParameterOffset, 1).ToArray();
                                             boolEnum = ResponseParser.ExtractBoolEnum(intArray);
-                                            if (ResponseParser.ExtractBoolEnum(intArray) != 0xff)
+                                            if (ResponseParser.ExtractBoolEnum(intArray) != (int)BooleanResponseCodes.NA)
                                             {
                                                 if (boolEnum == 0x00)
                                                 {
@@ -359,7 +359,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     case 0x60:
                                         {
                                             intArray = spiResponse.GetRange(CurrentParameterOffset, 42).ToArray();
-                                            if (ResponseParser.ExtractBoolEnum(intArray) != 0xff)
+                                            if (ResponseParser.ExtractBoolEnum(intArray) != (int)BooleanResponseCodes.NA)
                                             {
                                                 newValue.Value = ResponseParser.ExtractString(intArray);
                                             }
@@ -409,7 +409,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     case 0x67:
                                         {
                                             intArray = spiResponse.GetRange(CurrentParameterOffset, 4).ToArray();
-                                            if (ResponseParser.ExtractBoolEnum(intArray) != 0xff)
+                                            if (ResponseParser.ExtractBoolEnum(intArray) != (int)BooleanResponseCodes.NA)
                                             {
                                                 newValue.Value = ResponseParser.ExtractFloat(intArray);
                                             }
@@ -424,7 +424,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     case 0x68:
                                         {
                                             intArray = spiResponse.GetRange(CurrentParameterOffset, 4).ToArray();
-                                            if (ResponseParser.ExtractBoolEnum(intArray) != 0xff)
+                                            if (ResponseParser.ExtractBoolEnum(intArray) != (int)BooleanResponseCodes.NA)
                                             {
                                                 newValue.Value = ResponseParser.ExtractFloat(intArray);
                                             }
@@ -441,7 +441,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                         {
                                             intArray = spiResponse.GetRange(CurrentParameterOffset, 1).ToArray();
                                             boolEnum = ResponseParser.ExtractBoolEnum(intArray);
-                                            if (ResponseParser.ExtractBoolEnum(intArray) != 0xff)
+                                            if (ResponseParser.ExtractBoolEnum(intArray) != (int)BooleanResponseCodes.NA)
                                             {
                                                 if (boolEnum == 0x00)
                                                 {
@@ -461,7 +461,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     case 0x66:
                                         {
                                             intArray = spiResponse.GetRange(CurrentParameterOffset, 42).ToArray();
-                                            if (ResponseParser.ExtractBoolEnum(intArray) != 0xff)
+                                            if (ResponseParser.ExtractBoolEnum(intArray) != (int)BooleanResponseCodes.NA)
                                             {
                                                 newValue.Value = ResponseParser.ExtractString(intArray);
                                             }
@@ -513,7 +513,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     case 0x6D:
                                         {
                                             intArray = spiResponse.GetRange(CurrentParameterOffset, 4).ToArray();
-                                            if (ResponseParser.ExtractBoolEnum(intArray) != 0xff)
+                                            if (ResponseParser.ExtractBoolEnum(intArray) != (int)BooleanResponseCodes.NA)
                                             {
                                                 newValue.Value = ResponseParser.ExtractFloat(intArray);
                                             }
@@ -528,7 +528,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     case 0x6E:
                                         {
                                             intArray = spiResponse.GetRange(CurrentParameterOffset, 4).ToArray();
-                                            if (ResponseParser.ExtractBoolEnum(intArray) != 0xff)
+                                            if (ResponseParser.ExtractBoolEnum(intArray) != (int)BooleanResponseCodes.NA)
                                             {
                                                 newValue.Value = ResponseParser.ExtractFloat(intArray);
                                             }
@@ -544,7 +544,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                         {
                                             intArray = spiResponse.GetRange(CurrentParameterOffset, 1).ToArray();
                                             boolEnum = ResponseParser.ExtractBoolEnum(intArray);
-                                            if (ResponseParser.ExtractBoolEnum(intArray) != 0xff)
+                                            if (ResponseParser.ExtractBoolEnum(intArray) != (int)BooleanResponseCodes.NA)
                                             {
                                                 if (boolEnum == 0x00)
                                                 {
@@ -564,7 +564,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     case 0x6C:
                                         {
                                             intArray = spiResponse.GetRange(CurrentParameterOffset, 42).ToArray();
-                                            if (ResponseParser.ExtractBoolEnum(intArray) != 0xff)
+                                            if (ResponseParser.ExtractBoolEnum(intArray) != (int)BooleanResponseCodes.NA)
                                             {
                                                 newValue.Value = ResponseParser.ExtractString(intArray);
                                             }
@@ -614,7 +614,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     case 0x73:
                                         {
                                             intArray = spiResponse.GetRange(CurrentParameterOffset, 4).ToArray();
-                                            if (ResponseParser.ExtractBoolEnum(intArray) != 0xff)
+                                            if (ResponseParser.ExtractBoolEnum(intArray) != (int)BooleanResponseCodes.NA)
                                             {
                                                 newValue.Value = ResponseParser.ExtractFloat(intArray);
                                             }
@@ -630,7 +630,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     case 0x74:
                                         {
                                             intArray = spiResponse.GetRange(CurrentParameterOffset, 4).ToArray();
-                                            if (ResponseParser.ExtractBoolEnum(intArray) != 0xff)
+                                            if (ResponseParser.ExtractBoolEnum(intArray) != (int)BooleanResponseCodes.NA)
                                             {
                                                 newValue.Value = ResponseParser.ExtractFloat(intArray);
                                             }
@@ -647,7 +647,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                         {
                                             intArray = spiResponse.GetRange(CurrentParameterOffset, 1).ToArray();
                                             boolEnum = ResponseParser.ExtractBoolEnum(intArray);
-                                            if (ResponseParser.ExtractBoolEnum(intArray) != 0xff)
+                                            if (ResponseParser.ExtractBoolEnum(intArray) != (int)BooleanResponseCodes.NA)
                                             {
                                                 if (boolEnum == 0x00)
                                                 {
@@ -667,7 +667,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     case 0x72:
                                         {
                                             intArray = spiResponse.GetRange(CurrentParameterOffset, 42).ToArray();
-                                            if (ResponseParser.ExtractBoolEnum(intArray) != 0xff)
+                                            if (ResponseParser.ExtractBoolEnum(intArray) != (int)BooleanResponseCodes.NA)
                                             {
                                                 newValue.Value = ResponseParser.ExtractString(intArray);
                                             }

@@ -67,9 +67,9 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 				responseData[CommandResponseDesc.CMD_NAME] = LinkCommandType.NSC_AIM_MVBRIDGEREAD;
 				ParameterValueList = new List<ParameterIdValue>();
 				
-				if (readReqType == 0)
+				if (readReqType == ReadRequestType.eTimedExecution)
 				{
-					parsedDataBufferCounter = 4;
+					parsedDataBufferCounter = CcbCommandParameters.RESPONSE_DATA_OFFSET;
 					ResponseCode = Convert.ToInt32(spiResponse[parsedDataBufferCounter]);
 					
 					if (ResponseCode == 1)
@@ -93,7 +93,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 					
 					if (verificationResult)
 					{
-						parsedDataBufferCounter = 4;
+						parsedDataBufferCounter = CcbCommandParameters.RESPONSE_DATA_OFFSET;
 						ResponseCode = Convert.ToInt32(spiResponse[parsedDataBufferCounter]);
 						
 						if (ResponseCode == 0)
@@ -120,7 +120,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 									case 85:
 										
 										value = spiResponse.GetRange(CurrentParameterOffset, 4).ToArray();
-										if (ResponseParser.ExtractBoolEnum(value) != 255)
+										if (ResponseParser.ExtractBoolEnum(value) != (int)BooleanResponseCodes.NA)
 										{
 											parameterIdValue.Value = ResponseParser.ExtractFloat(value);
 										}

@@ -88,18 +88,18 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                 if (CRC.VerifyCRC32(spiResponse))
                 {
-                    int noOfBytesParsed = 4;
+                    int noOfBytesParsed = COMMAND_CODE_RESP_OFFSET;
                     ResponseCode = Convert.ToInt32(spiResponse[noOfBytesParsed]);
 
                     if (ResponseCode == 0)
                     {
                         result = true;
-                        byte[] payloaddata = spiResponse.GetRange(5, spiResponse.Count - 9).ToArray();
+                        byte[] payloaddata = spiResponse.GetRange(DataIndex.COMMAND_CODE_OFFSET, spiResponse.Count - (DataIndex.COMMAND_CODE_OFFSET + CcbCommandParameters.CRC_SIZE)).ToArray();
 
                         payloaddata = DiverseUtility.exculsiveOR(payloaddata.ToArray());
                         payloaddata = DiverseUtility.reverseByteArray(payloaddata.ToArray());
 
-                        List<byte> ccbResponse = spiResponse.GetRange(0, 5);
+                        List<byte> ccbResponse = spiResponse.GetRange(0, DataIndex.COMMAND_CODE_OFFSET);
                         ccbResponse.AddRange(payloaddata);
 
                         int parameterCount = Convert.ToInt32(ccbResponse[++noOfBytesParsed]);
@@ -119,7 +119,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                             {
                                 case 85:
                                     byte[] cdata = ccbResponse.GetRange(CurrentParameterOffset, 4).ToArray();
-                                    if (ResponseParser.ExtractBoolEnum(cdata) != 255)
+                                    if (ResponseParser.ExtractBoolEnum(cdata) != AIUConstants.INVALID_PARAMETER_VALUE)
                                         readValues.Value = ResponseParser.ExtractFloat(cdata);
                                     else
                                         readValues.Value = string.Empty;

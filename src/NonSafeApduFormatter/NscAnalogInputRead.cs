@@ -559,7 +559,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                         ShiftTime shift = new ShiftTime();
                         int hour = Convert.ToInt32(spiResponse[CurrentParameterOffset++]);
-                        if (hour != 255)
+                        if (hour != (int)BooleanResponseCodes.NA)
                         {
                             shift.Hour = hour;
                         }
@@ -570,7 +570,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                         int minute = Convert.ToInt32(spiResponse[CurrentParameterOffset]);
 
-                        if (minute != 255)
+                        if (minute != (int)BooleanResponseCodes.NA)
                         {
                             shift.Minute = minute;
                         }

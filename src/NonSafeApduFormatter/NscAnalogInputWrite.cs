@@ -843,7 +843,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         {
                             status = true;
                             byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.CALIBINTERVAL).ToArray();
-                            if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                            if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                             {
                                 data.Value = Convert.ToByte(byteData[0]);
                             }
@@ -860,7 +860,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         {
                             status = true;
                             byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.CALIBMAXSPANGASCONC).ToArray();
-                            if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                            if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                             {
                                 data.Value = ResponseParser.ExtractFloat(byteData);
                             }
@@ -877,7 +877,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         {
                             status = true;
                             byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.CALIBMAXSPANSIGNAL).ToArray();
-                            if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                            if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                             {
                                 data.Value = ResponseParser.ExtractFloat(byteData);
                             }
@@ -894,7 +894,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         {
                             status = true;
                             byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.CALIBMAXZEROOFFSET).ToArray();
-                            if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                            if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                             {
                                 data.Value = ResponseParser.ExtractFloat(byteData);
                             }
@@ -911,7 +911,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         {
                             status = true;
                             byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.CALIBMINSPANGASCONC).ToArray();
-                            if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                            if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                             {
                                 data.Value = ResponseParser.ExtractFloat(byteData);
                             }
@@ -928,7 +928,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         {
                             status = true;
                             byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.CALIBDEFAULTSPANGASCONC).ToArray();
-                            if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                            if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                             {
                                 data.Value = ResponseParser.ExtractFloat(byteData);
                             }
@@ -943,7 +943,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.CALIBRATION_MINIMUM_SPAN_SIGNAL:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.CALIBMINSPANSIGNAL).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractFloat(byteData);
                         }
@@ -978,7 +978,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.DECIMAL_PLACES:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.DECIMALPLACES).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = Convert.ToByte(byteData[0]);
                         }
@@ -992,7 +992,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.MAXIMUM_ZERO_OFFSET:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.MAXIMUMZEROOFFSET).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractFloat(byteData);
                         }
@@ -1006,7 +1006,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.MINIMUM_ZERO_OFFSET:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.MINIMUMZEROOFFSET).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractFloat(byteData);
                         }
@@ -1020,7 +1020,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.MAXIMUM_SPAN_SIGNAL:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.MAXIMUMSPANSIGNAL).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractFloat(byteData);
                         }
@@ -1034,7 +1034,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.MINIMUM_SPAN_SIGNAL:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.MINIMUMSPANSIGNAL).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractFloat(byteData);
                         }
@@ -1048,7 +1048,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.FAULT_INHIBIT_DELAY:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.FAULTINHIBITDELAY).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             intValue = ResponseParser.ExtractInt32(byteData);
                             data.Value = Convert.ToUInt16(intValue);
@@ -1084,7 +1084,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     case NscDefines.FIELD_DEVICE_NAME:
                         {
                             byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.FIELDDEVICENAME).ToArray();
-                            if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                            if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                             {
                                 data.Value = ResponseParser.ExtractString(byteData);
                             }
@@ -1099,7 +1099,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         }
                     case NscDefines.GAS_CONC_ZERO_SUPPRESS_MAX:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.GASCONCZEROSUPPRMAX).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractFloat(byteData);
                         }
@@ -1113,7 +1113,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.GAS_CONC_ZERO_SUPPRESS_MIN:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.GASCONCZEROSUPPRMIN).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractFloat(byteData);
                         }
@@ -1127,7 +1127,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.GAS_NAME:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.GASNAME).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractString(byteData);
                         }
@@ -1141,7 +1141,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.GAS_RANGE_MIN:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.GASRANGEMIN).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractFloat(byteData);
                         }
@@ -1155,7 +1155,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.GAS_RANGE_MAX:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.GASRANGEMAX).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractFloat(byteData);
                         }
@@ -1169,7 +1169,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.SIGNAL_RANGE_MIN:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.SIGNALRANGEMIN).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractFloat(byteData);
                         }
@@ -1183,7 +1183,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.SIGNAL_RANGE_MAX:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.SIGNALRANGEMAX).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractFloat(byteData);
                         }
@@ -1197,7 +1197,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.GAS_UNIT:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, 12).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractString(byteData);
                         }
@@ -1247,7 +1247,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.CCB_ALARM1LEVEL:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.CCBALARM1LEVEL).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractFloat(byteData);
                         }
@@ -1261,7 +1261,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.STEL_TIMEINTINDEX:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.STELTIMEINTINDEX).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = Convert.ToByte(byteData[0]);
                         }
@@ -1293,7 +1293,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.FAULT_OVER_RANGE_LIMIT:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.FAULTOVERRANGELIMIT).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractFloat(byteData);
                         }
@@ -1318,7 +1318,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.PRE_ALARM:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.PREALARM).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractFloat(byteData);
 
@@ -1371,7 +1371,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.RATE_ALARM_INTERVAL:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.RATEALARMINTERVAL).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             intValue = ResponseParser.ExtractInt32(byteData);
                             data.Value = Convert.ToUInt16(intValue);
@@ -1448,7 +1448,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.SENSOR_NAME:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, 62).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractString(byteData);
                         }
@@ -1480,7 +1480,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.SIGNAL_OVER_RANGE_LIMIT:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.SIGNALOVERRANGELIMIT).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractFloat(byteData);
                         }
@@ -1512,7 +1512,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.SIGNAL_UNDER_RANGE_LIMIT:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.SIGNALUNDERRANGELIMIT).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractFloat(byteData);
                         }
@@ -1562,7 +1562,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.STEL_ALARM_LEVEL:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.STELALARMLEVEL).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractFloat(byteData);
                         }
@@ -1612,7 +1612,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.THRESHOLD_1_ALARM_LEVEL:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.THRESHOLD1ALARMLEVEL).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractFloat(byteData);
                         }
@@ -1680,7 +1680,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.THRESHOLD_2_ALARM_LEVEL:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.THRESHOLD2ALARMLEVEL).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractFloat(byteData);
                         }
@@ -1748,7 +1748,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.THRESHOLD_3_ALARM_LEVEL:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.THRESHOLD3ALARMLEVEL).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractFloat(byteData);
                         }
@@ -1780,7 +1780,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.THRESHOLD_ALARM_HYSTERESIS:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.THRESHOLDALARMHYSTERESIS).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractFloat(byteData);
                         }
@@ -1812,7 +1812,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         break;
                     case NscDefines.FAULT_UNDER_RANGE_LIMIT:
                         byteData = spiResponse.GetRange(this.CurrentParameterOffset, CcbResponseStructLength.FAULTUNDERRANGELIMIT).ToArray();
-                        if (ResponseParser.ExtractBoolEnum(byteData) != 255)
+                        if (ResponseParser.ExtractBoolEnum(byteData) != AIUConstants.INVALID_PARAMETER_VALUE)
                         {
                             data.Value = ResponseParser.ExtractFloat(byteData);
                         }

@@ -45,47 +45,47 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
 
                     switch (ParameterID) {
-                        case 12:
+                        case (int)DataElementIDs.AomZeroConstMonitorEnabled:
                             ccbMessage.Add(Convert.ToByte(ParameterID));
                             ccbMessage.Add(Convert.ToByte(paramValues[count].Value));
                             break;
 
-                        case 13:
+                        case (int)DataElementIDs.AomZeroConstPauseMonitoring:
                             ccbMessage.Add(Convert.ToByte(ParameterID));
                             ccbMessage.Add(Convert.ToByte(paramValues[count].Value));
                             break;
 
-                        case 14:
+                        case (int)DataElementIDs.AomZeroConstPauseMonitoringValue:
                             ccbMessage.Add(Convert.ToByte(ParameterID));
                             ccbMessage.AddRange(BitConverter.GetBytes((float)paramValues[count].Value));
                             break;
 
-                        case 16:
+                        case (int)DataElementIDs.AomZeroConstDirectionValue:
                             ccbMessage.Add(Convert.ToByte(ParameterID));
                             ccbMessage.AddRange(BitConverter.GetBytes((float)paramValues[count].Value));
                             break;
 
-                        case 15:
+                        case (int)DataElementIDs.AomZeroConstDirectionEnable:
                             ccbMessage.Add(Convert.ToByte(ParameterID));
                             ccbMessage.Add(Convert.ToByte(paramValues[count].Value));
                             break;
 
-                        case 10:
+                        case (int)DataElementIDs.AomFilterStatus:
                             ccbMessage.Add(Convert.ToByte(ParameterID));
                             ccbMessage.Add(Convert.ToByte(paramValues[count].Value));
                             break;
 
-                        case 18:
+                        case (int)DataElementIDs.AomFilterUnstableCount:
                             ccbMessage.Add(Convert.ToByte(ParameterID));
                             ccbMessage.AddRange(BitConverter.GetBytes((float)paramValues[count].Value));
                             break;
 
-                        case 17:
+                        case (int)DataElementIDs.AomFilterDirectCount:
                             ccbMessage.Add(Convert.ToByte(ParameterID));
                             ccbMessage.AddRange(BitConverter.GetBytes((float)paramValues[count].Value));
                             break;
 
-                        case 11:
+                        case (int)DataElementIDs.AomZeroVarTimeOffsetMonitoringError:
                             ccbMessage.Add(Convert.ToByte(ParameterID));
                             ccbMessage.Add(Convert.ToByte(paramValues[count].Value));
                             break;
@@ -125,7 +125,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                 responseData[CommandResponseDesc.CMD_NAME] = LinkCommandType.AomWrite;
                 if (CRC.VerifyCRC32(spiResponse)) {
                      // Verifies response code associated with Command No SPI Error
-                    byteIndex = 4;
+                    byteIndex = COMMAND_CODE_RESP_OFFSET;
                     ResponseCode = Convert.ToInt32(spiResponse[byteIndex]);
                     if (ResponseCode == 0x01) {
                         retValue = true;
@@ -159,7 +159,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                             switch (ParameterID) {
 
-                                case 11:
+                                case (int)DataElementIDs.AomZeroVarTimeOffsetMonitoringError:
                                     BytesBuffer = spiResponse.GetRange(CurrentParameterOffset, 1).ToArray();
                                     int boolValue = ResponseParser.ExtractBoolEnum(BytesBuffer);
                                     if (boolValue == 0) {
@@ -173,7 +173,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     CurrentParameterOffset += 1;
                                     break;
 
-                                    case 12:
+                                    case (int)DataElementIDs.AomZeroConstMonitorEnabled:
                                     BytesBuffer = spiResponse.GetRange(CurrentParameterOffset, 1).ToArray();
                                     boolValue = ResponseParser.ExtractBoolEnum(BytesBuffer);
                                     if (boolValue == 0) {
@@ -187,7 +187,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     CurrentParameterOffset += 1;
                                     break;
 
-                                    case 15:
+                                    case (int)DataElementIDs.AomZeroConstDirectionEnable:
                                     BytesBuffer = spiResponse.GetRange(CurrentParameterOffset, 1).ToArray();
                                     boolValue = ResponseParser.ExtractBoolEnum(BytesBuffer);
                                     if (boolValue == 0) {
@@ -201,7 +201,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     CurrentParameterOffset += 1;
                                     break;
 
-                                    case 13:
+                                    case (int)DataElementIDs.AomZeroConstPauseMonitoring:
                                     BytesBuffer = spiResponse.GetRange(CurrentParameterOffset, 1).ToArray();
                                     boolValue = ResponseParser.ExtractBoolEnum(BytesBuffer);
                                     if (boolValue == 0) {
@@ -215,7 +215,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     CurrentParameterOffset += 1;
                                     break;
 
-                                    case 14:
+                                    case (int)DataElementIDs.AomZeroConstPauseMonitoringValue:
                                     BytesBuffer = spiResponse.GetRange(CurrentParameterOffset, 4).ToArray();
                                     float value = ResponseParser.ExtractFloat(BytesBuffer);
                                     singleParamValue.Value = value;
@@ -224,7 +224,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                    CurrentParameterOffset += 4;
                                     break;
 
-                                    case 16:
+                                    case (int)DataElementIDs.AomZeroConstDirectionValue:
                                     BytesBuffer = spiResponse.GetRange(CurrentParameterOffset, 4).ToArray();
                                     value = ResponseParser.ExtractFloat(BytesBuffer);
                                     singleParamValue.Value = value;
@@ -233,7 +233,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     CurrentParameterOffset += 4;
                                     break;
 
-                                    case 18:
+                                    case (int)DataElementIDs.AomFilterUnstableCount:
                                    BytesBuffer = spiResponse.GetRange(CurrentParameterOffset, 4).ToArray();
                                     value = ResponseParser.ExtractFloat(BytesBuffer);
                                     singleParamValue.Value = value;
@@ -242,7 +242,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     CurrentParameterOffset += 4;
                                     break;
 
-                                    case 17:
+                                    case (int)DataElementIDs.AomFilterDirectCount:
                                     BytesBuffer = spiResponse.GetRange(CurrentParameterOffset, 4).ToArray();
                                     value = ResponseParser.ExtractFloat(BytesBuffer);
                                     singleParamValue.Value = value;
@@ -251,7 +251,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     CurrentParameterOffset += 4;
                                     break;
 
-                                    case 10:
+                                    case (int)DataElementIDs.AomFilterStatus:
                                     BytesBuffer = spiResponse.GetRange(CurrentParameterOffset, 1).ToArray();
                                     int value1 = ResponseParser.ExtractInt32(BytesBuffer);
                                     singleParamValue.Value = value1;
@@ -278,7 +278,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     }
                 } else {
                     retValue = false;
-                    ResponseCode = 0x6A;
+                    ResponseCode = ErrorValue.Error_CHECKSUM;
                     responseData[CommandResponseDesc.CMD_RESPONSE_CODE]= ResponseCode;
                     responseData[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.CrcMismatch;
                     responseData[CommandResponseDesc.PARSED_DATA] = CommandResponseResult.CrcMismatch;

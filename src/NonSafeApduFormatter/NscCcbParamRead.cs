@@ -70,7 +70,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                 
                 if (readReqType == ReadRequestType.Single_Param_Read)
                 {
-                    i = 4;
+                    i = COMMAND_CODE_RESP_OFFSET;
 
                     ResponseCode = Convert.ToInt32(spiResponse[i]);
                     if (ResponseCode == (int)CCBResponseCodes.PARAMETER_NOT_SENT)
@@ -94,7 +94,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                 }
                 else if (CRC.VerifyCRC32(spiResponse) == true)
                 {
-                    i = 4;
+                    i = COMMAND_CODE_RESP_OFFSET;
                     ResponseCode = Convert.ToInt32(spiResponse[i]);
                     if (ResponseCode == (int)CommandResponseCode.Success)
                     {

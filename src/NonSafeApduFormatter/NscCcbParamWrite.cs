@@ -103,15 +103,15 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                 BooleanResponseCodes boolValueStatus = BooleanResponseCodes.ACK;
                 if (CRC.VerifyCRC32(spiResponse))
                 {
-                    int parameterOffset = 4;
+                    int parameterOffset = CcbCommandParameters.RESPONSE_DATA_OFFSET;
                     ResponseCode = Convert.ToInt32(spiResponse[parameterOffset]);
                     if (ResponseCode == (int)CCBOPERATION.SUCCESS)
                     {
-                        IList<byte> ParameterDValue = spiResponse.GetRange(5, spiResponse.Count - (5 + 4));
+                        IList<byte> ParameterDValue = spiResponse.GetRange(DataIndex.COMMAND_CODE_OFFSET, spiResponse.Count - (DataIndex.COMMAND_CODE_OFFSET + CcbCommandParameters.CRC_SIZE));
                         ParameterDValue = DiverseUtility.exculsiveOR(ParameterDValue.ToArray());
                         ParameterDValue = DiverseUtility.reverseByteArray(ParameterDValue.ToArray());
 
-                        List<byte> success = spiResponse.GetRange(0, 5);
+                        List<byte> success = spiResponse.GetRange(0, DataIndex.COMMAND_CODE_OFFSET);
                         success.AddRange(ParameterDValue);
 
                         int NumOfParameters = 0;

@@ -73,13 +73,13 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                     if (VerifyCommandCode(responseApdu))
                     {
-                        ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(4, 1).ToArray());
+                        ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(COMMAND_CODE_RESP_OFFSET, 1).ToArray());
                         if (ResponseCode == 0)
                         {
                             //Extract only the Destination CCB parameters and ignore the others, because
                             //extracting of  Source CCB and Chassis PSU parameters are handled by the 
                             //GetCcbStatus command which will execute in parallel along with ChangeCcbState
-                            responseParserPtr = 5;
+                            responseParserPtr = FieldOffsetValues.OFFSET_FIELD4;
                             StateId = new List<byte>();
                             objecttype = responseApdu[responseParserPtr++];
                             objectId = responseApdu[responseParserPtr++];
@@ -129,7 +129,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         private bool VerifyCommandCode(List<byte> responseApdu)
         {
             bool isCmdCodeVerified = false;
-            if (BitConverter.ToUInt16(responseApdu.GetRange(2, 2).ToArray(), 0) ==  
+            if (BitConverter.ToUInt16(responseApdu.GetRange(COMMAND_CODE_OFFSET, COMMAND_CODE_SIZE).ToArray(), 0) ==  
                 CommandCode)
                 isCmdCodeVerified = true;
 

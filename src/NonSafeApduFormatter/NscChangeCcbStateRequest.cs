@@ -96,15 +96,15 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                      bRetValue = true;
                      if (VerifyCommandCode(responseApdu))
                      {
-                         ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(4, 1).ToArray());
+                         ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(COMMAND_CODE_RESP_OFFSET, 1).ToArray());
                          //If there is extended wait time, it will be extracted and sent along with the response code
                          if (ResponseCode == (int)BooleanResponseCodes.True)
                          {
                              parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = (CommandResponseCode)ResponseCode;
                              //Only if there is the presence of extended wait time in the offset 5 of responseData, parse it.
-                             if (responseApdu.Count > 5)
+                             if (responseApdu.Count > FieldOffsetValues.OFFSET_FIELD4)
                              {
-                                 extendedWaitTime = Convert.ToInt32(responseApdu[5]);
+                                 extendedWaitTime = Convert.ToInt32(responseApdu[FieldOffsetValues.OFFSET_FIELD4]);
                                  //Multiply the extracted cycles by the wait time per cycle
                                  parsedResponse[CommandResponseDesc.CMD_WAITDELAY_TIME] =
                                      CcbCommandParameters.WAIT_CYCLE * extendedWaitTime;
@@ -150,7 +150,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         {
             bool bRetValue = false;
 
-            if (BitConverter.ToUInt16(responseApdu.GetRange(2, 2).ToArray(), 0) ==
+            if (BitConverter.ToUInt16(responseApdu.GetRange(COMMAND_CODE_OFFSET, COMMAND_CODE_SIZE).ToArray(), 0) ==
                    CommandCode)
                 bRetValue = true;
 

@@ -77,7 +77,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     {
                         ResponseCode =
                             ResponseParser.ExtractBoolEnum(
-                            responseApdu.GetRange(4, 1).ToArray());
+                            responseApdu.GetRange(COMMAND_CODE_RESP_OFFSET, 1).ToArray());
 
                         if (ResponseCode == (Int32)CommandResponseCode.CMD_SUCCESS)
                         {
@@ -123,7 +123,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         private Boolean VerifyCommandCode(List<byte> responseApdu)
         {
             Boolean bRes = false;
-            if (BitConverter.ToUInt16(responseApdu.GetRange(2, 2).ToArray(), 0) == CommandCode)
+            if (BitConverter.ToUInt16(responseApdu.GetRange(COMMAND_CODE_OFFSET, COMMAND_CODE_SIZE).ToArray(), 0) == CommandCode)
             {
                 bRes = true;
             }

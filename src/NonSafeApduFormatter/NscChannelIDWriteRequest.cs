@@ -52,10 +52,10 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                     if (isResponse == true)
                     {
-                        ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(4, 1).ToArray());
+                        ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(COMMAND_CODE_RESP_OFFSET, 1).ToArray());
                         if (ResponseCode == (int)CommandResponseCode.SUCCESS)
                         {
-                            IList<byte> returnArr = responseApdu.GetRange(5, 3);
+                            IList<byte> returnArr = responseApdu.GetRange(FieldOffsetValues.OFFSET_FIELD4, 3);
                             returnArr = DiverseUtility.exculsiveOR(returnArr.ToArray());
                             returnArr = DiverseUtility.reverseByteArray(returnArr.ToArray());
 
@@ -102,7 +102,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         private bool VerifyCommandCode(List<byte> responseApdu)
         {
             bool isReponse = false;
-            UInt16 cmdCode = BitConverter.ToUInt16(responseApdu.GetRange(2, 2).ToArray(), 0);
+            UInt16 cmdCode = BitConverter.ToUInt16(responseApdu.GetRange(COMMAND_CODE_OFFSET, COMMAND_CODE_SIZE).ToArray(), 0);
             if (cmdCode == this.CommandCode)
                 isReponse = true;
             return isReponse;

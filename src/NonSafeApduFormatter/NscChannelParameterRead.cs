@@ -33,7 +33,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     case (Int32)CommandParameterType.DEVICE_NAME:
                         {
                             temp = spiResponse.GetRange(this.CurrentParameterOffset, 62).ToArray();
-                            if (ResponseParser.ExtractBoolEnum(temp) != 255)
+                            if (ResponseParser.ExtractBoolEnum(temp) != (int)BooleanResponseCodes.NA)
                             {
                                 ParameterIdValue.Value = ResponseParser.ExtractString(temp);
                             }
@@ -49,7 +49,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     case (Int32)CommandParameterType.DEVICE_UUID:
                         {
                             temp = spiResponse.GetRange(this.CurrentParameterOffset, 42).ToArray();
-                            if (ResponseParser.ExtractBoolEnum(temp) != 255)
+                            if (ResponseParser.ExtractBoolEnum(temp) != (int)BooleanResponseCodes.NA)
                             {
                                 ParameterIdValue.Value = ResponseParser.ExtractString(temp);
                             }
@@ -65,7 +65,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     case (Int32)CommandParameterType.DISPLAY_BRIGHTNESS_LEVEL_LED:
                         {
                             temp = spiResponse.GetRange(this.CurrentParameterOffset, 1).ToArray();
-                            if (ResponseParser.ExtractBoolEnum(temp) != 255)
+                            if (ResponseParser.ExtractBoolEnum(temp) != (int)BooleanResponseCodes.NA)
                             {
                                 ParameterIdValue.Value = ResponseParser.ExtractInt32(temp);
                             }

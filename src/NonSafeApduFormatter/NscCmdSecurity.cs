@@ -291,21 +291,21 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                     if (VerifyCommandCode(responseApdu))
                     {
-                        ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(4, 1).ToArray());
+                        ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(COMMAND_CODE_RESP_OFFSET, 1).ToArray());
 
                         if (ResponseCode == (Int32)CommandResponseCode.CMD_SUCCESS)
                         {
 
                             ObjectDetailsForSessionManager objSessionDetails = new ObjectDetailsForSessionManager();
 
-                            iOffset = 5;
+                            iOffset = FieldOffsetValues.OFFSET_FIELD4;
 
                             objSessionDetails.SessionId = responseApdu[0];
                             objSessionDetails.ApplicationId = responseApdu.GetRange(iOffset, 4);
                             iOffset += 4;
 
-                            objSessionDetails.ActiveMasterCcbUdId = responseApdu.GetRange(iOffset, 6);
-                            iOffset += 6;
+                            objSessionDetails.ActiveMasterCcbUdId = responseApdu.GetRange(iOffset, LinkConstants.MODULE_UDID_BYTE_COUNT);
+                            iOffset += LinkConstants.MODULE_UDID_BYTE_COUNT;
 
                             List<byte> sUser;
                             sUser = responseApdu.GetRange(iOffset, Link.Cob.LinkInterfaces.ChannelStaticInfo.MAX_USER_NAME_SIZE);
@@ -317,14 +317,14 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                             objSessionDetails.ConfigVersionTimeStamp = responseApdu.GetRange(iOffset, 7);
                             iOffset += 7;
 
-                            objSessionDetails.ConfigVersionCounter = responseApdu.GetRange(iOffset, 2);
-                            iOffset += 2;
+                            objSessionDetails.ConfigVersionCounter = responseApdu.GetRange(iOffset, (int)ParameterLength.PARAM_CONFIG_VERSION_COUNTER);
+                            iOffset += (int)ParameterLength.PARAM_CONFIG_VERSION_COUNTER;
 
                             objSessionDetails.ConfigVersionChannelType = responseApdu[iOffset];
-                            iOffset += 1;
+                            iOffset += (int)ParameterLength.PARAM_CHANNEL_TYPE;
 
                             objSessionDetails.ConfigVersionChannelId = responseApdu[iOffset];
-                            iOffset += 1;
+                            iOffset += (int)ParameterLength.PARAM_CHANNEL_ID;
 
                             objSessionDetails.UserAccessLevel = responseApdu[iOffset];
                             iOffset += 1;
@@ -369,7 +369,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         {
             Boolean bRes = false;
             try{
-            if (BitConverter.ToUInt16(responseApdu.GetRange(2, 2).ToArray(), 0) == CommandCode)
+            if (BitConverter.ToUInt16(responseApdu.GetRange(COMMAND_CODE_OFFSET, COMMAND_CODE_SIZE).ToArray(), 0) == CommandCode)
                 bRes = true;
             }
             catch (Exception ex)
@@ -429,7 +429,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                 if (VerifyCommandCode(responseApdu))
                 {
-                    ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(4, 1).ToArray());
+                    ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(COMMAND_CODE_RESP_OFFSET, 1).ToArray());
 
                     if (ResponseCode == (Int32)CommandResponseCode.CMD_SUCCESS)
                     {
@@ -466,7 +466,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             Boolean bRes = false;
             try
             {
-                if (BitConverter.ToUInt16(responseApdu.GetRange(2, 2).ToArray(), 0) == CommandCode)
+                if (BitConverter.ToUInt16(responseApdu.GetRange(COMMAND_CODE_OFFSET, COMMAND_CODE_SIZE).ToArray(), 0) == CommandCode)
                     bRes = true;
             }
             catch (Exception ex)

@@ -68,7 +68,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                 if (readReqType == ReadRequestType.Request)
                 {
-                    offset = 4;
+                    offset = COMMAND_CODE_RESP_OFFSET;
                     ResponseCode = Convert.ToInt32(spiResponse[offset]);
 
                     if (ResponseCode == Convert.ToInt32(BooleanResponseCodes.PENDING))
@@ -90,7 +90,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                 }
                 else if (CRC.VerifyCRC32(spiResponse))
                 {
-                    offset = 4;
+                    offset = COMMAND_CODE_RESP_OFFSET;
                     ResponseCode = Convert.ToInt32(spiResponse[offset]);
                     if (ResponseCode == Convert.ToInt32(BooleanResponseCodes.SUCCESS))
                     {
@@ -236,10 +236,10 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     break;
 
                                 case (int)IODefinitions.SYSTEM_CH_SUPERVISION_FAULT:
-                                    extractedParameter = spiResponse.GetRange(CurrentParameterOffset, 8).ToArray();
+                                    extractedParameter = spiResponse.GetRange(CurrentParameterOffset, (int)ParameterSize.SIXTY_FOUR_CHANNEL_BITFIELD_SIZE).ToArray();
                                     paramIdValue.Value = ResponseParser.Extract64ChannelArray(extractedParameter);
                                     ParameterValueList.Add(paramIdValue);
-                                    CurrentParameterOffset += 8;
+                                    CurrentParameterOffset += (int)ParameterSize.SIXTY_FOUR_CHANNEL_BITFIELD_SIZE;
                                     break;
 
                                 case (int)IODefinitions.CH_DISABLED:

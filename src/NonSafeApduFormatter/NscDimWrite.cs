@@ -315,10 +315,10 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     this.CurrentParameterOffset += 1;
                                     break;
                                 case CcbCommandParameters.DIM_SW_PRIORITIES:
-                                    responseBytes = packetMessage.GetRange(this.CurrentParameterOffset, 8).ToArray();
+                                    responseBytes = packetMessage.GetRange(this.CurrentParameterOffset, (int)ParameterSize.SIXTY_FOUR_CHANNEL_BITFIELD_SIZE).ToArray();
                                     paramValue.Value = ResponseParser.Extract64ChannelArray(responseBytes);                       
                                     ParameterValueList.Add(paramValue);
-                                    this.CurrentParameterOffset += 8;
+                                    this.CurrentParameterOffset += (int)ParameterSize.SIXTY_FOUR_CHANNEL_BITFIELD_SIZE;
                                     break;
                                 default:
                                     isParsed = base.ParseResponseApdu(packetMessage, ref responseData);

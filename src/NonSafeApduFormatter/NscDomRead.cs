@@ -87,7 +87,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                 if (readReqType == ReadRequestType.SPI_WRITE)// checks whether SPI WRITE REQUEST IS FOR READ (i.e a write  & request for response from device) 
                 {
-                    offset = 4;
+                    offset = CcbCommandParameters.RESPONSE_DATA_OFFSET;
                     ResponseCode = Convert.ToInt32(spiResponse[offset]);
                     if (ResponseCode == 1)
                     {
@@ -109,7 +109,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                 else if( (CRC.VerifyCRC32(spiResponse) == true ))
                 {
                     //response code offset is 4 as per DOM-GET-PARAMETER-IDS Response Message     
-                     offset = 4;
+                     offset = CcbCommandParameters.RESPONSE_DATA_OFFSET;
                     ResponseCode = Convert.ToInt32(spiResponse[offset]);
                     if (ResponseCode == 0)
                     {
@@ -356,7 +356,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                 else
                 {
                     bRetValue = false;
-                    ResponseCode = 106;
+                    ResponseCode = ErrorValue.Error_CHECKSUM;
                     responseData[CommandResponseDesc.CMD_RESPONSE_CODE] = ResponseCode;
                     responseData[CommandResponseDesc.CMD_RESULT_TYPE] = (CommandResponseResult)ResponseCode;
                     responseData[CommandResponseDesc.PARSED_DATA] = (CommandResponseResult)ResponseCode;

@@ -561,7 +561,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     // ResponseCode Followed by AllParameters STatus
                     // If status is equal to 1, parsingStatus = true, there is one byte of waiting time. 
 
-                    offset = 4;
+                    offset = CcbCommandParameters.RESPONSE_DATA_OFFSET;
                     //Extracting the response code and result type             
                     ResponseCode = Convert.ToInt32(spiResponse[offset]);
                     if (ResponseCode == NscConstants.RESPONSE_COMMAND_SUCCESSFUL)
@@ -714,7 +714,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                                 case NscConstants.PARAM_CHANNELS_ON_FOR_GROUND_FAULT_TEST:
                                     // Extracting the data & extracting the number of chanels which were applied with.
-                                    val = spiResponse.GetRange(CurrentParameterOffset, 8).ToArray();
+                                    val = spiResponse.GetRange(CurrentParameterOffset, (int)ParameterSize.SIXTY_FOUR_CHANNEL_BITFIELD_SIZE).ToArray();
 
                                     ulArray = ResponseParser.Extract64ChannelArray(val);
 
@@ -754,11 +754,11 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     parameterIdValue.Value = channelList;
                                     ParameterValueList.Add(parameterIdValue);
 
-                                    CurrentParameterOffset += 8;
+                                    CurrentParameterOffset += (int)ParameterSize.SIXTY_FOUR_CHANNEL_BITFIELD_SIZE;
                                     break;
                                 case NscConstants.PARAM_CHANNELS_ON_FOR_OUTOFRANGE_TEST:
                                     // Extracting the data & extracting the number of chanels which were applied with.
-                                    val = spiResponse.GetRange(CurrentParameterOffset, 8).ToArray();
+                                    val = spiResponse.GetRange(CurrentParameterOffset, (int)ParameterSize.SIXTY_FOUR_CHANNEL_BITFIELD_SIZE).ToArray();
 
                                     ulArray = ResponseParser.Extract64ChannelArray(val);
 
@@ -798,12 +798,12 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     parameterIdValue.Value = channelList;
                                     ParameterValueList.Add(parameterIdValue);
 
-                                    CurrentParameterOffset += 8;
+                                    CurrentParameterOffset += (int)ParameterSize.SIXTY_FOUR_CHANNEL_BITFIELD_SIZE;
                                     break;
 
                                 case NscConstants.PARAM_CHANNELS_ON_FOR_OVERLOAD_TEST:
                                     // Extracting the data & extracting the number of chanels which were applied with.
-                                    val = spiResponse.GetRange(CurrentParameterOffset, 8).ToArray();
+                                    val = spiResponse.GetRange(CurrentParameterOffset, (int)ParameterSize.SIXTY_FOUR_CHANNEL_BITFIELD_SIZE).ToArray();
 
                                     ulArray = ResponseParser.Extract64ChannelArray(val);
 
@@ -843,12 +843,12 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     parameterIdValue.Value = channelList;
                                     ParameterValueList.Add(parameterIdValue);
 
-                                    CurrentParameterOffset += 8;
+                                    CurrentParameterOffset += (int)ParameterSize.SIXTY_FOUR_CHANNEL_BITFIELD_SIZE;
                                     break;
 
                                 case NscConstants.PARAM_CHANNELS_ON_FOR_OPEN_LOAD_TEST:
                                     // Extracting the data & extracting the number of chanels which were applied with.
-                                    val = spiResponse.GetRange(CurrentParameterOffset, 8).ToArray();
+                                    val = spiResponse.GetRange(CurrentParameterOffset, (int)ParameterSize.SIXTY_FOUR_CHANNEL_BITFIELD_SIZE).ToArray();
 
                                     ulArray = ResponseParser.Extract64ChannelArray(val);
 
@@ -888,12 +888,12 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     parameterIdValue.Value = channelList;
                                     ParameterValueList.Add(parameterIdValue);
 
-                                    CurrentParameterOffset += 8;
+                                    CurrentParameterOffset += (int)ParameterSize.SIXTY_FOUR_CHANNEL_BITFIELD_SIZE;
                                     break;
 
                                 case NscConstants.PARAM_CHANNELS_FOR_VOLTAGE_DROP:
                                     // Extracting the data & extracting the number of chanels which were applied with.
-                                    val = spiResponse.GetRange(CurrentParameterOffset, 8).ToArray();
+                                    val = spiResponse.GetRange(CurrentParameterOffset, (int)ParameterSize.SIXTY_FOUR_CHANNEL_BITFIELD_SIZE).ToArray();
 
                                     ulArray = ResponseParser.Extract64ChannelArray(val);
 
@@ -933,13 +933,13 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     parameterIdValue.Value = channelList;
                                     ParameterValueList.Add(parameterIdValue);
 
-                                    CurrentParameterOffset += 8;
+                                    CurrentParameterOffset += (int)ParameterSize.SIXTY_FOUR_CHANNEL_BITFIELD_SIZE;
                                     break;
 
 
                                 case NscConstants.PARAM_CHANNELS_ON_FOR_OVERTEMP_TEST:
                                     // Extracting the data & extracting the number of chanels which were applied with.
-                                    val = spiResponse.GetRange(CurrentParameterOffset, 8).ToArray();
+                                    val = spiResponse.GetRange(CurrentParameterOffset, (int)ParameterSize.SIXTY_FOUR_CHANNEL_BITFIELD_SIZE).ToArray();
 
                                     ulArray = ResponseParser.Extract64ChannelArray(val);
 
@@ -979,12 +979,12 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     parameterIdValue.Value = channelList;
                                     ParameterValueList.Add(parameterIdValue);
 
-                                    CurrentParameterOffset += 8;
+                                    CurrentParameterOffset += (int)ParameterSize.SIXTY_FOUR_CHANNEL_BITFIELD_SIZE;
                                     break;
 
                                 case NscConstants.PARAM_CHANNELS_ON_FOR_FUSE_ADAPTER_PRESENT:
                                     // Extracting the data & extracting the number of chanels which were applied with.
-                                    val = spiResponse.GetRange(CurrentParameterOffset, 8).ToArray();
+                                    val = spiResponse.GetRange(CurrentParameterOffset, (int)ParameterSize.SIXTY_FOUR_CHANNEL_BITFIELD_SIZE).ToArray();
 
                                     ulArray = ResponseParser.Extract64ChannelArray(val);
 
@@ -1024,12 +1024,12 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     parameterIdValue.Value = channelList;
                                     ParameterValueList.Add(parameterIdValue);
 
-                                    CurrentParameterOffset += 8;
+                                    CurrentParameterOffset += (int)ParameterSize.SIXTY_FOUR_CHANNEL_BITFIELD_SIZE;
                                     break;
 
                                 case NscConstants.PARAM_CHANNELS_FOR_SHORTCIRCUIT:
                                     // Extracting the data & extracting the number of chanels which were applied with.
-                                    val = spiResponse.GetRange(CurrentParameterOffset, 8).ToArray();
+                                    val = spiResponse.GetRange(CurrentParameterOffset, (int)ParameterSize.SIXTY_FOUR_CHANNEL_BITFIELD_SIZE).ToArray();
 
                                     ulArray = ResponseParser.Extract64ChannelArray(val);
 
@@ -1070,7 +1070,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     parameterIdValue.Value = channelList;
                                     ParameterValueList.Add(parameterIdValue);
 
-                                    CurrentParameterOffset += 8;
+                                    CurrentParameterOffset += (int)ParameterSize.SIXTY_FOUR_CHANNEL_BITFIELD_SIZE;
                                     break;
 
                                 default:

@@ -183,7 +183,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         private Boolean VerifyCommandCode(List<byte> responseApdu)
         {
             Boolean bRes = false;
-            if (BitConverter.ToUInt16(responseApdu.GetRange(2, 2).ToArray(), 0) == CommandCode)
+            if (BitConverter.ToUInt16(responseApdu.GetRange(COMMAND_CODE_OFFSET, COMMAND_CODE_SIZE).ToArray(), 0) == CommandCode)
             {
                 bRes = true;
             }

@@ -104,7 +104,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         {
             Boolean status = false;
             //Verify that the returned command code is the same as the one sent in the apdu 
-            if (BitConverter.ToUInt16(responseApdu.GetRange(2, 2).ToArray(), 0) == CommandCode)
+            if (BitConverter.ToUInt16(responseApdu.GetRange(COMMAND_CODE_OFFSET, COMMAND_CODE_SIZE).ToArray(), 0) == CommandCode)
             {
                 status = true;
             }

@@ -171,7 +171,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                         case CcbCommandParameters.PARAM_ID_24V_PSU_1:
                                             {
                                                 extractBytes = spiResponse.GetRange(this.CurrentParameterOffset, 1).ToArray();
-                                                if (ResponseParser.ExtractBoolEnum(extractBytes) != 255)
+                                                if (ResponseParser.ExtractBoolEnum(extractBytes) != (int)BooleanResponseCodes.NA)
                                                 {
                                                     psuParameter.Value = ResponseParser.ExtractInt32(extractBytes);
                                                 }

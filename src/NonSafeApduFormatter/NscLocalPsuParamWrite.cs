@@ -111,7 +111,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                 if (CRC.VerifyCRC32(spiResponse))
                 {
-                    tempOffset = 4;
+                    tempOffset = COMMAND_CODE_RESP_OFFSET;
 
                     ResponseCode = Convert.ToInt32(spiResponse[tempOffset]);
 
@@ -121,11 +121,11 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         List<byte> paddedSequence;
                         IList<byte> unPaddedSequence;
                         //[DATA]
-                        paddedSequence = spiResponse.GetRange(5, spiResponse.Count - (9 ));
+                        paddedSequence = spiResponse.GetRange(DataIndex.COMMAND_CODE_OFFSET, spiResponse.Count - (DataIndex.COMMAND_CODE_OFFSET + CcbCommandParameters.CRC_SIZE));
                         unPaddedSequence = DiverseUtility.exculsiveOR(paddedSequence.ToArray());
                         unPaddedSequence = DiverseUtility.reverseByteArray(unPaddedSequence.ToArray());
 
-                        List<byte> fullResponseData = spiResponse.GetRange(0, (5));
+                        List<byte> fullResponseData = spiResponse.GetRange(0, DataIndex.COMMAND_CODE_OFFSET);
                         fullResponseData.AddRange(unPaddedSequence);
 
                         //Get number of parameters

@@ -74,7 +74,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                 else
                 {
                     LinkTraceLog.WriteLine("Logout_APDU_CRC_ERR");
-                    parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = 0x6A;
+                    parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = ErrorValue.Error_CHECKSUM;
                     parsedResponse[CommandResponseDesc.CMD_RESULT_TYPE] = CommandResponseResult.CrcMismatch;
                 }
             }

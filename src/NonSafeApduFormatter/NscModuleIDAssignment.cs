@@ -96,10 +96,10 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     if (VerifyCommandCode(responseApdu))
                     {
                         //Extract & Verify success
-                        ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(4, 1).ToArray());
+                        ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(COMMAND_CODE_RESP_OFFSET, 1).ToArray());
                         if (ResponseCode == (int)ResponseCodes.SUCCESS)
                         {
-                            paddingOffset = 5;
+                            paddingOffset = FieldOffsetValues.OFFSET_FIELD4;
 
                             IList<byte> paddedUdid = responseApdu.GetRange(paddingOffset, UDID_COUNT + MODULE_COUNT);
 
@@ -156,7 +156,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
             try
             {
-                if (BitConverter.ToUInt16(responseApdu.GetRange(2, 2).ToArray(), 0) == CommandCode)
+                if (BitConverter.ToUInt16(responseApdu.GetRange(COMMAND_CODE_OFFSET, COMMAND_CODE_SIZE).ToArray(), 0) == CommandCode)
                 {
                     returnValue = true;
                 }

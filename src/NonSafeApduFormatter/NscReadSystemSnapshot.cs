@@ -53,7 +53,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                 if (VerifyCommandCode(responseApdu))
                 {
-                    ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(4, 1).ToArray());
+                    ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(COMMAND_CODE_RESP_OFFSET, 1).ToArray());
                     LinkTraceLog.WriteLine("Response Code: " + ResponseCode);
 
                     if (ResponseCode == 0)
@@ -62,7 +62,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         parsedResponse[CcbCommandParameters.SESSION_ID] = responseApdu[0];
                         parsedResponse[CcbCommandParameters.TRANSACTION_ID] = responseApdu[1];
 
-                        responseParserPtr = 5;
+                        responseParserPtr = FieldOffsetValues.OFFSET_FIELD4;
                         //To read MasterCCB_Udid
                         parsedResponse[CommandResponseDesc.MASTER_CCB_UDID] = responseApdu.GetRange(responseParserPtr, LinkConstants.MODULE_UDID_BYTE_COUNT);
                         responseParserPtr += LinkConstants.MODULE_UDID_BYTE_COUNT;
@@ -181,7 +181,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
             try
             {
-                if (BitConverter.ToUInt16(responseApdu.GetRange(2, 2).ToArray(), 0) == CommandCode)
+                if (BitConverter.ToUInt16(responseApdu.GetRange(COMMAND_CODE_OFFSET, COMMAND_CODE_SIZE).ToArray(), 0) == CommandCode)
                     isCmdCodeVerified = true;
             }
             catch (Exception ex)

@@ -104,13 +104,13 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         {
                             CompleteResponseSuccesful = false;
 
-                            iResultIndex = 4;
+                            iResultIndex = COMMAND_CODE_RESP_OFFSET;
 
                              ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(iResultIndex, 1).ToArray());
 
                             if (ResponseCode == Convert.ToInt32(EnumApduResults.WAIT_REPLY))
                             {
-                                if (responseApdu.Count > 5)
+                                if (responseApdu.Count > FieldOffsetValues.OFFSET_FIELD4)
                                 {
                                    
                                     parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] =
@@ -164,16 +164,16 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         CompleteResponseSuccesful = true;
                         if (VerifyCommandCode(responseApdu))
                         {
-                            ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(4, 1).ToArray());
+                            ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(COMMAND_CODE_RESP_OFFSET, 1).ToArray());
 
                             if (ResponseCode == Convert.ToInt32(EnumApduResults.SUCCESS_NSC))
                             {
-                                iResultIndex = 4;
+                                iResultIndex = COMMAND_CODE_RESP_OFFSET;
 
                                 byte achannelStatus = responseApdu[iResultIndex++];
 
-                                lstUdid = responseApdu.GetRange(iResultIndex, 6);
-                                iResultIndex += 6;
+                                lstUdid = responseApdu.GetRange(iResultIndex, LinkConstants.MODULE_UDID_BYTE_COUNT);
+                                iResultIndex += LinkConstants.MODULE_UDID_BYTE_COUNT;
 
                                 bModuleID = responseApdu[iResultIndex++];
                                 bChannelID = responseApdu[iResultIndex++];
@@ -271,7 +271,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         {
             var retType = false;
 
-            if (BitConverter.ToUInt16(responseApdu.GetRange(2, 2).ToArray(), 0) == CommandCode)
+            if (BitConverter.ToUInt16(responseApdu.GetRange(COMMAND_CODE_OFFSET, COMMAND_CODE_SIZE).ToArray(), 0) == CommandCode)
             {
                 retType = true;
             }

@@ -102,7 +102,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         if (VerifyCommandCode(responseApdu))
                         {
 
-                            ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(4, 1).ToArray());
+                            ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(COMMAND_CODE_RESP_OFFSET, 1).ToArray());
                             if (ResponseCode == Convert.ToInt32(BooleanResponseCodes.PENDING))
                             {
                                 status = true;
@@ -150,14 +150,14 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         status = true;
                         if (VerifyCommandCode(responseApdu))
                         {
-                            ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(4, 1).ToArray());
+                            ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(COMMAND_CODE_RESP_OFFSET, 1).ToArray());
                             if (ResponseCode == Convert.ToInt32(BooleanResponseCodes.SUCCESS))
                             {
 
-                                responseDataPacketOffset = 4;
+                                responseDataPacketOffset = COMMAND_CODE_RESP_OFFSET;
                                 byte response = responseApdu[responseDataPacketOffset++];
-                                udid = responseApdu.GetRange(responseDataPacketOffset, 6);
-                                responseDataPacketOffset += 6;
+                                udid = responseApdu.GetRange(responseDataPacketOffset, LinkConstants.MODULE_UDID_BYTE_COUNT);
+                                responseDataPacketOffset += LinkConstants.MODULE_UDID_BYTE_COUNT;
 
                                 ObjectDetailsForRemoveChannel objRemove = default(ObjectDetailsForRemoveChannel);
                                 objRemove.ResponseResult = response;
@@ -207,7 +207,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         {
             bool status = false;
 
-            if (BitConverter.ToUInt16(responseApdu.GetRange(2, 2).ToArray(), 0) == CommandCode)
+            if (BitConverter.ToUInt16(responseApdu.GetRange(COMMAND_CODE_OFFSET, COMMAND_CODE_SIZE).ToArray(), 0) == CommandCode)
             {
                 status = true;
             }

@@ -48,7 +48,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     lstNewModuleUdID = (List<byte>)dataProvider[CcbCommandParameters.NEW_MODULE_UDID];
 
 
-                    CommandCode = 0x1d; //29 - bytes not required to be used in reverse order
+                    CommandCode = COMMAND_ANSC_REPLACE_MODULE_REQ; //29 - bytes not required to be used in reverse order
                     apdu.AddRange(BitConverter.GetBytes(CommandCode));
                     apdu.AddRange(lstCurrentModuleUdId);
                     apdu.AddRange(lstNewModuleUdID);
@@ -56,7 +56,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                 }
                 else if (readReqType == ReadRequestType.SPI_READ)
                 {
-                    CommandCode = 0x1e; //30
+                    CommandCode = COMMAND_ANSC_REPLACE_MODULE_FETCH_REQ; //30
                     apdu.AddRange(BitConverter.GetBytes(CommandCode));
                 }
                 CrcRequired = RequiredCrc.None;
@@ -105,18 +105,18 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         {
                             bRetValue = false;
 
-                            ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(4, 1).ToArray());
+                            ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(COMMAND_CODE_RESP_OFFSET, 1).ToArray());
 
                             if (ResponseCode == (int)BooleanResponseCodes.True)
                             {
 
-                                if (responseApdu.Count > 5)
+                                if (responseApdu.Count > FieldOffsetValues.OFFSET_FIELD4)
                                 {
                                     parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.SUCCESS;
 
                                     //offset of 5 for waitdelay time in milliseconds
                                     parsedResponse[CommandResponseDesc.CMD_WAITDELAY_TIME] =
-                                        CcbCommandParameters.WAIT_CYCLE * Convert.ToInt32(responseApdu[5]);
+                                        CcbCommandParameters.WAIT_CYCLE * Convert.ToInt32(responseApdu[FieldOffsetValues.OFFSET_FIELD4]);
                                     bRetValue = true;
                                 }
                             }
@@ -162,16 +162,16 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         if (VerifyCommandCode(responseApdu))
                         {
 
-                            ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(4, 1).ToArray());
+                            ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(COMMAND_CODE_RESP_OFFSET, 1).ToArray());
 
                             if (ResponseCode == 0)
                             {
-                                offset = 4;
+                                offset = COMMAND_CODE_RESP_OFFSET;
                                 byte bModuleRespRes = responseApdu[offset++];
-                                lstCurrentModuleUdId = responseApdu.GetRange(offset, 6);
-                                offset += 6;
-                                lstNewModuleUdID = responseApdu.GetRange(offset, 6);
-                                offset += 6;
+                                lstCurrentModuleUdId = responseApdu.GetRange(offset, LinkConstants.MODULE_UDID_BYTE_COUNT);
+                                offset += LinkConstants.MODULE_UDID_BYTE_COUNT;
+                                lstNewModuleUdID = responseApdu.GetRange(offset, LinkConstants.MODULE_UDID_BYTE_COUNT);
+                                offset += LinkConstants.MODULE_UDID_BYTE_COUNT;
                                 bModuleID = responseApdu[offset++];
 
                                 ObjectDetailsForReplaceModule details = new ObjectDetailsForReplaceModule();
@@ -230,7 +230,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         {
             bool bRetValue = false;
 
-            if (BitConverter.ToUInt16(responseApdu.GetRange(2, 2).ToArray(), 0) ==
+            if (BitConverter.ToUInt16(responseApdu.GetRange(COMMAND_CODE_OFFSET, COMMAND_CODE_SIZE).ToArray(), 0) ==
                     CommandCode)
                 bRetValue = true;
 

@@ -46,35 +46,35 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         ParameterID = lstParamValues[pIdx].ParameterId;
                         switch (ParameterID)
                         {
-                            case 10://<parameter_id>4A_1_1</parameter_id>	
+                            case (int)DataElementIDs.DigoutIsolatedLegacyTamperStateMask://<parameter_id>4A_1_1</parameter_id>	
                                 ccbMessage.Add(Convert.ToByte(ParameterID));
                                 ccbMessage.Add(Convert.ToByte(lstParamValues[pIdx].Value));
                                 break;
-                            case 11://<parameter_id>4A_1_2</parameter_id>
+                            case (int)DataElementIDs.DigoutIsolatedSecureTamperStateMask://<parameter_id>4A_1_2</parameter_id>
                                 ccbMessage.Add(Convert.ToByte(ParameterID));
                                 ccbMessage.Add(Convert.ToByte(lstParamValues[pIdx].Value));
                                 break;
-                            case 14://<parameter_id>4A_2_1</parameter_id>
+                            case (int)DataElementIDs.DigoutIsolatedNonSecureTamperStateMask://<parameter_id>4A_2_1</parameter_id>
                                 ccbMessage.Add(Convert.ToByte(ParameterID));
                                 ccbMessage.Add(Convert.ToByte(lstParamValues[pIdx].Value));
                                 break;
-                            case 24://<parameter_id>4A_2_4</parameter_id>
+                            case (int)DataElementIDs.DigoutStateStatusMonitorAlarm://<parameter_id>4A_2_4</parameter_id>
                                 ccbMessage.Add(Convert.ToByte(ParameterID));
                                 ccbMessage.Add(Convert.ToByte(lstParamValues[pIdx].Value));
                                 break;
-                            case 22://<parameter_id>4A_2_2</parameter_id>
+                            case (int)DataElementIDs.DigoutStateChangeToPreviousStatus://<parameter_id>4A_2_2</parameter_id>
                                 ccbMessage.Add(Convert.ToByte(ParameterID));
                                 ccbMessage.Add(Convert.ToByte(lstParamValues[pIdx].Value));
                                 break;
-                            case 21://<parameter_id>4A_2_3</parameter_id>
+                            case (int)DataElementIDs.DigoutStateStatusFlags://<parameter_id>4A_2_3</parameter_id>
                                 ccbMessage.Add(Convert.ToByte(ParameterID));
                                 ccbMessage.Add(Convert.ToByte(lstParamValues[pIdx].Value));
                                 break;
-                            case 23://<parameter_id>4A_2_5</parameter_id>
+                            case (int)DataElementIDs.DigoutIsolatedSafeTamperStateMask://<parameter_id>4A_2_5</parameter_id>
                                 ccbMessage.Add(Convert.ToByte(ParameterID));
                                 ccbMessage.Add(Convert.ToByte(lstParamValues[pIdx].Value));
                                 break;
-                            case 15://<parameter_id>4A_3_1</parameter_id>
+                            case (int)DataElementIDs.DigoutMonitorHighChannelEnableMask://<parameter_id>4A_3_1</parameter_id>
                                 {
                                     ccbMessage.Add(Convert.ToByte(ParameterID));
                                     List<UInt32> lstCntLmtVal = new List<uint>();
@@ -83,7 +83,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     ccbMessage.AddRange(BitConverter.GetBytes(lstCntLmtVal[1]));
                                 }
                                 break;
-                            case 16://<parameter_id>4A_3_2</parameter_id>	
+                            case (int)DataElementIDs.DigoutMonitorLowChannelEnableMask://<parameter_id>4A_3_2</parameter_id>	
                                 {
                                     ccbMessage.Add(Convert.ToByte(ParameterID));
                                     List<UInt32> lstCntLmtVal = new List<uint>();
@@ -92,7 +92,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     ccbMessage.AddRange(BitConverter.GetBytes(lstCntLmtVal[1]));
                                 }
                                 break;
-                            case 17://<parameter_id>4A_3_3</parameter_id>	
+                            case (int)DataElementIDs.DigoutMonitorState_UnAckAlarm://<parameter_id>4A_3_3</parameter_id>	
                                 {
                                     ccbMessage.Add(Convert.ToByte(ParameterID));
                                     List<UInt32> lstCntLmtVal = new List<uint>();
@@ -101,7 +101,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     ccbMessage.AddRange(BitConverter.GetBytes(lstCntLmtVal[1]));
                                 }
                                 break;
-                            case 18://<parameter_id>4A_3_4</parameter_id>	
+                            case (int)DataElementIDs.DigoutMonitorState_UnAckFault://<parameter_id>4A_3_4</parameter_id>	
                                 {
                                     ccbMessage.Add(Convert.ToByte(ParameterID));
                                     List<UInt32> lstCntLmtVal = new List<uint>();
@@ -110,7 +110,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     ccbMessage.AddRange(BitConverter.GetBytes(lstCntLmtVal[1]));
                                 }
                                 break;
-                            case 19://<parameter_id>4A_3_5</parameter_id>	
+                            case (int)DataElementIDs.DigoutMonitorState_UnAckAcknowledged://<parameter_id>4A_3_5</parameter_id>	
                                 {
                                     ccbMessage.Add(Convert.ToByte(ParameterID));
                                     List<UInt32> lstCntLmtVal = new List<uint>();
@@ -119,7 +119,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     ccbMessage.AddRange(BitConverter.GetBytes(lstCntLmtVal[1]));
                                     break;
                                 }
-                            case 20://<parameter_id>4A_3_6</parameter_id>	
+                            case (int)DataElementIDs.DigoutMonitorState_UnAckReset://<parameter_id>4A_3_6</parameter_id>	
                                 {
                                     ccbMessage.Add(Convert.ToByte(ParameterID));
                                     List<UInt32> lstCntLmtVal = new List<uint>();
@@ -128,21 +128,21 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     ccbMessage.AddRange(BitConverter.GetBytes(lstCntLmtVal[1]));
                                 }
                                 break;
-                            case 13://<parameter_id>4A_1_4</parameter_id>	
+                            case (int)DataElementIDs.DigoutIsolatedExpirationTimeLimit://<parameter_id>4A_1_4</parameter_id>	
                                 {
                                     ccbMessage.Add(Convert.ToByte(ParameterID));
                                     DelayHoldTime objDelayHolfTime = new DelayHoldTime();
                                     ccbMessage.AddRange((List<byte>)(lstParamValues[pIdx].Value));
                                     break;
                                 }
-                            case 12://<parameter_id>4A_1_3</parameter_id>	
+                            case (int)DataElementIDs.DigoutIsolatedExpirationCounterValue://<parameter_id>4A_1_3</parameter_id>	
                                 {
                                     ccbMessage.Add(Convert.ToByte(ParameterID));
                                     DelayHoldTime objDelayHolfTime = new DelayHoldTime();
                                     ccbMessage.AddRange((List<byte>)(lstParamValues[pIdx].Value));
                                     break;
                                 }
-                            case 25://SOSS Write Operation
+                            case (int)DataElementIDs.DigoutStateMaskAlarmEnable://SOSS Write Operation
                                     ccbMessage.Add(Convert.ToByte(ParameterID));
                                     ccbMessage.Add(Convert.ToByte(lstParamValues[pIdx].Value));
                                     break;
@@ -188,7 +188,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                 // Verify the CRC
                 if (CRC.VerifyCRC32(spiResponse))
                 {
-                    int currentParameterOffset = 4;
+                    int currentParameterOffset = CcbCommandParameters.RESPONSE_DATA_OFFSET;
                     ResponseCode = Convert.ToInt32(spiResponse[currentParameterOffset]);
                     if (ResponseCode == (int)BooleanResponseCodes.Processed)
                     {
@@ -205,12 +205,12 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         blnResponseParsed = true;
                         // Extract parameters
 
-                        IList<byte> tempApduData = spiResponse.GetRange(5, spiResponse.Count - 9);
+                        IList<byte> tempApduData = spiResponse.GetRange(DataIndex.COMMAND_CODE_OFFSET, spiResponse.Count - (DataIndex.COMMAND_CODE_OFFSET + CcbCommandParameters.CRC_SIZE));
                         tempApduData = DiverseUtility.exculsiveOR(tempApduData.ToArray());
                         tempApduData = DiverseUtility.reverseByteArray(tempApduData.ToArray());
 
                         //Replace the received data with the XOR and reveresed data
-                        List<byte> reversedResponseData = spiResponse.GetRange(0, 5);
+                        List<byte> reversedResponseData = spiResponse.GetRange(0, DataIndex.COMMAND_CODE_OFFSET);
                         reversedResponseData.AddRange(tempApduData);
 
                         currentParameterOffset++;
@@ -232,7 +232,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                             ParameterID = readParameterValue.ParameterId;
                             switch (ParameterID)
                             {
-                                case 10:
+                                case (int)DataElementIDs.DigoutIsolatedLegacyTamperStateMask:
                                     {
                                         byte[] dataBytes = reversedResponseData.GetRange(CurrentParameterOffset, 1).ToArray();
                                         int iValue = ResponseParser.ExtractBoolEnum(dataBytes);
@@ -249,7 +249,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                         CurrentParameterOffset = CurrentParameterOffset + 1;
                                         break;
                                     }
-                                case 11:
+                                case (int)DataElementIDs.DigoutIsolatedSecureTamperStateMask:
                                     {
                                         byte[] dataBytes = reversedResponseData.GetRange(CurrentParameterOffset, 1).ToArray();
                                         int iValue = ResponseParser.ExtractBoolEnum(dataBytes);
@@ -266,7 +266,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                         CurrentParameterOffset = CurrentParameterOffset + 1;
                                     }
                                     break;
-                                case 14:
+                                case (int)DataElementIDs.DigoutIsolatedNonSecureTamperStateMask:
                                     {
                                         byte[] dataBytes = reversedResponseData.GetRange(CurrentParameterOffset, 1).ToArray();
                                         int iValue = ResponseParser.ExtractBoolEnum(dataBytes);
@@ -283,7 +283,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                         CurrentParameterOffset = CurrentParameterOffset + 1;
                                     }
                                     break;
-                                case 24:
+                                case (int)DataElementIDs.DigoutStateStatusMonitorAlarm:
                                     {
                                         byte[] dataBytes = reversedResponseData.GetRange(CurrentParameterOffset, 1).ToArray();
                                         int iValue = ResponseParser.ExtractBoolEnum(dataBytes);
@@ -301,7 +301,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     }
                                     break;
 
-                                case 22:
+                                case (int)DataElementIDs.DigoutStateChangeToPreviousStatus:
                                     {
                                         byte[] dataBytes = reversedResponseData.GetRange(CurrentParameterOffset, 1).ToArray();
                                         int iValue = ResponseParser.ExtractBoolEnum(dataBytes);
@@ -318,7 +318,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                         CurrentParameterOffset = CurrentParameterOffset + 1;
                                     }
                                     break;
-                                case 23:
+                                case (int)DataElementIDs.DigoutIsolatedSafeTamperStateMask:
                                     {
                                         byte[] dataBytes = reversedResponseData.GetRange(CurrentParameterOffset, 1).ToArray();
                                         int iValue = ResponseParser.ExtractBoolEnum(dataBytes);
@@ -335,7 +335,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                         CurrentParameterOffset = CurrentParameterOffset + 1;
                                     }
                                     break;
-                                case 21:
+                                case (int)DataElementIDs.DigoutStateStatusFlags:
                                     {
                                         byte[] dataBytes = reversedResponseData.GetRange(CurrentParameterOffset, 1).ToArray();
                                         readParameterValue.Value = Convert.ToByte(dataBytes[0]);
@@ -343,7 +343,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                         CurrentParameterOffset = CurrentParameterOffset + 1;
                                     }
                                     break;
-                                case 12:
+                                case (int)DataElementIDs.DigoutIsolatedExpirationCounterValue:
                                     {
                                         byte[] dataBytes = reversedResponseData.GetRange(CurrentParameterOffset, 2).ToArray();
                                         DelayHoldTime objDelayTime = new DelayHoldTime();
@@ -354,7 +354,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                         CurrentParameterOffset = CurrentParameterOffset + 2;
                                     }
                                     break;
-                                case 13:
+                                case (int)DataElementIDs.DigoutIsolatedExpirationTimeLimit:
                                     {
                                         byte[] dataBytes = reversedResponseData.GetRange(CurrentParameterOffset, 2).ToArray();
                                         DelayHoldTime objDelayTime = new DelayHoldTime();
@@ -366,61 +366,61 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                                     }
                                     break;
 
-                                case 15:
+                                case (int)DataElementIDs.DigoutMonitorHighChannelEnableMask:
                                     {
-                                        byte[] dataBytes = reversedResponseData.GetRange(CurrentParameterOffset, 8).ToArray();
+                                        byte[] dataBytes = reversedResponseData.GetRange(CurrentParameterOffset, AckArdData.MASK_SIZE_IN_2x32_BITS).ToArray();
                                         uint[] uData = ResponseParser.Extract64ChannelArray(dataBytes);
                                         readParameterValue.Value= uData;
                                         ParameterValueList.Add(readParameterValue);
-                                        CurrentParameterOffset = CurrentParameterOffset + 8;
+                                        CurrentParameterOffset = CurrentParameterOffset + AckArdData.MASK_SIZE_IN_2x32_BITS;
                                     }
                                     break;
-                                case 16:
+                                case (int)DataElementIDs.DigoutMonitorLowChannelEnableMask:
                                     {
-                                        byte[] dataBytes = reversedResponseData.GetRange(CurrentParameterOffset, 8).ToArray();
+                                        byte[] dataBytes = reversedResponseData.GetRange(CurrentParameterOffset, AckArdData.MASK_SIZE_IN_2x32_BITS).ToArray();
                                         uint[] uData = ResponseParser.Extract64ChannelArray(dataBytes);
                                         readParameterValue.Value = uData;
                                         ParameterValueList.Add(readParameterValue);
-                                        CurrentParameterOffset = CurrentParameterOffset + 8;
+                                        CurrentParameterOffset = CurrentParameterOffset + AckArdData.MASK_SIZE_IN_2x32_BITS;
                                     }
                                     break;
-                                case 17:
+                                case (int)DataElementIDs.DigoutMonitorState_UnAckAlarm:
                                     {
-                                        byte[] dataBytes = reversedResponseData.GetRange(CurrentParameterOffset, 8).ToArray();
+                                        byte[] dataBytes = reversedResponseData.GetRange(CurrentParameterOffset, AckArdData.MASK_SIZE_IN_2x32_BITS).ToArray();
                                         uint[] uData = ResponseParser.Extract64ChannelArray(dataBytes);
                                         readParameterValue.Value = uData;
                                         ParameterValueList.Add(readParameterValue);
-                                        CurrentParameterOffset = CurrentParameterOffset + 8;
+                                        CurrentParameterOffset = CurrentParameterOffset + AckArdData.MASK_SIZE_IN_2x32_BITS;
                                     }
                                     break;
-                                case 18:
+                                case (int)DataElementIDs.DigoutMonitorState_UnAckFault:
                                     {
-                                        byte[] dataBytes = reversedResponseData.GetRange(CurrentParameterOffset, 8).ToArray();
+                                        byte[] dataBytes = reversedResponseData.GetRange(CurrentParameterOffset, AckArdData.MASK_SIZE_IN_2x32_BITS).ToArray();
                                         uint[] uData = ResponseParser.Extract64ChannelArray(dataBytes);
                                         readParameterValue.Value = uData;
                                         ParameterValueList.Add(readParameterValue);
-                                        CurrentParameterOffset = CurrentParameterOffset + 8;
+                                        CurrentParameterOffset = CurrentParameterOffset + AckArdData.MASK_SIZE_IN_2x32_BITS;
                                     }
                                     break;
-                                case 19:
+                                case (int)DataElementIDs.DigoutMonitorState_UnAckAcknowledged:
                                     {
-                                        byte[] dataBytes = reversedResponseData.GetRange(CurrentParameterOffset, 8).ToArray();
+                                        byte[] dataBytes = reversedResponseData.GetRange(CurrentParameterOffset, AckArdData.MASK_SIZE_IN_2x32_BITS).ToArray();
                                         uint[] uData = ResponseParser.Extract64ChannelArray(dataBytes);
                                         readParameterValue.Value = uData;
                                         ParameterValueList.Add(readParameterValue);
-                                        CurrentParameterOffset = CurrentParameterOffset + 8;
+                                        CurrentParameterOffset = CurrentParameterOffset + AckArdData.MASK_SIZE_IN_2x32_BITS;
                                     }
                                     break;
-                                case 20:
+                                case (int)DataElementIDs.DigoutMonitorState_UnAckReset:
                                     {
-                                        byte[] dataBytes = reversedResponseData.GetRange(CurrentParameterOffset, 8).ToArray();
+                                        byte[] dataBytes = reversedResponseData.GetRange(CurrentParameterOffset, AckArdData.MASK_SIZE_IN_2x32_BITS).ToArray();
                                         uint[] uData = ResponseParser.Extract64ChannelArray(dataBytes);
                                         readParameterValue.Value = uData;
                                         ParameterValueList.Add(readParameterValue);
-                                        CurrentParameterOffset = CurrentParameterOffset + 8;
+                                        CurrentParameterOffset = CurrentParameterOffset + AckArdData.MASK_SIZE_IN_2x32_BITS;
                                     }
                                     break;
-                                case 25:
+                                case (int)DataElementIDs.DigoutStateMaskAlarmEnable:
                                     {
                                         byte[] dataBytes = reversedResponseData.GetRange(CurrentParameterOffset, 1).ToArray();
                                         int iValue = ResponseParser.ExtractBoolEnum(dataBytes);

@@ -79,16 +79,16 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                             status = false;
 
                             ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(
-                                4, 1).ToArray());
+                                COMMAND_CODE_RESP_OFFSET, 1).ToArray());
 
                             if (ResponseCode == 75)
                             {
-                                if (responseApdu.Count > 5)
+                                if (responseApdu.Count > FieldOffsetValues.OFFSET_FIELD4)
                                 {
                                     parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.COMMAND_SUCCESS;
                                     parsedResponse[CommandResponseDesc.CMD_WAITDELAY_TIME] =
                                         CcbCommandParameters.WAIT_CYCLE * BitConverter.ToInt16(responseApdu.GetRange(
-                                        5, 2).ToArray(),
+                                        FieldOffsetValues.OFFSET_FIELD4, 2).ToArray(),
                                         0);
 
                                     status = true;
@@ -128,7 +128,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         if (VerifyCommandCode(responseApdu))
                         {
                             ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(
-                                4, 1).ToArray());
+                                COMMAND_CODE_RESP_OFFSET, 1).ToArray());
                             if (ResponseCode == 0)
                             {
                                 status = true;
@@ -165,7 +165,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         {
             bool returnVal = false;
             if (BitConverter.ToUInt16(responseApdu.GetRange(
-                2, 2).ToArray(),
+                COMMAND_CODE_OFFSET, COMMAND_CODE_SIZE).ToArray(),
                 0) == CommandCode)
             {
                 returnVal = true;

@@ -80,7 +80,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         {
             bool bStatus = false;
             int noOfparameters = 0;
-            int index=4;
+            int index = COMMAND_CODE_RESP_OFFSET;
           
             try
             {
@@ -213,7 +213,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         {
 
             bool verifyResult = false;
-            if ((BitConverter.ToUInt16(responseApdu.GetRange(2, 2).ToArray(), 0) == CommandCode))
+            if ((BitConverter.ToUInt16(responseApdu.GetRange(COMMAND_CODE_OFFSET, COMMAND_CODE_SIZE).ToArray(), 0) == CommandCode))
             {
                 verifyResult = true;
             }

@@ -59,14 +59,14 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     if (VerifyCommandCode(responseApdu))
                     {
                         // Extract & Verify success
-                        ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(4, 1).ToArray());
+                        ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(COMMAND_CODE_RESP_OFFSET, 1).ToArray());
 
                         if (ResponseCode == (int)ResponseCodes.RETRY_REQUIRED) //RETRY_REQUIRED
                         {
                             parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.RETRY_REQUIRED;
 
                             // Wait Delay
-                            apduOffset = 5;
+                            apduOffset = FieldOffsetValues.OFFSET_FIELD4;
                             waitDelayTime = CcbCommandParameters.WAIT_CYCLE * ResponseParser.ExtractInt32(responseApdu.GetRange(apduOffset, 1).ToArray());
                             parsedResponse[CommandResponseDesc.CMD_WAITDELAY_TIME] = waitDelayTime;
 
@@ -108,7 +108,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         {
             bool returnValue = false;
 
-            if (BitConverter.ToUInt16(responseApdu.GetRange(2, 2).ToArray(), 0) == CommandCode)
+            if (BitConverter.ToUInt16(responseApdu.GetRange(COMMAND_CODE_OFFSET, COMMAND_CODE_SIZE).ToArray(), 0) == CommandCode)
             {
                 returnValue = true;
             }

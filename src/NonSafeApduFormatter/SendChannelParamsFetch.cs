@@ -45,7 +45,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     ret = true;
                     if (VerifyCommandCode(responseApdu))
                     {
-                        ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(4, 1).ToArray());
+                        ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(COMMAND_CODE_RESP_OFFSET, 1).ToArray());
                         if (ResponseCode == (int)BooleanResponseCodes.ACK)
                         {
                             parsedResponse[CommandResponseDesc.CMD_RESPONSE_CODE] = CommandResponseCode.ACK;
@@ -81,7 +81,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         private Boolean VerifyCommandCode(List<byte> responseApdu)
         {
             Boolean ret = false;
-            if (BitConverter.ToUInt16(responseApdu.GetRange(2, 2).ToArray(), 0) == CommandCode) ret = true;
+            if (BitConverter.ToUInt16(responseApdu.GetRange(COMMAND_CODE_OFFSET, COMMAND_CODE_SIZE).ToArray(), 0) == CommandCode) ret = true;
             return ret;
         }
         #endregion

@@ -84,7 +84,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         commandDetails = new ObjectDetailsForSessionManager();
 
                             // Offset past the response code
-                        offSet = 5;
+                        offSet = FieldOffsetValues.OFFSET_FIELD4;
 
                         commandDetails.SessionId = responseApdu[0];  // SESSION ID RECEIVED
 
@@ -100,8 +100,8 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                             commandDetails.ConfigVersionTimeStamp = responseApdu.GetRange(offSet, 7); // OFFSET TO THE CONFIG VERSION Timestamp
                         offSet += 7;
 
-                            commandDetails.ConfigVersionCounter = responseApdu.GetRange(offSet, 2); // Offset to the config version counter
-                        offSet += 2;                                                              //offset value
+                            commandDetails.ConfigVersionCounter = responseApdu.GetRange(offSet, (int)ParameterLength.PARAM_CONFIG_VERSION_COUNTER); // Offset to the config version counter
+                        offSet += (int)ParameterLength.PARAM_CONFIG_VERSION_COUNTER;                                                              //offset value
 
                             commandDetails.ConfigVersionChannelType = responseApdu[offSet];  //CONFIG VERSION CHANNEL TYPE
                         offSet++;                                                         //OFFSET VALUE CHANNEL TYPE

@@ -146,20 +146,20 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         objectDetailsForSessionManager.SessionId = responseApdu[0];
                         objectDetailsForSessionManager.ApplicationId = responseApdu.GetRange(index, 4);
                         index = index + 4;
-                        objectDetailsForSessionManager.ActiveMasterCcbUdId = responseApdu.GetRange(index, 6);
-                        index = index + 6;
+                        objectDetailsForSessionManager.ActiveMasterCcbUdId = responseApdu.GetRange(index, LinkConstants.MODULE_UDID_BYTE_COUNT);
+                        index = index + LinkConstants.MODULE_UDID_BYTE_COUNT;
                         List<byte> encBytes = responseApdu.GetRange(index, ChannelStaticInfo.MAX_USER_NAME_SIZE);
                         objectDetailsForSessionManager.ConfigVersionUserName = Encoding.Unicode.GetBytes(CredentialsEncryptionUtility.Decrypt(Encoding.Unicode.GetString(encBytes.ToArray(), 0, encBytes.Count))).ToList<byte>();
                         index += ChannelStaticInfo.MAX_USER_NAME_SIZE;
                         encBytes.Clear();
                         objectDetailsForSessionManager.ConfigVersionTimeStamp = responseApdu.GetRange(index, 7);
                         index = index + 7;
-                        objectDetailsForSessionManager.ConfigVersionCounter = responseApdu.GetRange(index, 2);
-                        index = index + 2;
+                        objectDetailsForSessionManager.ConfigVersionCounter = responseApdu.GetRange(index, (int)ParameterLength.PARAM_CONFIG_VERSION_COUNTER);
+                        index = index + (int)ParameterLength.PARAM_CONFIG_VERSION_COUNTER;
                         objectDetailsForSessionManager.ConfigVersionChannelType = responseApdu[index];
-                        index = index + 1;
+                        index = index + (int)ParameterLength.PARAM_CHANNEL_TYPE;
                         objectDetailsForSessionManager.ConfigVersionChannelId = responseApdu[index];
-                        index = index + 1;
+                        index = index + (int)ParameterLength.PARAM_CHANNEL_ID;
                         objectDetailsForSessionManager.UserAccessLevel = responseApdu[index];
                         index = index + 1;
                         encBytes = responseApdu.GetRange(index, ChannelStaticInfo.MAX_USER_NAME_SIZE);
@@ -206,7 +206,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
             bool retValue = false;
             try
             {
-                if (BitConverter.ToUInt16(responseApdu.GetRange(FieldOffsetValues.OFFSET_FIELD2, 2).ToArray(), 0) == this.CommandCode)
+                if (BitConverter.ToUInt16(responseApdu.GetRange(FieldOffsetValues.OFFSET_FIELD2, COMMAND_CODE_SIZE).ToArray(), 0) == this.CommandCode)
                 {
                     retValue = true;
                 }

@@ -63,8 +63,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                 {
                     if (VerifyCommandCode(responseApdu))
                     {
-                        const int index = 4;
-                        ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(index, 1).ToArray());
+                        ResponseCode = ResponseParser.ExtractBoolEnum(responseApdu.GetRange(COMMAND_CODE_RESP_OFFSET, 1).ToArray());
 
                         if (ResponseCode == Convert.ToInt32(EnumApduResults.SUCCESS_NSC))
                         {
@@ -132,7 +131,7 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
         {
             var retType = false;
 
-            if (BitConverter.ToUInt16(responseApdu.GetRange(2, 2).ToArray(), 0) == CommandCode)
+            if (BitConverter.ToUInt16(responseApdu.GetRange(COMMAND_CODE_OFFSET, COMMAND_CODE_SIZE).ToArray(), 0) == CommandCode)
             {
                 retType = true;
             }
