@@ -470,11 +470,11 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     if (ResponseCode == 0)
                     {
                         retVal = true;
-                        IList<Byte>  dataWithoutCRCBytes = spiResponse.GetRange(DataIndex.COMMAND_CODE_OFFSET, spiResponse.Count - (DataIndex.COMMAND_CODE_OFFSET + CcbCommandParameters.CRC_SIZE));
+                        IList<Byte>  dataWithoutCRCBytes = spiResponse.GetRange(FieldOffsetValues.OFFSET_FIELD4, spiResponse.Count - (FieldOffsetValues.OFFSET_FIELD4 + CcbCommandParameters.CRC_SIZE));
 
                         dataWithoutCRCBytes = DiverseUtility.exculsiveOR(dataWithoutCRCBytes.ToArray());
                         dataWithoutCRCBytes = DiverseUtility.reverseByteArray(dataWithoutCRCBytes.ToArray());
-                        List<Byte> message = spiResponse.GetRange(0, DataIndex.COMMAND_CODE_OFFSET);
+                        List<Byte> message = spiResponse.GetRange(0, FieldOffsetValues.OFFSET_FIELD4);
                         message.AddRange(dataWithoutCRCBytes);
                         parameterCount = Convert.ToInt32(message[++offset]);
                         Convert.ToInt32(message[++offset]);

@@ -94,12 +94,12 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     if (ResponseCode == 0)
                     {
                         result = true;
-                        byte[] payloaddata = spiResponse.GetRange(DataIndex.COMMAND_CODE_OFFSET, spiResponse.Count - (DataIndex.COMMAND_CODE_OFFSET + CcbCommandParameters.CRC_SIZE)).ToArray();
+                        byte[] payloaddata = spiResponse.GetRange(FieldOffsetValues.OFFSET_FIELD4, spiResponse.Count - (FieldOffsetValues.OFFSET_FIELD4 + CcbCommandParameters.CRC_SIZE)).ToArray();
 
                         payloaddata = DiverseUtility.exculsiveOR(payloaddata.ToArray());
                         payloaddata = DiverseUtility.reverseByteArray(payloaddata.ToArray());
 
-                        List<byte> ccbResponse = spiResponse.GetRange(0, DataIndex.COMMAND_CODE_OFFSET);
+                        List<byte> ccbResponse = spiResponse.GetRange(0, FieldOffsetValues.OFFSET_FIELD4);
                         ccbResponse.AddRange(payloaddata);
 
                         int parameterCount = Convert.ToInt32(ccbResponse[++noOfBytesParsed]);

@@ -107,11 +107,11 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                     ResponseCode = Convert.ToInt32(spiResponse[parameterOffset]);
                     if (ResponseCode == (int)CCBOPERATION.SUCCESS)
                     {
-                        IList<byte> ParameterDValue = spiResponse.GetRange(DataIndex.COMMAND_CODE_OFFSET, spiResponse.Count - (DataIndex.COMMAND_CODE_OFFSET + CcbCommandParameters.CRC_SIZE));
+                        IList<byte> ParameterDValue = spiResponse.GetRange(FieldOffsetValues.OFFSET_FIELD4, spiResponse.Count - (FieldOffsetValues.OFFSET_FIELD4 + CcbCommandParameters.CRC_SIZE));
                         ParameterDValue = DiverseUtility.exculsiveOR(ParameterDValue.ToArray());
                         ParameterDValue = DiverseUtility.reverseByteArray(ParameterDValue.ToArray());
 
-                        List<byte> success = spiResponse.GetRange(0, DataIndex.COMMAND_CODE_OFFSET);
+                        List<byte> success = spiResponse.GetRange(0, FieldOffsetValues.OFFSET_FIELD4);
                         success.AddRange(ParameterDValue);
 
                         int NumOfParameters = 0;

@@ -121,11 +121,11 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         List<byte> paddedSequence;
                         IList<byte> unPaddedSequence;
                         //[DATA]
-                        paddedSequence = spiResponse.GetRange(DataIndex.COMMAND_CODE_OFFSET, spiResponse.Count - (DataIndex.COMMAND_CODE_OFFSET + CcbCommandParameters.CRC_SIZE));
+                        paddedSequence = spiResponse.GetRange(FieldOffsetValues.OFFSET_FIELD4, spiResponse.Count - (FieldOffsetValues.OFFSET_FIELD4 + CcbCommandParameters.CRC_SIZE));
                         unPaddedSequence = DiverseUtility.exculsiveOR(paddedSequence.ToArray());
                         unPaddedSequence = DiverseUtility.reverseByteArray(unPaddedSequence.ToArray());
 
-                        List<byte> fullResponseData = spiResponse.GetRange(0, DataIndex.COMMAND_CODE_OFFSET);
+                        List<byte> fullResponseData = spiResponse.GetRange(0, FieldOffsetValues.OFFSET_FIELD4);
                         fullResponseData.AddRange(unPaddedSequence);
 
                         //Get number of parameters

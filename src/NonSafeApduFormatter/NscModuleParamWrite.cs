@@ -113,11 +113,11 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
 
                     if (ResponseCode == Convert.ToInt32(EnumApduResults.SUCCESS_NSC))
                     {
-                        IList<byte> lstByte = spiResponse.GetRange(DataIndex.COMMAND_CODE_OFFSET, spiResponse.Count - (DataIndex.COMMAND_CODE_OFFSET + CcbCommandParameters.CRC_SIZE));
+                        IList<byte> lstByte = spiResponse.GetRange(FieldOffsetValues.OFFSET_FIELD4, spiResponse.Count - (FieldOffsetValues.OFFSET_FIELD4 + CcbCommandParameters.CRC_SIZE));
                         lstByte = DiverseUtility.exculsiveOR(lstByte.ToArray());
                         lstByte = DiverseUtility.reverseByteArray(lstByte.ToArray());
 
-                        List<byte> lstPlainResponse = spiResponse.GetRange(0, DataIndex.COMMAND_CODE_OFFSET);
+                        List<byte> lstPlainResponse = spiResponse.GetRange(0, FieldOffsetValues.OFFSET_FIELD4);
                         lstPlainResponse.AddRange(lstByte);
 
                         noOfParameter = Convert.ToInt32(lstPlainResponse[index += 1]);

@@ -205,12 +205,12 @@ namespace Link.Cob.NonSafe.NonSafeApduFormatter
                         blnResponseParsed = true;
                         // Extract parameters
 
-                        IList<byte> tempApduData = spiResponse.GetRange(DataIndex.COMMAND_CODE_OFFSET, spiResponse.Count - (DataIndex.COMMAND_CODE_OFFSET + CcbCommandParameters.CRC_SIZE));
+                        IList<byte> tempApduData = spiResponse.GetRange(FieldOffsetValues.OFFSET_FIELD4, spiResponse.Count - (FieldOffsetValues.OFFSET_FIELD4 + CcbCommandParameters.CRC_SIZE));
                         tempApduData = DiverseUtility.exculsiveOR(tempApduData.ToArray());
                         tempApduData = DiverseUtility.reverseByteArray(tempApduData.ToArray());
 
                         //Replace the received data with the XOR and reveresed data
-                        List<byte> reversedResponseData = spiResponse.GetRange(0, DataIndex.COMMAND_CODE_OFFSET);
+                        List<byte> reversedResponseData = spiResponse.GetRange(0, FieldOffsetValues.OFFSET_FIELD4);
                         reversedResponseData.AddRange(tempApduData);
 
                         currentParameterOffset++;
